@@ -1,0 +1,6 @@
+namespace Assets.game.views.authors
+{
+    public sealed class AuthorsView : LegacyUIAnimatedView<IAuthorsViewModel>
+    {
+    }
+}

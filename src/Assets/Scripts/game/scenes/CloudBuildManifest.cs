@@ -1,0 +1,10 @@
+using CodeWriter.Lang;
+
+namespace Assets.game.scenes
+{
+	class CloudBuildManifest
+	{
+		public int buildNumber;
+		public string cloudBuildTargetName = string.Empty;
+	}
+}

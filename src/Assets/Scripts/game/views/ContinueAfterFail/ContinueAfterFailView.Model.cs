@@ -1,0 +1,32 @@
+using System;
+using CodeWriter.Async;
+
+namespace Assets.game.views.ContinueAfterFail
+{
+	public class ContinueAfterFailMovel : IContinueAfterFailMovel
+	{
+		public IAtom<int> score
+		{
+			get;
+			set;
+		}
+
+		public IAtom<int> bestScore
+		{
+			get;
+			set;
+		}
+
+		public Action ShowAds
+		{
+			get;
+			set;
+		}
+
+		public Action Close
+		{
+			get;
+			set;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.game.views.collection
+{
+	public sealed class CollectionKnivesView : CollectionPageView<ICollectionKnivesViewModel>
+	{
+		
+	}
+}

@@ -1,0 +1,7 @@
+namespace Assets.game.views.loader
+{
+    public class LoaderView : LegacyUIAnimatedView<LoaderViewModel>
+    {
+
+    }
+}

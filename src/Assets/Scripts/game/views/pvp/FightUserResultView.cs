@@ -1,0 +1,24 @@
+using Assets.game.views;
+using CodeWriter.Tweening;
+using TMPro;
+using UnityEngine;
+
+public class FightUserResultView : LegacyUIAnimatedView<object>
+{
+    [SerializeField][NotNull] GameObject _winPanel;
+    [SerializeField][NotNull] GameObject _losePanel;
+
+    [SerializeField][NotNull] TextMeshProUGUI _raitingEarnedText;
+    [SerializeField][NotNull] TextMeshProUGUI _goldEarnedText;
+
+
+    public void Show(bool win, int ratingErned, int goldErned)
+    {
+        _winPanel.SetActive(win);
+        _losePanel.SetActive(!win);
+        _raitingEarnedText.text = ratingErned.ToString();
+        _goldEarnedText.text = goldErned.ToString();
+        
+        Show();
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Linq;
+using Assets.game.model.store;
+
+namespace Assets.game.logic.storeRepo
+{
+    using StDef = Assets.game.model.store.StoreDef;
+
+    public class StoreRepo {
+        private readonly StDef m_def;
+
+		public StoreRepo(StDef def) {
+			m_def = def;
+
+        }
+
+        public StoreItemDef[] items { get { return m_def.items; }}
+
+        public int GetAmount(string key){
+            return m_def.items.First(o => o.key == key).amount;
+		}
+
+        public string GetProductType(string key){
+            if(key.StartsWith("ticket"))
+                return "ticket";
+            if(key.StartsWith("gold"))
+                return "gold";
+            if(key.StartsWith("knife"))
+                return "knife";
+            if(key.StartsWith("level"))
+                return "level";
+            if(key.StartsWith("starterpack"))
+                return "starterpack";
+            
+            throw new ArgumentException("Invalid key " + key);
+		}
+    }
+}

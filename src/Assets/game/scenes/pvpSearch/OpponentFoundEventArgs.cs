@@ -1,0 +1,8 @@
+using System;
+
+namespace Assets.game.scenes.pvpSearch
+{
+    public class OpponentFoundEventArgs : EventArgs
+    {
+    }
+}

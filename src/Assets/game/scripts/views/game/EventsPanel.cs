@@ -1,0 +1,6 @@
+namespace Assets.game.views.game
+{
+    public class EventsPanel : IEventsPanel
+    {
+    }
+}

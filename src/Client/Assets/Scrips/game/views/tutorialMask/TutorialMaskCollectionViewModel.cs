@@ -1,0 +1,7 @@
+namespace Assets.game.views.tutorialMask {
+
+    public class TutorialMaskCollectionViewModel : ITutorialMaskCollectionViewModel {
+        public static TutorialMaskCollectionViewModel Instance = new TutorialMaskCollectionViewModel();
+    }
+
+}

@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+namespace game.app {
+  public class PlatformMonoConstructor : MonoBehaviour {
+    private readonly Type[] _androidTypes = new Type[] {
+    };
+
+    void Awake() {
+      foreach (var t in _androidTypes) {
+        var go = new GameObject(t.Name, t);
+      }
+      Destroy(gameObject);
+    }
+  }
+}

@@ -1,0 +1,26 @@
+using Assets.ads;
+using Assets.core;
+using Assets.core.dialogs;
+using Assets.core.server;
+using Assets.core.server.settings;
+using Assets.core.store;
+using Assets.loaders;
+using CodeWriter.Async;
+using CodeWriter.ViewManagement;
+using Loger;
+
+namespace Assets.game.views.gameSpeedTutorial
+{
+    public sealed class GameSpeedTutorialView : LegacyUIAnimatedView<IGameSpeedTutorialModel>
+    {
+        public UnityEngine.GameObject[] m_speeds;
+
+        public void SetSpeed(int speedNum)
+        {
+            for (int i = 0; i < m_speeds.Length; i++)
+            {
+                m_speeds[i].SetActive(speedNum == i + 1);
+            }
+        }
+    }
+}

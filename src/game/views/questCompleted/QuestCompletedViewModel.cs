@@ -1,0 +1,9 @@
+using CodeWriter.Async;
+
+namespace Assets.game.views.questCompleted
+{
+    public class QuestCompletedViewModel
+    {
+        public IAtom<string> questTitle { get; set; }
+    }
+}

@@ -1,0 +1,36 @@
+using CodeWriter.Async;
+
+namespace Assets.game
+{
+    public class HandlerWrapper<TCommandHandler, TCommand, TResult> : IHandlerWrapper<TResult> where TCommandHandler : ICommandHandler<TCommand, TResult> where TCommand : ICommand<TResult>
+    {
+        private TCommandHandler m_handler;
+
+        public HandlerWrapper(TCommandHandler handler)
+        {
+            m_handler = handler;
+        }
+
+        public Future<TResult> Handle(ICommand<TResult> command)
+        {
+            var typedCommand = (TCommand)command;
+            return m_handler.Execute(typedCommand);
+        }
+    }
+
+    public class HandlerWrapper<TCommandHandler, TCommand> : IHandlerWrapper where TCommandHandler : ICommandHandler<TCommand> where TCommand : ICommand
+    {
+        private TCommandHandler m_handler;
+
+        public HandlerWrapper(TCommandHandler handler)
+        {
+            m_handler = handler;
+        }
+
+        public Future Handle(ICommand command)
+        {
+            var typedCommand = (TCommand)command;
+            return m_handler.Execute(typedCommand);
+        }
+    }
+}
