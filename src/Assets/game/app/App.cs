@@ -2,32 +2,31 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using DraneTro;
-using DraneTro.Ads;
-using DraneTro.Async;
-using DraneTro.Audio;
-using DraneTro.Config;
-using DraneTro.Config.Resources;
-using DraneTro.Config.Web;
-using DraneTro.HockeyApp;
-using DraneTro.Localization;
-using DraneTro.Logging;
-using DraneTro.Logging.Unity;
-using DraneTro.Purchasing;
-using DraneTro.Purchasing.Unity;
-using DraneTro.Quests;
-using DraneTro.resources;
-using DraneTro.Security.Crypt;
-using DraneTro.Social;
-using DraneTro.Social.GooglePlay;
-using DraneTro.Storage;
-using DraneTro.Storage.Json;
-using DraneTro.Switchers;
-using DraneTro.Switchers.Probability;
-using DraneTro.Switchers.Random;
-using DraneTro.Switchers.Single;
-using DraneTro.Unity;
-using DraneTro.Unity.Diagnostics;
+using CodeWriter.Ads;
+using CodeWriter.Async;
+using CodeWriter.Audio;
+using CodeWriter.Config;
+using CodeWriter.Config.Resources;
+using CodeWriter.Config.Web;
+using CodeWriter.HockeyApp;
+using CodeWriter.Localization;
+using CodeWriter.Logging;
+using CodeWriter.Logging.Unity;
+using CodeWriter.Purchasing;
+using CodeWriter.Purchasing.Unity;
+using CodeWriter.Quests;
+using CodeWriter.resources;
+using CodeWriter.Security.Crypt;
+using CodeWriter.Social;
+using CodeWriter.Social.GooglePlay;
+using CodeWriter.Storage;
+using CodeWriter.Storage.Json;
+using CodeWriter.Switchers;
+using CodeWriter.Switchers.Probability;
+using CodeWriter.Switchers.Random;
+using CodeWriter.Switchers.Single;
+using CodeWriter.Unity;
+using CodeWriter.Unity.Diagnostics;
 using Assets.game.commands;
 using Assets.game.interactors;
 using Assets.game.logic;
@@ -41,7 +40,6 @@ using Assets.game.logic.adsTimeBonus;
 using Assets.game.logic.knifeSetsRepo;
 using Assets.game.logic.knivesRepo;
 using Assets.game.logic.levelsRepo;
-using Assets.game.logic.liae;
 using Assets.game.logic.quests;
 using Assets.game.logic.rateUs;
 using Assets.game.logic.roulette;
@@ -68,9 +66,7 @@ using Assets.game.model.weekBonus;
 using Assets.game.scenes;
 using Assets.game.scenes.commands;
 using Assets.game.views.currencies;
-using Assets.game.views.hint;
 using Assets.game.views.preloader;
-using LoaderPartsLibrary;
 using OEPFramework;
 using SimpleAndroidNotifications;
 using UnityEngine;
@@ -141,7 +137,7 @@ namespace Assets.game.app
 
             // audio 
             AudioEvent[] audios = Defines.Audio.PATHES.Select(Resources.Load<AudioEvent>).ToArray();
-            DraneTro.Audio.Audio.Init(audios);
+            CodeWriter.Audio.Audio.Init(audios);
 
             Prepool.Initialize("Prepool");
             m_isViewsPreloading = UIViews.PreloadAsync(Defines.UI.All);
@@ -702,7 +698,7 @@ namespace Assets.game.app
         {
             bool isTest = isAdsTesting();
             AdmobAdsDef def = new AdmobAdsDef(config.GetRawNode(Defines.Config.AdsAdmob));
-            return new DraneTro.Ads.Appodeal.AppodealAdsService(def.appodealKey, isTest);
+            return new CodeWriter.Ads.Appodeal.AppodealAdsService(def.appodealKey, isTest);
         }
 
         private static bool isAdsTesting()

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Assets.game.scenes.commands;
 using Assets.game.views;
-using DraneTro.Unity;
+using CodeWriter.Unity;
 
 namespace Assets.game.scenes
 {

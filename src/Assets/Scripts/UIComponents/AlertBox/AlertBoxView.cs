@@ -1,5 +1,4 @@
 using Assets.game.views.alertBox;
-using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

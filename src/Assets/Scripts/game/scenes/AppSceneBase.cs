@@ -1,6 +1,5 @@
 using System;
 using CodeWriter.Async;
-using CodeWriter.Lang;
 using CodeWriter.Unity;
 using Assets.game.app;
 using OEPFramework;

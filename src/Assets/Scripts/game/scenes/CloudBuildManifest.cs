@@ -1,4 +1,3 @@
-using CodeWriter.Lang;
 
 namespace Assets.game.scenes
 {

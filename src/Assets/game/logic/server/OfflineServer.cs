@@ -6,7 +6,6 @@ using CodeWriter.Serialization.Json;
 using CodeWriter.Server;
 using CodeWriter.Storage.Json;
 using CodeWriter.Unity;
-using Loger;
 using plugins.Loggly;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CodeWriter.Async;
-using CodeWriter.ExtensionsDetail;
 using CodeWriter.Localization;
 using CodeWriter.resources;
 using CodeWriter.Unity;

@@ -1,6 +1,5 @@
 using CodeWriter.Async;
 using CodeWriter.Logging;
-using CodeWriter.Signals;
 using CodeWriter.Unity;
 using UnityEngine;
 using UnityEngine.Networking;

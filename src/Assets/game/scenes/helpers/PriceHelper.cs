@@ -8,7 +8,6 @@ using Assets.game.model.shared.price;
 using CodeWriter.Localization;
 using CodeWriter.Purchasing;
 using CodeWriter.Unity;
-using Defines;
 using Assets.game.logic.knifeSetsRepo;
 using Assets.game.logic.knivesRepo;
 using Assets.game.logic.levelsRepo;
@@ -26,7 +25,7 @@ namespace Assets.game.scenes.helpers
         private readonly KnivesRepo m_knivesRepo = Locator.Resolve<KnivesRepo>();
         private readonly LevelsRepo m_levelsRepo = Locator.Resolve<LevelsRepo>();
         private readonly KnifeSetsRepo m_knifeSetsRepo = Locator.Resolve<KnifeSetsRepo>();
-        private readonly SkinnerBox m_rouletteSkinnerBox = Locator.Resolve<SkinnerBox>(ServiceNames.RouletteSkinnerBox);
+        private readonly SkinnerBox m_rouletteSkinnerBox = Locator.Resolve<SkinnerBox>(Defines.ServiceNames.RouletteSkinnerBox);
 
         public PriceHelper()
         {

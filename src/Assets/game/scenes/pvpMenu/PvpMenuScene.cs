@@ -1,4 +1,3 @@
-using CodeWriter.ViewManagement;
 using CodeWriter.Unity;
 
 using Assets.game.views.pvpMenu;

@@ -1,4 +1,3 @@
-using CodeWriter.ViewManagement;
 using CodeWriter.Async;
 using CodeWriter.Logging;
 using CodeWriter.Unity;

@@ -1,6 +1,5 @@
 using System;
 
-using CodeWriter.ViewManagement;
 
 using Assets.game.views.questCompleted;
 using Assets.game.scenes.helpers;

@@ -1,5 +1,4 @@
 using System;
-using CodeWriter.ViewManagement;
 using CodeWriter.Async;
 
 using Assets.game.views.questNext;

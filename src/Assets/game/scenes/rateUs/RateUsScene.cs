@@ -1,5 +1,4 @@
 using CodeWriter.Async;
-using CodeWriter.ViewManagement;
 
 using Assets.game.views.rateUs;
 

@@ -2,8 +2,8 @@ using Assets.game.logic;
 using Assets.game.logic.ads;
 using Assets.game.logic.analytics;
 using Assets.game.views.startVideo;
-using DraneTro.Async;
-using DraneTro.Unity;
+using CodeWriter.Async;
+using CodeWriter.Unity;
 
 namespace Assets.game.scenes.startVideo
 {

@@ -6,11 +6,11 @@ using Assets.game.logic.starterpack;
 using Assets.game.model.shared.award;
 using Assets.game.model.shared.price;
 using Assets.game.views.starterpack;
-using DraneTro.Async;
-using DraneTro.Localization;
-using DraneTro.Purchasing;
-using DraneTro.resources;
-using DraneTro.Unity;
+using CodeWriter.Async;
+using CodeWriter.Localization;
+using CodeWriter.Purchasing;
+using CodeWriter.resources;
+using CodeWriter.Unity;
 using UnityEngine;
 
 namespace Assets.game.scenes.starterpack

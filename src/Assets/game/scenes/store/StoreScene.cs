@@ -12,10 +12,10 @@ using Assets.game.scenes.helpers;
 using Assets.game.views.store;
 using Assets.game.views.weekBonus;
 using Assets.game.views.weekBonus.items;
-using DraneTro.Async;
-using DraneTro.Localization;
-using DraneTro.resources;
-using DraneTro.Unity;
+using CodeWriter.Async;
+using CodeWriter.Localization;
+using CodeWriter.resources;
+using CodeWriter.Unity;
 using OEPFramework;
 
 namespace Assets.game.scenes.store

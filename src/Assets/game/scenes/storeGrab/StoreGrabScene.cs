@@ -4,11 +4,11 @@ using Assets.game.logic.knivesRepo;
 using Assets.game.logic.levelsRepo;
 using Assets.game.model.shared.award;
 using Assets.game.views.storeGrab;
-using DraneTro.Async;
-using DraneTro.Audio;
-using DraneTro.Localization;
-using DraneTro.resources;
-using DraneTro.Unity;
+using CodeWriter.Async;
+using CodeWriter.Audio;
+using CodeWriter.Localization;
+using CodeWriter.resources;
+using CodeWriter.Unity;
 using UnityEngine;
 
 namespace Assets.game.scenes.storeGrab

@@ -1,4 +1,4 @@
-using DraneTro.Localization;
+using CodeWriter.Localization;
 
 namespace Assets.game.scenes.dailyBonus
 {

@@ -2,9 +2,9 @@ using Assets.game.logic.knivesRepo;
 using Assets.game.model.shared.award;
 using Assets.game.views.weekBonus;
 using Assets.game.views.weekBonus.items;
-using DraneTro.Async;
-using DraneTro.resources;
-using DraneTro.Unity;
+using CodeWriter.Async;
+using CodeWriter.resources;
+using CodeWriter.Unity;
 using UnityEngine;
 
 namespace Assets.game.scenes.dailyBonus

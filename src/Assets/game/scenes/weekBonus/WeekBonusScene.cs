@@ -5,9 +5,9 @@ using Assets.game.model.shared.award;
 using Assets.game.scenes.commands;
 using Assets.game.views.weekBonus;
 using Assets.game.views.weekBonus.items;
-using DraneTro.Async;
-using DraneTro.Localization;
-using DraneTro.Unity;
+using CodeWriter.Async;
+using CodeWriter.Localization;
+using CodeWriter.Unity;
 
 namespace Assets.game.scenes.dailyBonus
 {

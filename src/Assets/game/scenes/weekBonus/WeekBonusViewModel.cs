@@ -1,7 +1,7 @@
 using System;
 using Assets.game.views.weekBonus;
 using Assets.game.views.weekBonus.items;
-using DraneTro.Async;
+using CodeWriter.Async;
 
 namespace Assets.game.scenes.dailyBonus
 {

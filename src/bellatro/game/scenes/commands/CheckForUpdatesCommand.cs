@@ -2,7 +2,6 @@ using CodeWriter.Async;
 using CodeWriter.Config;
 using CodeWriter.Config.Web;
 using CodeWriter.Unity;
-using Defines;
 using UnityEngine;
 using Localization = CodeWriter.Localization;
 

@@ -3,7 +3,6 @@ using CodeWriter.Async;
 using CodeWriter.ExtensionMethods;
 using CodeWriter.Storage;
 using CodeWriter.Unity;
-using Defines;
 using Assets.game.commands;
 using Assets.game.logic.account;
 using Assets.game.logic.ads;
@@ -22,7 +21,7 @@ namespace Assets.game.scenes.commands
         private readonly IAnalytics m_analytics = Locator.Resolve<IAnalytics>();
         private readonly RateUs m_rateUs = Locator.Resolve<RateUs>();
         private readonly IAppContext m_context = Locator.Resolve<IAppContext>();
-        private readonly IStorage m_storage = Locator.Resolve<IStorage>(ServiceNames.LocalStorage);
+        private readonly IStorage m_storage = Locator.Resolve<IStorage>(Defines.ServiceNames.LocalStorage);
         private readonly IAppRouter m_router = Locator.Resolve<IAppRouter>();
         private readonly Ads m_ads = Locator.Resolve<Ads>();
 

@@ -1,7 +1,6 @@
 using CodeWriter.Async;
 using CodeWriter.Social;
 using CodeWriter.Unity;
-using Defines;
 using UnityEngine;
 using Localization = CodeWriter.Localization;
 

@@ -5,9 +5,7 @@ using CodeWriter.Unity;
 using Assets.game.scenes.commands;
 using Assets.game.views.background;
 using Assets.game.views.game;
-using Defines;
 using UnityEngine;
-using DG.Tweening;
 using OEPFramework;
 
 namespace Assets.game.scenes.game

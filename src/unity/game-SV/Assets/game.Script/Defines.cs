@@ -1,13 +1,7 @@
 using System.Collections.Generic;
 using CodeWriter.Unity;
-using Assets.game.logic.socialNetworks;
-using Assets.game.logic.types;
 using Assets.game.model.knife;
 using Assets.game.model.level;
-using Assets.game.model.common;
-using Assets.game.logic.store;
-using Assets.game.logic.character;
-using Assets.game.model.shared.rouletteDrop;
 
 namespace Assets.game
 {

@@ -1,6 +1,4 @@
 using CodeWriter.Async;
-using CodeWriter.Models;
-using DG.Tweening;
 using TMPro;
 using UnityEngine.SceneManagement;
 using UnityEngine;

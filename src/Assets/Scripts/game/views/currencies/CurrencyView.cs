@@ -1,7 +1,5 @@
 using CodeWriter.Async;
-using CodeWriter.Models;
 using CodeWriter.Tweening;
-using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,24 +4,15 @@ using System.Linq;
 using Assets.game.scenes.game.gameBehaviours;
 using Assets.game.views.game;
 using Assets.game.views.game.pvp;
-using CodeWriter.Advertisment;
 using CodeWriter.Async;
 using CodeWriter.Config;
 using CodeWriter.Localization;
-using codewriter.network;
-using CodeWriter.QuajectionSnapshot;
 using CodeWriter.resources;
 using CodeWriter.Unity;
-using ToonKnife.Common.Pvp;
 using Assets.game.logic.account;
-using Assets.game.model.device_state.pvp;
 using Assets.game.model.knife;
 using Assets.game.scenes.game.gameInteractors.simple;
-using Assets.game.specific;
-using Defines;
 using OEPFramework;
-using ToonKnife.Common.Pvp;
-using Defines;
 
 namespace Assets.game.scenes.game.twoPlayer.pvp
 {

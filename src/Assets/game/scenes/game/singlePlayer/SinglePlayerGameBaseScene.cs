@@ -1,6 +1,5 @@
 using Assets.game.logic.playground.common;
 using CodeWriter.Async;
-using CodeWriter.Scenes;
 using UnityEngine;
 
 namespace Assets.game.scenes.game.singlePlayer

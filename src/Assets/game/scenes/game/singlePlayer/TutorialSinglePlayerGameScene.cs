@@ -7,15 +7,12 @@ using CodeWriter.ExtensionMethods;
 using CodeWriter.Localization;
 using CodeWriter.Logging;
 using CodeWriter.Unity;
-using CodeWriter.Scenes;
 using Assets.game.model.knife;
 using Assets.game.views.gameTutorial;
 using Assets.game.logic.playground.common;
 using Assets.game.logic.tutorial;
 using Assets.game.views;
 using Assets.plugins.ClientScsAdapter;
-using Assets.game.views.painter;
-using Assets.game.views.trail;
 using UnityEngine;
 using Assets.game.views.tutorialMask;
 

@@ -8,7 +8,6 @@ using LocalGameBehaviourBase = Assets.game.logic.playground.common.behaviours.Lo
 namespace Assets.game.scenes.game.twoPlayer.pvp
 {
     using System;
-    using ToonKnife.Client.ScsServiceAdapter;
     using UnityEngine;
 
     class OnlinePvpFight : PvpFightBase

@@ -1,6 +1,5 @@
 using Assets.game.logic.playground.common;
 using Assets.game.scenes.game.gameInteractors.simple;
-using Assets.game.specific;
 using Assets.game.views.game.pvp;
 using OEPFramework;
 using Task = System.Threading.Tasks.Task;

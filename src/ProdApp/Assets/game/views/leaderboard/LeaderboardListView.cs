@@ -1,6 +1,4 @@
 using CodeWriter.Async;
-using CodeWriter.ViewManagement;
-using cool;
 using System;
 using System.Linq;
 using UnityEngine;

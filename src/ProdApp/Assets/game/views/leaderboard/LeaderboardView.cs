@@ -1,5 +1,3 @@
-using CodeWriter.ViewManagement;
-using cool;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,20 +1,5 @@
-using Assets.ads;
-using Assets.core;
-using Assets.core.dialogs;
-using Assets.core.server;
-using Assets.core.server.settings;
-using Assets.core.store;
-using Assets.loaders;
 using Assets.utils;
 using CodeWriter.Async;
-using CodeWriter.ViewManagement;
-using core.server.logUtil;
-using Loger;
-using shared;
-using shared.model;
-using shared.model.common;
-using shared.model.pvpSkill;
-using shared.model.setting;
 using TMPro;
 
 namespace Assets.game.views.leaderboard

@@ -1,13 +1,4 @@
-using Assets.ads;
-using Assets.core;
-using Assets.core.dialogs;
-using Assets.core.server;
-using Assets.core.server.settings;
-using Assets.core.store;
-using Assets.loaders;
 using CodeWriter.Async;
-using CodeWriter.ViewManagement;
-using Loger;
 using TMPro;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Assets.game.commands;
-using Assets.game.commands.game;
 using Assets.game.logic.ads;
 using Assets.game.logic.analytics;
 using Assets.game.model.shared.award;

@@ -23,7 +23,6 @@ using Assets.game.scenes.helpers;
 using Assets.game.views.ContinueAfterFail;
 using Assets.game.views.game;
 using Assets.game.views.gameResult;
-using ICommand = Assets.game.logic.application.ICommand;
 
 using UnityEngine;
 

@@ -1,5 +1,3 @@
-using codewriter.network;
-using ToonKnife.Common.Pvp;
 using Assets.game.model.replay;
 
 namespace Assets.game.scenes.game.twoPlayer.pvp

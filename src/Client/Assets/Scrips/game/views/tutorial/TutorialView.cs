@@ -1,4 +1,3 @@
-using Games;
 using UnityEngine.UI;
 
 namespace Assets.game.views.tutorial {

@@ -1,5 +1,4 @@
 using System;
-using Games;
 using UnityEngine;
 
 namespace Assets.game.views.tutorialMask {

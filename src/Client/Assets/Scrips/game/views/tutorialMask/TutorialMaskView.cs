@@ -1,5 +1,4 @@
 using CodeWriter.Async;
-using Games;
 using UnityEngine.UI;
 
 namespace Assets.game.views.tutorialMask {

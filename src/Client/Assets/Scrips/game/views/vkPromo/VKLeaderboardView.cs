@@ -1,6 +1,5 @@
 using Assets.game.views.vkPromo;
 using CodeWriter.Async;
-using Games;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using CodeWriter.Async;
-using Games;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

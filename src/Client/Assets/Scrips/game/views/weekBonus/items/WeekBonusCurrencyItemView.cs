@@ -1,4 +1,3 @@
-using Games;
 using TMPro;
 using UnityEngine;
 

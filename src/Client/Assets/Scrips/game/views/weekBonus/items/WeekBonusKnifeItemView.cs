@@ -1,4 +1,3 @@
-using Games;
 using UnityEngine;
 using UnityEngine.UI;
 

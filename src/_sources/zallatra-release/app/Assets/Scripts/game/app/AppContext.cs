@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using CodeWriter.Async;
 using CodeWriter.Logging;
-using Assets.game.model.user;
 namespace Assets.game.app {
   public class AppContext : IAppContext {
     Dictionary<Type, object> m_handlers = new Dictionary<Type, object>();
