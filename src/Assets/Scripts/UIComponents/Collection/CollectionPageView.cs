@@ -79,7 +79,7 @@ namespace Assets.game.views.collection
 
             if (m_panelViews == null)
             {
-                m_panelViews = new PooledKeyedViewList<CollectionPanelView, ICollectionPanelViewModel>(model => m_knivesPanelPrefab, m_knivesPanelParent);
+                m_panelViews = new PooledKeyedViewList<CollectionPanelView, ICollectionPanelViewModel>(model => m_knivesPanelPrefab, m_knivesPanelParent, false);
             }
         }
 

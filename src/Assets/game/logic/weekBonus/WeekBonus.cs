@@ -20,7 +20,7 @@ namespace Assets.game.logic.weekBonus {
             if (nextTakeBonusTime.value == default(DateTime))
                 nextTakeBonusTime.value = DateTime.Now + m_def.firstInterval;
 
-            timeToNextBonus = Atom.Func(() => {
+            timeToNextBonus = Atom.Func<TimeSpan?>(() => {
                 m_timer.Get();
                 int day = currentDay.value;
 

@@ -14,12 +14,13 @@ namespace Assets.game.model.starterpack
 		}
 	}
 
-	public class StarterpackItemDef
+	public class StarterpackItemDef : IStarterpackItem
 	{
 		public readonly string key;
 		public bool enabled;
 		public string name;
 		public AwardDef[] awards;
+		AwardDef[] IStarterpackItem.awards { get { return awards; } }
 		public int intervalMinutes;
 		public int intervalActiveMinutes;
 

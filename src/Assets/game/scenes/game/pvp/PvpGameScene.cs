@@ -272,11 +272,13 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
     class PvpFightScoreAtom : Atom<int>
     {
         private readonly IPvpFight m_fight;
+        private readonly PvpFightPlayerSide m_playerSide;
 
         public PvpFightScoreAtom(IPvpFight fight, PvpFightPlayerSide playerSide)
             : base(null, AtomRefreshStrategy.NeverRefresh, next => fight.GetScore(playerSide))
         {
             m_fight = fight;
+            m_playerSide = playerSide;
         }
 
         protected override void OnActive()
@@ -293,7 +295,8 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
 
         private void M_fight_scoreChanged(PvpFightPlayerSide playerSide, int score)
         {
-            value = score;
+            if (playerSide == m_playerSide)
+                value = score;
         }
     }
 

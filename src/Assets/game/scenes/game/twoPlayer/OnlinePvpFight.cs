@@ -1,4 +1,5 @@
 using Assets.plugins.ClientScsAdapter;
+using Assets.game.scenes.pvpSearch;
 using System.Collections.Generic;
 using System.Linq;
 using ILocalGameBehaviour = Assets.game.logic.playground.common.ILocalGameBehaviour;

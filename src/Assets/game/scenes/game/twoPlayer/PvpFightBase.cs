@@ -1,4 +1,5 @@
 using Assets.utils;
+using Assets.game.scenes.pvpSearch;
 
 namespace Assets.game.scenes.game.twoPlayer.pvp
 {

@@ -27,7 +27,7 @@ namespace Assets.game.views.weekBonus {
             m_dayText.text = model.day.value;
             var state = model.state.value;
             if (m_unlocked) {
-                m_unlocked.SetActive(state == WeekBonusItemState.Past || state == WeekBonusItemState.Today);
+                m_unlocked.SetActive(state == WeekBonusItemState.Earlier || state == WeekBonusItemState.Today);
             }
             if (m_tomorrow) {
                 m_tomorrow.SetActive(state == WeekBonusItemState.Tomorrow);

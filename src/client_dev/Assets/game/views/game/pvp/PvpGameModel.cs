@@ -1,5 +1,4 @@
 using System;
-using Assets.core.server.views.pvp;
 using Assets.game;
 using Assets.game.views.pvp;
 using Assets.utils;

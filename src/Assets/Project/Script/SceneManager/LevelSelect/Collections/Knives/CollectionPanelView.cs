@@ -69,12 +69,12 @@ namespace Assets.game.views.collection
 
                         throw new ArgumentException();
                         
-                    }, m_itemViewParent);
+                    }, m_itemViewParent, false);
             }
 
             if (m_separatorViews == null)
             {
-                m_separatorViews = new PooledStructViewList<CollectionPanelSeparatorView, CollectionViewSeparatorType>(model => m_separatorPrefab, m_itemViewParent);
+                m_separatorViews = new PooledStructViewList<CollectionPanelSeparatorView, CollectionViewSeparatorType>(model => m_separatorPrefab, m_itemViewParent, false);
             }
         }
 

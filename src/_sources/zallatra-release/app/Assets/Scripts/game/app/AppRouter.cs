@@ -22,6 +22,7 @@ using Assets.game.scenes.dailyBonus;
 using Assets.game.scenes.pvpMenu;
 using Assets.game.scenes.pvpSearch;
 using Assets.game.scenes.pvpLock;
+using Assets.game.scenes.vkPromo;
 using Assets.game.scenes.game.twoPlayer.pvp;
 using Assets.game.model.shared.award;
 using Assets.game.logic.tutorial;
@@ -161,6 +162,20 @@ namespace Assets.game.app {
       });
     }
 
+    public CodeWriter.Async.Future OpenVkPromo() {
+      return OpenLoader(progress => {
+        PushScene(() => new VkPromoScene());
+        return Future.Value();
+      });
+    }
+
+    public CodeWriter.Async.Future OpenVkLeaderboard() {
+      return OpenLoader(progress => {
+        PushScene(() => new VkLeaderboardScene());
+        return Future.Value();
+      });
+    }
+
     public CodeWriter.Async.Future OpenPvpGame() {
       return OpenLoader(progress => {
         SetScene(() => PvpSceneFactory.CreateLocalVsServer());
@@ -197,7 +212,7 @@ namespace Assets.game.app {
       return completer.future.Then(() => RouteBack(scene));
     }
 
-    public CodeWriter.Async.Future<AlertButton> Alert(string title, string message, bool cancellable, string positive = null, string negative = null, float timer = 0) {
+    public CodeWriter.Async.Future<AlertButton> Alert(string title, string message, bool cancellable = true, string positive = null, string negative = null, float timer = 0) {
       var completer = new Completer<AlertButton>();
       var resultButton = AlertButton.Cancel;
 

@@ -1,0 +1,6 @@
+namespace Assets.game.commands {
+  public enum BuyItemCommandResult {
+    Success,
+    Processed
+  }
+}

@@ -1,0 +1,9 @@
+using Assets.game.model.shared.award;
+
+namespace Assets.game.model.starterpack
+{
+	public interface IStarterpackItem
+	{
+		AwardDef[] awards { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Assets.game.scenes.alertBox
+{
+	public enum AlertBoxButton
+	{
+		Positive,
+		Negative,
+		Close,
+		Cancel = Close
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+using CodeWriter.Async;
+
+namespace Assets.game.views.ContinueAfterFail
+{
+	public interface IContinueAfterFailMovel
+	{
+		IAtom<int> score { get; }
+		IAtom<int> bestScore { get; }
+		Action ShowAds { get; }
+		Action Close { get; }
+	}
+}

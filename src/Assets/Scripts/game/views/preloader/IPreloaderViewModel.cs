@@ -1,0 +1,6 @@
+namespace Assets.game.views.preloader
+{
+    public interface IPreloaderViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.game.views.pvp
+{
+  public interface IPvpViewModel
+  {
+    int CollectionComplete { get; }
+    int CollectionCount { get; }
+    void OnClose();
+  }
+}

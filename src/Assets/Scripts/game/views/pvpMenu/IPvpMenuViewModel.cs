@@ -1,0 +1,7 @@
+namespace Assets.game.views.pvpMenu
+{
+  public interface IPvpMenuViewModel
+  {
+    void OnSearchClick();
+  }
+}

@@ -1,0 +1,9 @@
+namespace Assets.game.logic.ads.actions
+{
+	interface IAction
+	{
+		bool IsTrue(string caller);
+		void OnUse();
+		void OnView();
+	}
+}

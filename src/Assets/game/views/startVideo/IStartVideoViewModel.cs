@@ -1,0 +1,5 @@
+namespace Assets.game.views.startVideo {
+    public interface IStartVideoViewModel {
+        void StartPlayVideo();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.game.views.tutorialMask {
+    public interface ITutorialMaskViewModel {
+        void OnCompleted();
+    }
+
+    public interface ITutorialMaskCollectionViewModel {
+    }
+}

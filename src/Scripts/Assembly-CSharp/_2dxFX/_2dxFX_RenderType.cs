@@ -1,0 +1,4 @@
+public enum _2dxFX_RenderType {
+	SpriteRenderer,
+	UGUI_Image
+}

@@ -1,0 +1,6 @@
+namespace Assets.game.views.gameSpeedTutorial
+{
+    public interface IGameSpeedTutorialModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Assets.game.interactors
+{
+    public interface IInteractor
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace Assets.game
+{
+    public enum AlertButton
+    {
+        Positive,
+        Negative,
+        Cancel
+    }
+
+    public enum SceneRefferer
+    {
+        Unknown,
+        Preloader,
+        GameTutorial
+    }
+}

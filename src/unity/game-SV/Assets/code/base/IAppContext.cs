@@ -1,0 +1,10 @@
+using CodeWriter.Async;
+
+namespace Assets.game
+{
+    public interface IAppContext
+    {
+        Future ExecuteCommand(ICommand command);
+        Future<TResult> ExecuteCommand<TResult>(ICommand<TResult> command);
+    }
+}

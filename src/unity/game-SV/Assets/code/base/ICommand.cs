@@ -1,0 +1,10 @@
+namespace Assets.game
+{
+    public interface ICommand
+    {
+    }
+
+    public interface ICommand<TResult> : ICommand
+    {
+    }
+}

@@ -1,0 +1,25 @@
+// Stands in for the framework's config access (CodeWriter.Config.IConfig): named config files as JSON text, RawNode or ScriptableObject.
+using OEPFramework;
+using UnityEngine;
+
+namespace CodeWriter.Config
+{
+    public interface IConfig
+    {
+        int build { get; }
+        string version { get; }
+        string Get(string name);
+        RawNode GetRawNode(string name);
+        T GetScriptableObject<T>(string name) where T : ScriptableObject;
+    }
+
+    internal static class ConfigUtils
+    {
+        public static T ToScriptableObject<T>(string json) where T : ScriptableObject
+        {
+            var asset = ScriptableObject.CreateInstance<T>();
+            JsonUtility.FromJsonOverwrite(json, asset);
+            return asset;
+        }
+    }
+}

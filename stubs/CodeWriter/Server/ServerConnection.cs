@@ -1,0 +1,106 @@
+// Stands in for the framework's game-server client (CodeWriter.Server): posts JSON to <apiUrl><method>, keeps the session a sign-in answers with.
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using CodeWriter.Async;
+using CodeWriter.Serialization.Json;
+
+namespace CodeWriter.Server
+{
+    public enum ServerErrorCode
+    {
+        AlreadyAuthenticated,
+        NotAuthenticated
+    }
+
+    public class ServerException : Exception
+    {
+        public ServerException(ServerErrorCode code) : base(code.ToString())
+        {
+        }
+
+        public ServerException(string message) : base(message)
+        {
+        }
+    }
+
+    public class ServerConnectionException : Exception
+    {
+        public ServerConnectionException(string message) : base(message)
+        {
+        }
+    }
+
+    public class ServerConnection
+    {
+        static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+        readonly string m_apiUrl;
+        string m_session;
+
+        public ServerConnection(string apiUrl, string cryptKey)
+        {
+            m_apiUrl = apiUrl.EndsWith("/") ? apiUrl : apiUrl + "/";
+        }
+
+        public bool isAuthenticated { get { return m_session != null; } }
+
+        public int userId { get; private set; }
+
+        public void Reset()
+        {
+            m_session = null;
+            userId = 0;
+        }
+
+        public Future<JSONObject> Send(string method, JSONObject request)
+        {
+            var message = new HttpRequestMessage(HttpMethod.Post, m_apiUrl + method);
+            message.Content = new StringContent(request != null ? request.Stringify() : "{}", Encoding.UTF8, "application/json");
+            if (m_session != null)
+            {
+                message.Headers.Add("X-User-Id", userId.ToString());
+                message.Headers.Add("X-Session", m_session);
+            }
+            Task<string> task = Post(message);
+
+            var completer = new Completer<JSONObject>();
+            Timer poll = null;
+            poll = Timer.RunPeriodic(0, () => {
+                if (!task.IsCompleted)
+                    return;
+                poll.Dispose();
+                try
+                {
+                    var response = JSONObject.Parse(task.Result);
+                    if (response["error"] != null)
+                        throw new ServerConnectionException((string)response["error"]);
+                    if (response["session"] != null)
+                    {
+                        m_session = (string)response["session"];
+                        userId = int.Parse((string)response["userId"]);
+                    }
+                    completer.Complete(response);
+                }
+                catch (Exception ex)
+                {
+                    var error = ex is AggregateException ? ex.GetBaseException() : ex;
+                    completer.CompleteException(error as ServerConnectionException ?? new ServerConnectionException(error.Message));
+                }
+            });
+            return completer.future;
+        }
+
+        static async Task<string> Post(HttpRequestMessage message)
+        {
+            using (var response = await s_http.SendAsync(message).ConfigureAwait(false))
+            {
+                var text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                if (!response.IsSuccessStatusCode && !text.Contains("\"error\""))
+                    throw new ServerConnectionException("HTTP " + (int)response.StatusCode);
+                return text;
+            }
+        }
+    }
+}
