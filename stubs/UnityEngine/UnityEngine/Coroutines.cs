@@ -24,7 +24,6 @@ namespace UnityEngine
             m_wait = y;
             m_waitFrame = Time.frameCount;
             if (y is WaitForSeconds w) m_until = Time.time + w.m_seconds;
-            else if (y is WaitForSecondsRealtime r) m_until = Time.realtimeSinceStartup + r.waitTime;
         }
 
         internal bool Ready()
@@ -34,8 +33,6 @@ namespace UnityEngine
             bool ready = m_wait switch
             {
                 WaitForSeconds _ => Time.time >= m_until,
-                WaitForSecondsRealtime _ => Time.realtimeSinceStartup >= m_until,
-                CustomYieldInstruction ci => !ci.keepWaiting,
                 AsyncOperation op => op.isDone,
                 Coroutine co => co.m_done,
                 _ => true,
@@ -53,6 +50,7 @@ namespace UnityEngine
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
+    // stepped as a nested IEnumerator: waits while keepWaiting
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }

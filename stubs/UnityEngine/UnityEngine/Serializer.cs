@@ -213,7 +213,8 @@ namespace UnityEngine
 
         static Object Blank(Type t, GameObject owner, string fieldName, int depth)
         {
-            if (t.IsAbstract || t.ContainsGenericParameters) return null;
+            if (t.IsAbstract && IsEngine(t)) t = Concrete(t);
+            if (t == null || t.IsAbstract || t.ContainsGenericParameters) return null;
             var bare = fieldName.TrimStart('_');
             if (bare.StartsWith("m_")) bare = bare.Substring(2);
             // a field named after its engine component type holds the one on the same object
@@ -229,6 +230,10 @@ namespace UnityEngine
             if (!IsEngine(t)) Wire(comp, go, depth + 1);
             return comp;
         }
+
+        // an abstract engine type (TMP_Text, Graphic...) gets its nearest concrete engine subclass
+        static Type Concrete(Type t) => s_engine.GetTypes().Where(x => !x.IsAbstract && t.IsAssignableFrom(x))
+            .OrderBy(x => { int d = 0; for (var b = x; b != t; b = b.BaseType) d++; return d; }).ThenBy(x => x.Name, StringComparer.Ordinal).FirstOrDefault();
 
         // Instantiate: clone the hierarchy, copy serialized fields with references inside the hierarchy remapped
         internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, (Vector3, Quaternion)? at)

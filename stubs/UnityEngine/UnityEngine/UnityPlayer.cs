@@ -40,7 +40,7 @@ namespace UnityEngine
                     Time.s_inFixedStep = false;
                 }
                 foreach (var b in Snapshot()) if (b.m_enabledState && b.m_started) Messages.Send(b, "Update");
-                foreach (var op in s_operations.ToArray()) if (op.Poll()) { s_operations.Remove(op); op.Complete(); }
+                foreach (var op in s_operations.ToArray()) if (op.Poll()) { s_operations.Remove(op); try { op.Complete(); } catch (Exception e) { Debug.LogException(e); } }
                 foreach (var c in s_coroutines.ToArray()) Step(c);
                 foreach (var b in Snapshot()) if (b.m_enabledState && b.m_started) Messages.Send(b, "LateUpdate");
                 foreach (var d in s_destroyQueue.ToArray())

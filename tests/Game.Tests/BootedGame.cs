@@ -1,0 +1,67 @@
+// Test host: boots the game the way player/ does (its boot scene, the stand-in frame loop) against the stand-in
+// game server, once per test run (the engine stand-in can't reboot), and drives it as a player would.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using Assets.game.views;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[CollectionDefinition("game")]
+public sealed class GameCollection : ICollectionFixture<BootedGame> { }
+
+public sealed class BootedGame : IDisposable
+{
+    public static readonly string dataPath = Directory.CreateTempSubdirectory("toonknife-tests").FullName;
+    private readonly Process m_server;
+
+    public BootedGame()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        m_server = StartServer();
+        Program.BuildBootScene();
+        Assert.True(UnityPlayer.RunUntil(() => Visible<Assets.game.views.preloader.PreloaderView>() == null
+            && UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<IView>().Any(IsVisible), 60f), "the game did not boot");
+    }
+
+    public static Process StartServer(int port = 5080, string args = "")
+    {
+        try { new TcpClient("127.0.0.1", port).Dispose(); return null; } catch (SocketException) { }
+        var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "GameServer.dll")}\" {port} {args}")
+            { RedirectStandardOutput = true, RedirectStandardError = true });
+        for (int i = 0; i < 100; i++)
+        {
+            try { new TcpClient("127.0.0.1", port).Dispose(); break; } catch (SocketException) { System.Threading.Thread.Sleep(100); }
+        }
+        return server;
+    }
+
+    public static bool IsVisible(IView view) => view is MonoBehaviour b && b && b.gameObject.activeInHierarchy;
+
+    public static T Visible<T>() where T : MonoBehaviour =>
+        UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(v => v.gameObject.activeInHierarchy);
+
+    public static T WaitFor<T>(float seconds = 10f) where T : MonoBehaviour
+    {
+        Assert.True(UnityPlayer.RunUntil(() => Visible<T>() != null, seconds), typeof(T).Name + " did not show");
+        return Visible<T>();
+    }
+
+    public static void Click(Component view, string buttonName)
+    {
+        Button button = view.GetComponentsInChildren<Button>(true).FirstOrDefault(b => b.name == buttonName);
+        Assert.True(button != null, $"{view.GetType().Name} has no button {buttonName}");
+        button.onClick.Invoke();
+        UnityPlayer.RunFrames(2);
+    }
+
+    public static void Wait(float seconds) => UnityPlayer.RunUntil(() => false, seconds);
+
+    public void Dispose()
+    {
+        if (m_server != null && !m_server.HasExited) m_server.Kill();
+    }
+}
