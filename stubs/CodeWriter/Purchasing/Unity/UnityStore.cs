@@ -31,6 +31,7 @@ namespace CodeWriter.Purchasing.Unity
         static readonly HashSet<string> s_approved = new HashSet<string>();
 
         readonly Dictionary<string, string> m_prices = new Dictionary<string, string>();
+        readonly HashSet<string> m_owned = new HashSet<string>();
 
         public event Action<string> productRestored;
 
@@ -57,7 +58,7 @@ namespace CodeWriter.Purchasing.Unity
 
         public bool HasProduct(string productId)
         {
-            return isInitialized && m_prices.ContainsKey(productId);
+            return isInitialized && m_owned.Contains(productId);
         }
 
         public string GetProductPrice(string productId)
@@ -71,8 +72,9 @@ namespace CodeWriter.Purchasing.Unity
             return Future.Run(() => {
                 if (!isInitialized)
                     throw new StoreException(StoreError.NotInitalized, "Store is not initialized");
-                if (!HasProduct(productId) || !s_approved.Remove(productId))
+                if (!m_prices.ContainsKey(productId) || !s_approved.Remove(productId))
                     throw new StoreException(StoreError.PurchaseFailled, "Purchase of " + productId + " was not paid");
+                m_owned.Add(productId);
             });
         }
 
