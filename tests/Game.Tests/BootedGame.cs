@@ -60,6 +60,26 @@ public sealed class BootedGame : IDisposable
 
     public static void Wait(float seconds) => UnityPlayer.RunUntil(() => false, seconds);
 
+    // a swipe on the stand-in touchscreen, one step per frame
+    public static void Swipe(Vector3 from, Vector3 to, int steps = 10)
+    {
+        Input.SimulatePress(from);
+        UnityPlayer.RunFrames(2);
+        for (int i = 1; i <= steps; i++)
+        {
+            Input.SimulateMove(Vector3.Lerp(from, to, (float)i / steps));
+            UnityPlayer.RunFrame();
+        }
+        Input.SimulateRelease();
+        UnityPlayer.RunFrames(2);
+    }
+
+    // the main menu, from wherever the game is: plays the first-run tutorial through, routes back from other scenes
+    public Assets.game.views.mainMenu.MainMenuView ToMainMenu()
+    {
+        throw new NotImplementedException("helper 'tests-boot' writes this");
+    }
+
     public void Dispose()
     {
         if (m_server != null && !m_server.HasExited) m_server.Kill();

@@ -1,6 +1,7 @@
 // Stands in for the framework's scene router (CodeWriter.Unity.Router<T>, IScene): a stack of scenes; a pushed full-screen scene pauses the one below.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace CodeWriter.Unity
 {
@@ -81,6 +82,7 @@ namespace CodeWriter.Unity
         void Add(T scene, Action onClose)
         {
             m_stack.Add(new Entry { scene = scene, onClose = onClose });
+            Debug.Log("[Router] " + scene.GetType().Name);
             OnCreated(scene);
         }
 
