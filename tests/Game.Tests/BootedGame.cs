@@ -3,9 +3,15 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
+using Assets.game;
+using Assets.game.app;
+using Assets.game.scenes.game.singlePlayer.single;
+using Assets.game.scenes.main;
 using Assets.game.views;
+using CodeWriter.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,21 +22,34 @@ public sealed class GameCollection : ICollectionFixture<BootedGame> { }
 public sealed class BootedGame : IDisposable
 {
     public static readonly string dataPath = Directory.CreateTempSubdirectory("toonknife-tests").FullName;
+    // every log line of the game (the router logs "[Router] <SceneName>")
+    public static readonly List<string> log = new List<string>();
+    // the views the boot showed, in the order they first showed (the preloader, then the first scene's views)
+    public readonly List<string> bootShown = new List<string>();
     private readonly Process m_server;
 
     public BootedGame()
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        Application.logMessageReceived += (message, stack, type) => { lock (log) log.Add(message); };
         m_server = StartServer();
+        Action record = () => bootShown.AddRange(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<IView>()
+            .Where(IsVisible).Select(v => v.GetType().Name).Where(n => !bootShown.Contains(n)).Distinct().ToList());
+        UnityPlayer.onFrame += record;
         Program.BuildBootScene();
+        record();
         Assert.True(UnityPlayer.RunUntil(() => Visible<Assets.game.views.preloader.PreloaderView>() == null
             && UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<IView>().Any(IsVisible), 60f), "the game did not boot");
+        UnityPlayer.RunFrames(2);
+        UnityPlayer.onFrame -= record;
     }
+
+    internal static AppRouter router => (AppRouter)Locator.Resolve<IAppRouter>();
 
     public static Process StartServer(int port = 5080, string args = "")
     {
         try { new TcpClient("127.0.0.1", port).Dispose(); return null; } catch (SocketException) { }
-        var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "GameServer.dll")}\" {port} {args}")
+        var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(System.AppContext.BaseDirectory, "GameServer.dll")}\" {port} {args}")
             { RedirectStandardOutput = true, RedirectStandardError = true });
         for (int i = 0; i < 100; i++)
         {
@@ -77,7 +96,38 @@ public sealed class BootedGame : IDisposable
     // the main menu, from wherever the game is: plays the first-run tutorial through, routes back from other scenes
     public Assets.game.views.mainMenu.MainMenuView ToMainMenu()
     {
-        throw new NotImplementedException("helper 'tests-boot' writes this");
+        Input.SimulateRelease();
+        for (int settled = 0, i = 0; i < 400; i++)
+        {
+            UnityPlayer.RunFrames(3);
+            IAppScene scene = router.activeScene;
+            if (scene is MainMenuScene && Visible<Assets.game.views.mainMenu.MainMenuView>() != null)
+            {
+                if (++settled == 10) return Visible<Assets.game.views.mainMenu.MainMenuView>();
+                continue;
+            }
+            settled = 0;
+            if (scene is TutorialSinglePlayerGameScene)
+            {
+                // a swipe up of 120 px in 0.2 s turns the knife once in the air; 86 px lands it badly, which ends the
+                // game once the tutorial is done (its results lead to the main menu)
+                bool done = Locator.Resolve<Assets.game.logic.tutorial.Tutorial>().Get(Defines.Tutorial.Game).completed;
+                Swipe(new Vector3(540, 400), new Vector3(540, done ? 486 : 520));
+                Wait(1.5f);
+            }
+            else if (scene == null)
+            {
+                router.OpenMainMenu();
+            }
+            else if (!(scene is MainMenuScene))
+            {
+                Input.SimulateKey(KeyCode.Escape);
+                UnityPlayer.RunFrames(10);
+                if (router.activeScene == scene) router.OpenMainMenu();
+            }
+        }
+        Assert.Fail("the main menu did not show; the active scene is " + router.activeScene);
+        return null;
     }
 
     public void Dispose()

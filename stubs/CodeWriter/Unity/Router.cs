@@ -18,6 +18,7 @@ namespace CodeWriter.Unity
             public T scene;
             public Action onClose;
             public bool paused;
+            public bool pushed;     // pushed onto an empty stack (an alert during the boot): may be routed back
         }
 
         readonly List<Entry> m_stack = new List<Entry>();
@@ -48,18 +49,18 @@ namespace CodeWriter.Unity
                 below.paused = true;
                 below.scene.SetPaused(true);
             }
-            Add(scene, onClose);
+            Add(scene, onClose, below == null);
         }
 
         public void RouteBack(T scene)
         {
             int index = m_stack.FindIndex(e => e.scene == scene);
-            if (index < 0 || m_stack.Count == 1)
+            if (index < 0 || m_stack.Count == 1 && !m_stack[index].pushed)
                 return;
             var entry = m_stack[index];
             bool wasTop = index == m_stack.Count - 1;
             Remove(entry);
-            if (wasTop)
+            if (wasTop && m_stack.Count > 0)
             {
                 var top = m_stack[m_stack.Count - 1];
                 if (top.paused)
@@ -79,9 +80,9 @@ namespace CodeWriter.Unity
         {
         }
 
-        void Add(T scene, Action onClose)
+        void Add(T scene, Action onClose, bool pushed = false)
         {
-            m_stack.Add(new Entry { scene = scene, onClose = onClose });
+            m_stack.Add(new Entry { scene = scene, onClose = onClose, pushed = pushed });
             Debug.Log("[Router] " + scene.GetType().Name);
             OnCreated(scene);
         }

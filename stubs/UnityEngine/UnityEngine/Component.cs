@@ -23,6 +23,11 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
+        public void SendMessageUpwards(string methodName)
+        {
+            for (var t = transform; t != null; t = t.m_parent)
+                foreach (var b in t.gameObject.GetComponents<MonoBehaviour>()) Messages.Send(b, methodName);
+        }
     }
 
     public class Behaviour : Component

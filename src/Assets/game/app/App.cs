@@ -592,7 +592,8 @@ namespace Assets.game.app
                     IStarterpackItem starterpack = m_starterpack.GetItem(productId);
                     foreach (AwardDef award in starterpack.awards)
                     {
-                        OnProductRestored(award.awardKey);
+                        if (!string.IsNullOrEmpty(award.awardKey))
+                            OnProductRestored(award.awardKey);
                     }
                     break;
                 default:

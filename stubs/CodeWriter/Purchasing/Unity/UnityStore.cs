@@ -1,4 +1,4 @@
-// Stands in for the Unity IAP store (CodeWriter.Purchasing.Unity): prices from the product data; every purchase answers unpaid, restore restores nothing.
+// Stands in for the Unity IAP store (CodeWriter.Purchasing.Unity): prices from the product data; every purchase answers unpaid, restore re-announces only what was bought here.
 using System;
 using System.Collections.Generic;
 using CodeWriter.Async;
@@ -83,7 +83,9 @@ namespace CodeWriter.Purchasing.Unity
             return Future.Run(() => {
                 if (!isInitialized)
                     throw new StoreException(StoreError.NotInitalized, "Store is not initialized");
-                return Future.Value(0);
+                foreach (var id in m_owned)
+                    productRestored?.Invoke(id);
+                return Future.Value(m_owned.Count);
             });
         }
     }

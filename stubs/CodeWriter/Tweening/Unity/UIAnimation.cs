@@ -35,6 +35,8 @@ namespace CodeWriter.Tweening.Unity
     public class UIAnimation : MonoBehaviour, IUIAnimationInjector
     {
         [SerializeField] UIAnimationAsset m_animation;
+        // the clip's closing animation event: a method of the animated view, called when the animation ends
+        [SerializeField] string m_completeMessage;
 
         TweenBase m_tween = Tween.idle();
 
@@ -44,6 +46,8 @@ namespace CodeWriter.Tweening.Unity
             if (m_animation == null)
                 return;
             m_tween = m_animation.CreateTween(this);
+            if (!string.IsNullOrEmpty(m_completeMessage))
+                m_tween.externComplete = () => SendMessageUpwards(m_completeMessage);
             gameObject.StartTween(m_tween);
         }
 

@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Assets.game;
+using Assets.game.logic.ads;
+using Assets.game.logic.tutorial;
+using Assets.game.scenes.main;
+using Assets.game.scenes.settings;
+using Assets.game.views.alertBox;
+using CodeWriter.Async;
+using CodeWriter.Localization;
+using CodeWriter.Purchasing;
+using CodeWriter.Unity;
+using SimpleAndroidNotifications;
+using UnityEngine;
+using Xunit;
+
+// Issue 11, the boot jobs: first run and a returning player, the update check, sign-in and progress sync, the error
+// alert, the back key, pause and quit.
+[Collection("game")]
+public class BootTests
+{
+    private readonly BootedGame game;
+    public BootTests(BootedGame game) { this.game = game; }
+
+    // player/ started as a child process: a second boot of a device, on a copy of saved data (or none)
+    private sealed class Player : IDisposable
+    {
+        public readonly string dataPath = Directory.CreateTempSubdirectory("toonknife-player").FullName;
+        public readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+        private Process m_process;
+
+        // freshAccount: the device's Google Play player and server sign-in are forgotten (a new account, no server data)
+        public Player(string copyFrom = null, bool freshAccount = true)
+        {
+            foreach (string file in copyFrom == null ? new string[0] : Directory.GetFiles(copyFrom))
+                File.Copy(file, Path.Combine(dataPath, Path.GetFileName(file)));
+            string prefs = Path.Combine(dataPath, "PlayerPrefs.json");
+            if (freshAccount && File.Exists(prefs))
+                File.WriteAllText(prefs, JsonSerializer.Serialize(JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(prefs))
+                    .Where(p => !p.Key.StartsWith("GooglePlay.") && !p.Key.StartsWith("Server.")).ToDictionary(p => p.Key, p => p.Value)));
+        }
+
+        public Player Start(string binPath = null)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(binPath ?? System.AppContext.BaseDirectory, "Player.dll")}\"")
+                { RedirectStandardOutput = true, RedirectStandardInput = true, RedirectStandardError = true };
+            info.Environment["UNITY_PERSISTENT_DATA_PATH"] = dataPath;
+            m_process = Process.Start(info);
+            m_process.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Enqueue(e.Data); };
+            m_process.ErrorDataReceived += (s, e) => { if (e.Data != null) lines.Enqueue(e.Data); };
+            m_process.BeginOutputReadLine();
+            m_process.BeginErrorReadLine();
+            return this;
+        }
+
+        // the index of the first output line holding the text, waiting for it up to 60 s; -1 when it never came
+        public int Line(string text)
+        {
+            for (var watch = Stopwatch.StartNew(); watch.Elapsed.TotalSeconds < 60; System.Threading.Thread.Sleep(50))
+            {
+                int index = lines.ToList().FindIndex(l => l.Contains(text));
+                if (index >= 0 || m_process.HasExited && index < 0 && watch.Elapsed.TotalSeconds > 1) return index;
+            }
+            return -1;
+        }
+
+        public void Send(string command) { m_process.StandardInput.WriteLine(command); }
+
+        public bool Quit()
+        {
+            Send("quit");
+            return m_process.WaitForExit(15000);
+        }
+
+        public bool exited => m_process.WaitForExit(15000);
+
+        public void Dispose() { if (m_process != null && !m_process.HasExited) m_process.Kill(); }
+    }
+
+    private static string L(string key) => Localization.Localize(key);
+
+    [Fact]
+    public void FirstRunPlaysTheTutorialGameThenTheMainMenuWithTheCurrencyHeader()
+    {
+        Assert.Equal("PreloaderView", game.bootShown[0]);
+        Assert.Contains("GameTutorialView", game.bootShown);
+        Assert.DoesNotContain("MainMenuView", game.bootShown);
+
+        game.ToMainMenu();
+        Assert.True(Locator.Resolve<Tutorial>().Get(Defines.Tutorial.Game).completed);
+        Assert.NotNull(BootedGame.Visible<Assets.game.views.currencies.CurrenciesView>());
+        lock (BootedGame.log) Assert.Contains("[Router] MainMenuScene", BootedGame.log);
+    }
+
+    [Fact]
+    public void ReturningPlayerSignsInAndSyncsBeforeTheMainMenu()
+    {
+        game.ToMainMenu();
+        using (var player = new Player(BootedGame.dataPath).Start())
+        {
+            int menu = player.Line("[Router] MainMenuScene");
+            Assert.True(menu >= 0, string.Join("\n", player.lines));
+            int signIn = player.Line("AuthGooglePlay success");
+            Assert.InRange(signIn, 0, menu);
+            Assert.Equal(-1, player.lines.ToList().FindIndex(l => l.Contains("[Router] TutorialSinglePlayerGameScene") || l.Contains("[Router] AlertBoxScene")));
+            Assert.True(player.Quit());
+            // the sign-in is remembered: the next boot signs in silently
+            Assert.Contains("\"Tutor.socialConnect\":\"i:1\"", File.ReadAllText(Path.Combine(player.dataPath, "PlayerPrefs.json")));
+        }
+    }
+
+    [Fact]
+    public void UpdateAlertShowsOnlyWhenTheServerBuildIsNewer()
+    {
+        // the booted game (build 1, the server's build 1): no alert before the first scene
+        lock (BootedGame.log) Assert.Equal("[Router] TutorialSinglePlayerGameScene", BootedGame.log.First(l => l.StartsWith("[Router]")));
+
+        // a player of build 0: the server's build is newer; "no" goes on to the game, "ok" opens the store and quits
+        string bin = Directory.CreateTempSubdirectory("toonknife-build0").FullName;
+        foreach (string file in Directory.GetFiles(System.AppContext.BaseDirectory, "*.dll").Union(Directory.GetFiles(System.AppContext.BaseDirectory, "Player.*")))
+            File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
+        foreach (string file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "Resources"), "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(bin, Path.GetRelativePath(System.AppContext.BaseDirectory, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        File.WriteAllText(Path.Combine(bin, "Resources", "UnityCloudBuildManifest.json"), "{ \"buildNumber\": 0, \"cloudBuildTargetName\": \"ToonKnife\" }");
+        using (var player = new Player().Start(bin))
+        {
+            Assert.Equal(player.Line("[Router]"), player.Line("[Router] AlertBoxScene"));
+            player.Send("click negativeButton");
+            Assert.True(player.Line("[Router] TutorialSinglePlayerGameScene") >= 0);
+        }
+        using (var player = new Player().Start(bin))
+        {
+            Assert.True(player.Line("[Router] AlertBoxScene") >= 0);
+            player.Send("click positioveButton");
+            Assert.True(player.exited);
+            Assert.Equal(-1, player.Line("[Router] TutorialSinglePlayerGameScene"));
+        }
+    }
+
+    [Fact]
+    public void RestoreProgressAlertDownloadsOrUploadsWhenTheServerHoldsOtherData()
+    {
+        game.ToMainMenu();
+        // a device signs in once (no data on the server yet: no alert)
+        var device = new Player(BootedGame.dataPath).Start();
+        using (device)
+        {
+            Assert.True(device.Line("[Router] MainMenuScene") >= 0);
+            Assert.Equal(-1, device.lines.ToList().FindIndex(l => l.Contains("[Router] AlertBoxScene")));
+            Assert.True(device.Quit());
+        }
+        // another device of the same player saves other progress on the server
+        var prefs = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(device.dataPath, "PlayerPrefs.json")));
+        string api = Locator.Resolve<Assets.game.scenes.AppSettings>().serverApiUrl;
+        using (var http = new HttpClient())
+        {
+            Func<string, JsonObject, string, JsonNode> post = (method, body, session) =>
+            {
+                var request = new HttpRequestMessage(HttpMethod.Post, api + method) { Content = new StringContent(body.ToJsonString(), Encoding.UTF8, "application/json") };
+                if (session != null) { request.Headers.Add("X-User-Id", prefs["Server.userId"].Substring(2)); request.Headers.Add("X-Session", session); }
+                return JsonNode.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+            };
+            var auth = post("authGooglePlay", new JsonObject { ["token"] = "local-" + prefs["GooglePlay.localPlayer"].Substring(2) }, null);
+            post("setUserData", new JsonObject { ["best"] = 42, ["gold"] = 777, ["tickets"] = 5, ["data"] = "{}", ["hash"] = "other-device" }, (string)auth["session"]);
+        }
+
+        foreach (string answer in new[] { "positioveButton", "negativeButton" })
+            using (var player = new Player(device.dataPath, freshAccount: false).Start())
+            {
+                Assert.True(player.Line("[Router] AlertBoxScene") >= 0, string.Join("\n", player.lines));
+                Assert.DoesNotContain(player.lines, l => l.Contains("[Router] MainMenuScene"));
+                player.Send("click " + answer);
+                Assert.True(player.Line(answer == "positioveButton" ? "DownloadUserData success: hash=other-device" : "UploadUserData success") >= 0,
+                    string.Join("\n", player.lines));
+                Assert.True(player.Line("[Router] MainMenuScene") >= 0);
+            }
+    }
+
+    [Theory]
+    [InlineData("error", "ERROR_TITLE")]
+    [InlineData("store", "PURCHASEFAILED_TITLE")]
+    [InlineData("ads", "NO_ADS_AVAILABLE_TITLE")]
+    [InlineData("cancelled", null)]
+    public void AnExceptionNothingHandlesShowsItsAlert(string kind, string titleKey)
+    {
+        game.ToMainMenu();
+        Exception error = kind == "store" ? new StoreException(StoreError.PurchaseFailled, "failed")
+            : kind == "ads" ? new AdsNotAvailableException("video", true)
+            : kind == "cancelled" ? new OperationCanceledException() : (Exception)new InvalidOperationException("boom");
+        Future.Run(new Action(() => { throw error; }));
+        UnityPlayer.RunFrames(30);
+        AlertBoxView alert = BootedGame.Visible<AlertBoxView>();
+        if (titleKey == null)
+        {
+            Assert.Null(alert);
+            return;
+        }
+        Assert.NotNull(alert);
+        Assert.Equal(L(titleKey), alert.m_title.text);
+        if (kind == "error") Assert.Contains("boom", alert.m_message.text);
+        if (kind == "ads") Assert.Equal(L("NO_ADS_AVAILABLE_FAST_DESC"), alert.m_message.text);
+        // the back key closes the alert
+        Input.SimulateKey(KeyCode.Escape);
+        UnityPlayer.RunFrames(30);
+        Assert.Null(BootedGame.Visible<AlertBoxView>());
+        Assert.IsType<MainMenuScene>(BootedGame.router.activeScene);
+    }
+
+    [Fact]
+    public void BackKeyRoutesBackFromAPushedScene()
+    {
+        BootedGame.Click(game.ToMainMenu(), "settingsButton");
+        Assert.True(UnityPlayer.RunUntil(() => BootedGame.router.activeScene is SettingsScene, 5f));
+        Input.SimulateKey(KeyCode.Escape);
+        Assert.True(UnityPlayer.RunUntil(() => BootedGame.router.activeScene is MainMenuScene, 5f));
+        Assert.NotNull(BootedGame.WaitFor<Assets.game.views.mainMenu.MainMenuView>());
+    }
+
+    [Fact]
+    public void PausingAndQuittingRegisterTheBonusNotificationsAndSaveStorage()
+    {
+        game.ToMainMenu();
+        string storage = Path.Combine(BootedGame.dataPath, Locator.Resolve<Assets.game.scenes.AppSettings>().progressPath);
+        var scheduled = NotificationManager.Instance.scheduled;
+        foreach (Action leave in new Action[] { () => UnityPlayer.SetPaused(true), () => Engine.applicationQuit.Invoke() })
+        {
+            File.Delete(storage);
+            leave();
+            Assert.True(File.Exists(storage));
+            Assert.Equal(L("NOTIFICATION_BONUS"), scheduled[Defines.Notification.AdsBonusId].Message);
+            Assert.True(scheduled.ContainsKey(Defines.Notification.WeekBonusId));
+            UnityPlayer.SetPaused(false);
+            Assert.False(scheduled.ContainsKey(Defines.Notification.AdsBonusId) || scheduled.ContainsKey(Defines.Notification.WeekBonusId));
+        }
+    }
+}
