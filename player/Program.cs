@@ -1,8 +1,10 @@
 // The start: does the Unity player's part — builds the boot scene the game expects (a Canvas for UIViews.root, an
 // EventSystem, the GameLoop object) and runs the stand-in's frame loop until Application.Quit(). Lines typed on the
-// console stand in for the touchscreen: "click <button name>", "press x y", "move x y", "release", "back", "quit".
+// console stand in for the touchscreen: "click <button name>", "press x y", "move x y", "release",
+// "swipe dy seconds" (up from the screen's lower part, timed in frames), "back", "quit".
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Assets.game.app;
@@ -13,6 +15,8 @@ using UnityEngine.UI;
 public static class Program
 {
     private static readonly ConcurrentQueue<string> s_commands = new ConcurrentQueue<string>();
+    private static readonly List<(int frame, Action action)> s_later = new List<(int, Action)>();
+    private static int s_frame;
 
     public static void BuildBootScene()
     {
@@ -34,8 +38,14 @@ public static class Program
         }) { IsBackground = true }.Start();
         UnityPlayer.onFrame += () =>
         {
+            s_frame++;
+            foreach (var later in s_later.Where(l => l.frame <= s_frame).ToList())
+            {
+                s_later.Remove(later);
+                later.action();
+            }
             string command;
-            while (s_commands.TryDequeue(out command))
+            while (s_later.Count == 0 && s_commands.TryDequeue(out command))
             {
                 Execute(command);
             }
@@ -60,6 +70,13 @@ public static class Program
             case "press": Input.SimulatePress(new Vector3(float.Parse(words[1]), float.Parse(words[2]))); break;
             case "move": Input.SimulateMove(new Vector3(float.Parse(words[1]), float.Parse(words[2]))); break;
             case "release": Input.SimulateRelease(); break;
+            case "swipe":
+                float dy = float.Parse(words[1]);
+                int frames = Mathf.RoundToInt(float.Parse(words[2]) / UnityPlayer.frameTime);
+                Input.SimulatePress(new Vector3(540, 400));
+                s_later.Add((s_frame + frames, () => Input.SimulateMove(new Vector3(540, 400 + dy))));
+                s_later.Add((s_frame + frames + 1, () => Input.SimulateRelease()));
+                break;
             case "back": Input.SimulateKey(KeyCode.Escape); break;
             case "quit": Application.Quit(); break;
             case "buttons":

@@ -149,7 +149,10 @@ namespace UnityEngine
             var go = Build(json, null, ctx, name);
             ctx.root = go;
             for (int i = 0; i < ctx.pending.Count; i++) Populate(ctx.pending[i].target, ctx.pending[i].fields, ctx);
-            foreach (var c in go.GetComponentsInChildren<Component>(true)) Wire(c, c.gameObject, 0);
+            // a field the placeholder sets to null is one the designer left empty: it isn't wired
+            var absent = new HashSet<(object, string)>(ctx.pending.SelectMany(p => p.fields.EnumerateObject()
+                .Where(f => f.Value.ValueKind == JsonValueKind.Null).Select(f => (p.target, f.Name))));
+            foreach (var c in go.GetComponentsInChildren<Component>(true)) Wire(c, c.gameObject, 0, absent);
             return go;
         }
 
@@ -176,12 +179,12 @@ namespace UnityEngine
         static void Attach(Transform child, Transform parent) { child.m_parent = parent; parent.m_children.Add(child); }
 
         // a designer wires every serialized component/GameObject field: unset ones get a blank child (or the ancestor of that type)
-        static void Wire(object target, GameObject owner, int depth)
+        static void Wire(object target, GameObject owner, int depth, HashSet<(object, string)> absent = null)
         {
             if (depth > 6) return;
             foreach (var f in Fields(target.GetType()))
             {
-                if (IsEngine(f.DeclaringType)) continue;
+                if (IsEngine(f.DeclaringType) || absent != null && absent.Contains((target, f.Name))) continue;
                 var t = f.FieldType;
                 var v = f.GetValue(target);
                 if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
