@@ -121,6 +121,9 @@ public sealed class BootedGame : IDisposable
             }
             else if (!(scene is MainMenuScene))
             {
+                // a player leaves a round once the knife is down and a lost round's outcome is in (1 s after the fall)
+                if (scene is SinglePlayerGameScene game && game.localInteractor.knifeState.value >= Assets.game.logic.playground.common.KnifeState.FreeFalling)
+                    Wait(1.5f);
                 Input.SimulateKey(KeyCode.Escape);
                 UnityPlayer.RunFrames(10);
                 if (router.activeScene == scene) router.OpenMainMenu();

@@ -1,4 +1,4 @@
-// Stands in for the Appodeal ads SDK (CodeWriter.Ads.Appodeal): an ad becomes ready a short while after caching and completes once shown; nothing is displayed.
+// Stands in for the Appodeal ads SDK (CodeWriter.Ads.Appodeal): an ad becomes ready a short while after caching and completes once shown; a shown rewarded ad caches the next one; nothing is displayed.
 using System;
 using CodeWriter.Async;
 
@@ -6,7 +6,7 @@ namespace CodeWriter.Ads.Appodeal
 {
     public class AppodealAdsService : IAdsService
     {
-        const float LoadSeconds = 1f;
+        const float LoadSeconds = 0.5f;
         const float ShowSeconds = 0.5f;
 
         bool m_interstitialLoading;
@@ -66,6 +66,7 @@ namespace CodeWriter.Ads.Appodeal
                 if (!isRewardedAdAvailable)
                     throw new InvalidOperationException("No rewarded ad loaded");
                 isRewardedAdAvailable = false;
+                CacheRewarded();
                 return Future.Delayed(ShowSeconds);
             });
         }

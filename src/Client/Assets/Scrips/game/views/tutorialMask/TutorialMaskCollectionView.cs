@@ -14,6 +14,12 @@ namespace Assets.game.views.tutorialMask {
             return Array.Find(m_entries, item => item.name == name).view;
         }
 
+        // back in the pool: its masks are free for the next scene
+        protected override void Deactivate() {
+            base.Deactivate();
+            foreach (var entry in m_entries) entry.view.ResetModel();
+        }
+
         [Serializable]
         public class Entry {
             public string name;
