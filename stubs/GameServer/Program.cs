@@ -18,7 +18,7 @@ static class Program
     static string s_version = "1.0";
     static string s_configDir = Path.Combine(AppContext.BaseDirectory, "config");
     static string s_dataFile;
-    static JsonObject s_users = new JsonObject();                   // userId -> {"logins":[...],"vk":...,"hash":...,"userData":{...}}
+    static JsonObject s_users = new JsonObject();                   // userId -> {"token":...,"vk":...,"hash":...,"userData":{...}}
     static readonly Dictionary<string, int> s_sessions = new Dictionary<string, int>();
 
     static void Main(string[] args)
@@ -96,8 +96,8 @@ static class Program
         string text = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
         var req = string.IsNullOrWhiteSpace(text) ? new JsonObject() : JsonNode.Parse(text).AsObject();
         var method = path.Substring("api/".Length);
-        if (method == "authGooglePlay" || method == "authGameCenter")
-            return SignIn(method + ":" + (string)req["token"]);
+        if (method == "authGooglePlay")
+            return SignIn((string)req["token"]);
 
         int userId;
         if (!s_sessions.TryGetValue(request.Headers["X-Session"] ?? "", out userId) || request.Headers["X-User-Id"] != userId.ToString())
@@ -131,14 +131,14 @@ static class Program
     }
 
     // A token signs in the user who first signed in with it; a new token makes a new user.
-    static string SignIn(string login)
+    static string SignIn(string token)
     {
-        var pair = s_users.FirstOrDefault(u => u.Value["logins"].AsArray().Any(l => (string)l == login));
+        var pair = s_users.FirstOrDefault(u => (string)u.Value["token"] == token);
         int userId;
         if (pair.Value == null)
         {
             userId = s_users.Count + 1;
-            s_users[userId.ToString()] = new JsonObject { ["logins"] = new JsonArray(login), ["hash"] = null };
+            s_users[userId.ToString()] = new JsonObject { ["token"] = token, ["hash"] = null };
             Save();
         }
         else

@@ -15,12 +15,12 @@ using Assets.game.scenes.main;
 using Assets.game.scenes.settings;
 using Assets.game.views.alertBox;
 using CodeWriter.Async;
-using CodeWriter.Localization;
 using CodeWriter.Purchasing;
 using CodeWriter.Unity;
 using SimpleAndroidNotifications;
 using UnityEngine;
 using Xunit;
+using static BootedGame;
 
 // Issue 11, the boot jobs: first run and a returning player, the update check, sign-in and progress sync, the error
 // alert, the back key, pause and quit.
@@ -85,8 +85,6 @@ public class BootTests
         public void Dispose() { if (m_process != null && !m_process.HasExited) m_process.Kill(); }
     }
 
-    private static string L(string key) => Localization.Localize(key);
-
     [Fact]
     public void FirstRunPlaysTheTutorialGameThenTheMainMenuWithTheCurrencyHeader()
     {
@@ -96,8 +94,8 @@ public class BootTests
 
         game.ToMainMenu();
         Assert.True(Locator.Resolve<Tutorial>().Get(Defines.Tutorial.Game).completed);
-        Assert.NotNull(BootedGame.Visible<Assets.game.views.currencies.CurrenciesView>());
-        lock (BootedGame.log) Assert.Contains("[Router] MainMenuScene", BootedGame.log);
+        Assert.NotNull(Visible<Assets.game.views.currencies.CurrenciesView>());
+        lock (log) Assert.Contains("[Router] MainMenuScene", log);
     }
 
     [Fact]
@@ -121,7 +119,7 @@ public class BootTests
     public void UpdateAlertShowsOnlyWhenTheServerBuildIsNewer()
     {
         // the booted game (build 1, the server's build 1): no alert before the first scene
-        lock (BootedGame.log) Assert.Equal("[Router] TutorialSinglePlayerGameScene", BootedGame.log.First(l => l.StartsWith("[Router]")));
+        lock (log) Assert.Equal("[Router] TutorialSinglePlayerGameScene", log.First(l => l.StartsWith("[Router]")));
 
         // a player of build 0: the server's build is newer; "no" goes on to the game, "ok" opens the store and quits
         string bin = Directory.CreateTempSubdirectory("toonknife-build0").FullName;
@@ -201,7 +199,7 @@ public class BootTests
             : kind == "cancelled" ? new OperationCanceledException() : (Exception)new InvalidOperationException("boom");
         Future.Run(new Action(() => { throw error; }));
         UnityPlayer.RunFrames(30);
-        AlertBoxView alert = BootedGame.Visible<AlertBoxView>();
+        AlertBoxView alert = Visible<AlertBoxView>();
         if (titleKey == null)
         {
             Assert.Null(alert);
@@ -214,18 +212,18 @@ public class BootTests
         // the back key closes the alert
         Input.SimulateKey(KeyCode.Escape);
         UnityPlayer.RunFrames(30);
-        Assert.Null(BootedGame.Visible<AlertBoxView>());
-        Assert.IsType<MainMenuScene>(BootedGame.router.activeScene);
+        Assert.Null(Visible<AlertBoxView>());
+        Assert.IsType<MainMenuScene>(router.activeScene);
     }
 
     [Fact]
     public void BackKeyRoutesBackFromAPushedScene()
     {
-        BootedGame.Click(game.ToMainMenu(), "settingsButton");
-        Assert.True(UnityPlayer.RunUntil(() => BootedGame.router.activeScene is SettingsScene, 5f));
+        Click(game.ToMainMenu(), "settingsButton");
+        Assert.True(UnityPlayer.RunUntil(() => router.activeScene is SettingsScene, 5f));
         Input.SimulateKey(KeyCode.Escape);
-        Assert.True(UnityPlayer.RunUntil(() => BootedGame.router.activeScene is MainMenuScene, 5f));
-        Assert.NotNull(BootedGame.WaitFor<Assets.game.views.mainMenu.MainMenuView>());
+        Assert.True(UnityPlayer.RunUntil(() => router.activeScene is MainMenuScene, 5f));
+        Assert.NotNull(WaitFor<Assets.game.views.mainMenu.MainMenuView>());
     }
 
     [Fact]

@@ -8,9 +8,14 @@ using System.Linq;
 using System.Net.Sockets;
 using Assets.game;
 using Assets.game.app;
+using Assets.game.commands;
+using Assets.game.logic.account;
+using Assets.game.model.shared.award;
 using Assets.game.scenes.game.singlePlayer.single;
 using Assets.game.scenes.main;
 using Assets.game.views;
+using Assets.game.views.alertBox;
+using CodeWriter.Localization;
 using CodeWriter.Unity;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,6 +50,22 @@ public sealed class BootedGame : IDisposable
     }
 
     internal static AppRouter router => (AppRouter)Locator.Resolve<IAppRouter>();
+    public static IAccount account => Locator.Resolve<IAccount>();
+    public static string L(string key, params object[] args) => key.Localize(args);
+
+    // an award as the game grants it
+    public static void Give(AwardDef award)
+    {
+        Locator.Resolve<IAppContext>().ExecuteCommand(new GrantAwardCommand(award));
+        UnityPlayer.RunFrames(2);
+    }
+
+    // the alert with this title, once shown
+    public static AlertBoxView Alert(string titleKey)
+    {
+        Assert.True(UnityPlayer.RunUntil(() => Visible<AlertBoxView>()?.m_title.text == L(titleKey), 10f), titleKey + " alert did not show");
+        return Visible<AlertBoxView>();
+    }
 
     public static Process StartServer(int port = 5080, string args = "")
     {

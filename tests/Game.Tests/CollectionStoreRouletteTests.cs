@@ -18,7 +18,6 @@ using Assets.game.views.roulette;
 using Assets.game.views.store;
 using Assets.game.views.storeGrab;
 using CodeWriter.Async;
-using CodeWriter.Localization;
 using CodeWriter.Purchasing.Unity;
 using CodeWriter.Unity;
 using OEPFramework;
@@ -37,28 +36,13 @@ public class CollectionStoreRouletteTests
 
     public CollectionStoreRouletteTests(BootedGame game) { this.game = game; }
 
-    private static string L(string key, params object[] args) => Localization.Localize(key, args);
-    private static IAccount account => Locator.Resolve<IAccount>();
     private static SkinnerBox chest => Locator.Resolve<SkinnerBox>(Defines.ServiceNames.RouletteSkinnerBox);
-
-    // awards as the game gives them
-    private static void Give(AwardDef award)
-    {
-        Locator.Resolve<IAppContext>().ExecuteCommand(new GrantAwardCommand(award));
-        UnityPlayer.RunFrames(2);
-    }
 
     private static void Press(Component view, string button)
     {
         Button b = view.GetComponentsInChildren<Button>(true).First(o => o.name == button);
         Assert.True(b.gameObject.activeInHierarchy && b.interactable, $"{view.GetType().Name}.{button} can't be pressed");
         Click(view, button);
-    }
-
-    private static AlertBoxView Alert(string titleKey)
-    {
-        Assert.True(UnityPlayer.RunUntil(() => Visible<AlertBoxView>()?.m_title.text == L(titleKey), 5f), titleKey + " alert did not show");
-        return Visible<AlertBoxView>();
     }
 
     private static StoreGrabView Reveal(string titleKey)

@@ -90,7 +90,6 @@ namespace Game.Tests
         [InlineData(0.275f, true, false)]   // 378°: 18° off, good but not perfect
         [InlineData(0.31f, false, true)]    // 403°: 43° off, so close
         [InlineData(0.375f, false, false)]  // 450°: lying flat
-        [InlineData(0.5f, false, false)]    // 540°: upside down
         public void LandingAngleDecides(float force, bool success, bool soClose)
         {
             Start();

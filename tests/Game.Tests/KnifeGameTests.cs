@@ -5,7 +5,6 @@ using System.Reflection;
 using Assets.game;
 using Assets.game.app;
 using Assets.game.commands;
-using Assets.game.logic.account;
 using Assets.game.logic.ads;
 using Assets.game.logic.playground.common;
 using Assets.game.logic.tutorial;
@@ -25,12 +24,12 @@ using Assets.game.views.storeGrab;
 using Assets.game.views.tutorialMask;
 using CodeWriter.Ads;
 using CodeWriter.Async;
-using CodeWriter.Localization;
 using CodeWriter.Quests;
 using CodeWriter.Storage;
 using CodeWriter.Unity;
 using UnityEngine;
 using Xunit;
+using static BootedGame;
 
 namespace Game.Tests
 {
@@ -53,11 +52,9 @@ namespace Game.Tests
             m_game = game;
         }
 
-        private static IAccount account => Locator.Resolve<IAccount>();
-
         // the round's scene, also while a popup is pushed over it
         private static SinglePlayerGameScene s_scene;
-        private static SinglePlayerGameScene scene => s_scene = BootedGame.router.activeScene as SinglePlayerGameScene ?? s_scene;
+        private static SinglePlayerGameScene scene => s_scene = router.activeScene as SinglePlayerGameScene ?? s_scene;
 
         private static void Until(Func<bool> condition, string what, float seconds = 5f)
         {
@@ -76,14 +73,14 @@ namespace Game.Tests
                 // nothing in the game un-does a tutorial
                 Locator.Resolve<IStorage>(Defines.ServiceNames.LocalStorage).SetInt("Tutor." + Defines.Tutorial.GameSpeed, 0);
             }
-            BootedGame.Click(menu, "playButton");
+            Click(menu, "playButton");
             Until(() => scene != null && scene.localInteractor.knifeState.value == KnifeState.Idle,
-                $"no knife to throw in {BootedGame.router.activeScene} ({scene?.localInteractor.knifeState.value})");
+                $"no knife to throw in {router.activeScene} ({scene?.localInteractor.knifeState.value})");
             if (!speedTutorial && scene is TutorialSpeedSinglePlayerGameScene)
             {
-                BootedGame.WaitFor<TutorialMaskView>()._button.onClick.Invoke(); // the mask is over Slow
+                WaitFor<TutorialMaskView>()._button.onClick.Invoke(); // the mask is over Slow
                 Throw(Miss);
-                BootedGame.Click(Results(), "backButton");
+                Click(Results(), "backButton");
                 return Play();
             }
             // a fresh quest, as the game gives the next one (Quests.NextQuest): none of this round's play may complete it
@@ -98,7 +95,7 @@ namespace Game.Tests
             Action watch = () => thrown = true;
             ILocalGame game = scene.localInteractor.game;
             game.knifeThrowing += watch;
-            BootedGame.Swipe(new Vector3(540, 600), new Vector3(540, 600 + dy));
+            Swipe(new Vector3(540, 600), new Vector3(540, 600 + dy));
             Until(() => thrown && game.knifeState != KnifeState.Flying, "the knife did not fly and land");
             game.knifeThrowing -= watch;
         }
@@ -116,7 +113,7 @@ namespace Game.Tests
         private static T Shown<T>(string field, float seconds = 5f) where T : MonoBehaviour
         {
             T view = Own<T>(field);
-            Until(() => BootedGame.IsVisible((IView)view), typeof(T).Name + " did not show", seconds);
+            Until(() => IsVisible((IView)view), typeof(T).Name + " did not show", seconds);
             return view;
         }
 
@@ -126,9 +123,9 @@ namespace Game.Tests
             GameResultView results = Own<GameResultView>("m_resultView");
             Until(() =>
             {
-                if (BootedGame.Visible<StoreGrabView>() is StoreGrabView grab) BootedGame.Click(grab, "grabButton");
-                if (BootedGame.Visible<RateUsView>() is RateUsView rateUs) BootedGame.Click(rateUs, "cancelButton");
-                return BootedGame.IsVisible(results);
+                if (Visible<StoreGrabView>() is StoreGrabView grab) Click(grab, "grabButton");
+                if (Visible<RateUsView>() is RateUsView rateUs) Click(rateUs, "cancelButton");
+                return IsVisible(results);
             }, "GameResultView did not show", 10f);
             return results;
         }
@@ -151,19 +148,19 @@ namespace Game.Tests
 
             Throw(Miss);
             GameResultView results = Results();
-            Until(() => !BootedGame.IsVisible(view), "the game hides");
+            Until(() => !IsVisible(view), "the game hides");
             Assert.Equal(("2", Math.Max(best, 2).ToString()), (results.m_score.text, results.m_bestScore.text));
             Assert.Equal(gold + 3, account.gold.value);
 
-            BootedGame.Click(results, "replayButton");
-            Until(() => BootedGame.IsVisible(view) && !BootedGame.IsVisible(results), "play again shows the game");
+            Click(results, "replayButton");
+            Until(() => IsVisible(view) && !IsVisible(results), "play again shows the game");
             Score(view, "0");
             Throw(Perfect);
             Score(view, "2");
 
             Throw(Miss);
-            BootedGame.Click(Results(), "backButton");
-            BootedGame.WaitFor<MainMenuView>();
+            Click(Results(), "backButton");
+            WaitFor<MainMenuView>();
         }
 
         [Fact]
@@ -171,12 +168,12 @@ namespace Game.Tests
         {
             GameView view = Play();
             var toasts = new List<string>();
-            var currencies = BootedGame.Visible<Assets.game.views.currencies.CurrenciesView>();
+            var currencies = Visible<Assets.game.views.currencies.CurrenciesView>();
             currencies.m_onToast.AddListener(toasts.Add);
             try
             {
                 ClickSpeed(view, KnifeMode.Fast); // Fast: knife01 lacks it
-                Assert.Equal(new[] { Localization.Localize("TOAST_SPEED_UNAVAILABLE") }, toasts);
+                Assert.Equal(new[] { L("TOAST_SPEED_UNAVAILABLE") }, toasts);
                 Assert.Equal(KnifeMode.Normal, scene.localInteractor.knifeMode.value);
 
                 ClickSpeed(view, KnifeMode.Slow);
@@ -184,7 +181,7 @@ namespace Game.Tests
                 int slowBest = account.BestScoreByKnifeMode(KnifeMode.Slow).value;
                 Throw(Perfect); // too short a flight for the slower spin
                 Results();
-                BootedGame.Click(Results(), "replayButton");
+                Click(Results(), "replayButton");
                 Until(() => scene.localInteractor.knifeState.value == KnifeState.Idle, "replay");
                 Throw(PerfectSlow);
                 Score(view, "2");
@@ -215,17 +212,17 @@ namespace Game.Tests
 
             Throw(Miss);
             ContinueAfterFailView offer = Shown<ContinueAfterFailView>("m_continueAfterFailView");
-            Assert.False(BootedGame.IsVisible(Own<GameResultView>("m_resultView")));
-            BootedGame.Click(offer, "adsButton");
+            Assert.False(IsVisible(Own<GameResultView>("m_resultView")));
+            Click(offer, "adsButton");
             Until(() => scene.localInteractor.knifeState.value == KnifeState.Idle, "the rewarded ad restarts the knife");
-            Until(() => BootedGame.IsVisible(view) && !BootedGame.IsVisible(offer), "the game again");
+            Until(() => IsVisible(view) && !IsVisible(offer), "the game again");
             Score(view, "11");
             Throw(Perfect);
             Score(view, "13");
 
             Throw(Miss); // continued once already: straight to the results
             GameResultView results = Results();
-            Assert.False(BootedGame.IsVisible(offer));
+            Assert.False(IsVisible(offer));
             Assert.Equal("13", results.m_score.text);
         }
 
@@ -238,7 +235,7 @@ namespace Game.Tests
             ContinueAfterFailView offer = Shown<ContinueAfterFailView>("m_continueAfterFailView");
             Assert.Equal("11", offer.GetComponentsInChildren<TMPro.TMP_Text>(true).First(t => t.name == "score").text);
             Assert.Equal("11", Results().m_score.text); // the 3 s countdown ran out
-            Until(() => !BootedGame.IsVisible(offer), "the offer hides");
+            Until(() => !IsVisible(offer), "the offer hides");
         }
 
         [Fact]
@@ -250,23 +247,23 @@ namespace Game.Tests
             GameResultView results = Results();
             Assert.True(results.m_adsButton.gameObject.activeSelf, "a rewarded ad is ready");
             int gold = account.gold.value;
-            BootedGame.Click(results, "adsButton");
+            Click(results, "adsButton");
             Until(() => account.gold.value != gold, "the ad pays");
             int reward = account.gold.value - gold;
             Assert.Contains(reward, new[] { 20, 30, 50 }); // ads.json game_rewarded
             Assert.False(results.m_adsButton.gameObject.activeSelf);
             // the next ad is cached by then: it doubles the reward, shown as an award to grab
-            BootedGame.Click(BootedGame.WaitFor<Assets.game.views.alertBox.AlertBoxView>(), "positioveButton");
-            BootedGame.Click(BootedGame.WaitFor<StoreGrabView>(), "grabButton");
-            Until(() => account.gold.value == gold + 2 * reward && BootedGame.Visible<StoreGrabView>() == null, "the double reward");
+            Click(WaitFor<Assets.game.views.alertBox.AlertBoxView>(), "positioveButton");
+            Click(WaitFor<StoreGrabView>(), "grabButton");
+            Until(() => account.gold.value == gold + 2 * reward && Visible<StoreGrabView>() == null, "the double reward");
 
-            BootedGame.Click(results, "rouletteButton");
-            BootedGame.WaitFor<RouletteView>();
+            Click(results, "rouletteButton");
+            WaitFor<RouletteView>();
             m_game.ToMainMenu();
             Play();
             Throw(Miss);
-            BootedGame.Click(Results(), "collectionButton");
-            BootedGame.WaitFor<CollectionView>();
+            Click(Results(), "collectionButton");
+            WaitFor<CollectionView>();
         }
 
         [Fact]
@@ -282,7 +279,7 @@ namespace Game.Tests
                 Throw(Miss);
                 GameResultView results = Results();
                 shown += ads.isInterstitialAdAvailable ? 0 : 1;
-                BootedGame.Click(results, "replayButton");
+                Click(results, "replayButton");
             }
             // three losses or more since the game was installed; one interstitial per 2 minutes
             Assert.Equal(shownBefore ? 0 : 1, shown);
@@ -294,15 +291,15 @@ namespace Game.Tests
         {
             Play(speedTutorial: true);
             Assert.IsType<TutorialSpeedSinglePlayerGameScene>(scene);
-            BootedGame.WaitFor<TutorialMaskView>()._button.onClick.Invoke(); // the mask is over Slow
+            WaitFor<TutorialMaskView>()._button.onClick.Invoke(); // the mask is over Slow
             Assert.Equal(KnifeMode.Slow, scene.localInteractor.knifeMode.value);
             Throw(Miss);
             GameResultView results = Results();
             Assert.True(Locator.Resolve<Tutorial>().Get(Defines.Tutorial.GameSpeed).completed);
 
-            BootedGame.Click(results, "backButton");
-            BootedGame.Click(BootedGame.WaitFor<MainMenuView>(), "playButton");
-            Until(() => BootedGame.router.activeScene is SinglePlayerGameScene, "play");
+            Click(results, "backButton");
+            Click(WaitFor<MainMenuView>(), "playButton");
+            Until(() => router.activeScene is SinglePlayerGameScene, "play");
             Assert.Equal(typeof(SinglePlayerGameScene), scene.GetType());
         }
 
@@ -323,7 +320,7 @@ namespace Game.Tests
             Assert.Equal((0, 3), (Q("q3").value, Q("q4").value)); // the perfect row ended
             Throw(SoClose);
             Assert.Equal((1, 0), (Q("q6").value, Q("q4").value)); // a so-close loss; the game's score ended
-            BootedGame.Click(Results(), "replayButton");
+            Click(Results(), "replayButton");
             Throw(Miss);
             Assert.Equal(1, Q("q6").value);
         }
@@ -345,16 +342,16 @@ namespace Game.Tests
 
             int gold = account.gold.value;
             Throw(Miss); // the results complete it
-            string title = Localization.Localize("QUEST_TITLE", "current", 3, "total", quests.totalQuestsNum);
-            Assert.Equal(title, BootedGame.WaitFor<QuestCompletedView>().m_questTitle.text);
-            StoreGrabView grab = BootedGame.WaitFor<StoreGrabView>();
-            Assert.Equal(Localization.Localize("QUEST_COMPLETED"), grab.m_title.text);
-            BootedGame.Click(grab, "grabButton");
+            string title = L("QUEST_TITLE", "current", 3, "total", quests.totalQuestsNum);
+            Assert.Equal(title, WaitFor<QuestCompletedView>().m_questTitle.text);
+            StoreGrabView grab = WaitFor<StoreGrabView>();
+            Assert.Equal(L("QUEST_COMPLETED"), grab.m_title.text);
+            Click(grab, "grabButton");
             Assert.Equal("level02", account.activeLevel.value);
-            BootedGame.Click(BootedGame.WaitFor<StoreGrabView>(), "grabButton");
+            Click(WaitFor<StoreGrabView>(), "grabButton");
             Until(() => account.gold.value == gold + 50, "quests.json award_gold");
-            QuestNextView next = BootedGame.WaitFor<QuestNextView>();
-            Assert.Equal((4, Localization.Localize("QUEST_PROGRESS", "current", 0, "total", 30)),
+            QuestNextView next = WaitFor<QuestNextView>();
+            Assert.Equal((4, L("QUEST_PROGRESS", "current", 0, "total", 30)),
                 (quests.currentQuestNum, next.m_questNumber.text));
             Assert.Equal("9", Results().m_score.text); // 2 + 3 + 4
         }

@@ -4,7 +4,6 @@ using Assets.game;
 using Assets.game.commands;
 using Assets.game.interactors;
 using Assets.game.logic;
-using Assets.game.logic.account;
 using Assets.game.logic.ads;
 using Assets.game.logic.adsTimeBonus;
 using Assets.game.logic.weekBonus;
@@ -28,7 +27,6 @@ public class LogicRulesTests
     private readonly BootedGame game;
     public LogicRulesTests(BootedGame game) { this.game = game; }
 
-    private static IAccount account => Locator.Resolve<IAccount>();
     private static RawNode Config(string name) => Locator.Resolve<IConfig>().GetRawNode(name);
 
     // the shipped ads.json rules, each action kind: compare (with restart after use), interval (stored), gold fee, disable

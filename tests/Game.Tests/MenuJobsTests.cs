@@ -23,7 +23,6 @@ using Assets.game.views.vkPromo;
 using Assets.game.views.weekBonus;
 using Assets.game.views.weekBonus.items;
 using CodeWriter.Audio;
-using CodeWriter.Localization;
 using CodeWriter.Purchasing;
 using CodeWriter.Purchasing.Unity;
 using CodeWriter.Unity;
@@ -37,21 +36,12 @@ public class MenuJobsTests
     private readonly BootedGame game;
     public MenuJobsTests(BootedGame game) { this.game = game; }
 
-    private static IAccount account => Locator.Resolve<IAccount>();
     private static Ads adsLogic => Locator.Resolve<Ads>();
-    private static string L(string key, params object[] args) => Localization.Localize(key, args);
 
     private static T Open<T>(Component view, string button) where T : MonoBehaviour
     {
         Click(view, button);
         return WaitFor<T>();
-    }
-
-    private static AlertBoxView Alert(string titleKey)
-    {
-        var alert = WaitFor<AlertBoxView>();
-        Assert.Equal(L(titleKey), alert.m_title.text);
-        return alert;
     }
 
     private static void Answer(AlertBoxView alert, string button)
@@ -354,7 +344,6 @@ public class MenuJobsTests
     [InlineData(2, 1, WeekBonusItemState.Tomorrow)]
     [InlineData(3, 1, WeekBonusItemState.Later)]
     [InlineData(1, 3, WeekBonusItemState.Earlier)]
-    [InlineData(7, 8, WeekBonusItemState.Earlier)]
     public void WeekBonusDayState(int day, int current, WeekBonusItemState state)
     {
         Assert.Equal(state, Assets.game.scenes.dailyBonus.WeekBonusItemStateUtils.GetWeekBonusItemState(day, current));

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.game;
-using Assets.game.commands;
 using Assets.game.interactors;
-using Assets.game.logic.account;
 using Assets.game.logic.knifeSetsRepo;
 using Assets.game.logic.playground.common;
 using Assets.game.logic.playground.common.adapters;
@@ -21,7 +19,6 @@ using Assets.game.views.pvpLock;
 using Assets.game.views.pvpMenu;
 using Assets.game.views.pvpSearch;
 using CodeWriter.Config;
-using CodeWriter.Localization;
 using CodeWriter.Unity;
 using UnityEngine;
 using Xunit;
@@ -40,21 +37,17 @@ namespace Game.Tests
             m_game = game;
         }
 
-        private static IAccount account
-        {
-            get { return Locator.Resolve<IAccount>(); }
-        }
-
         // the PvP menu, with a knife set collected through the game's own award command
         private PvpMenuView ToPvpMenu()
         {
             var menu = m_game.ToMainMenu();
             var set = Locator.Resolve<KnifeSetsRepo>().GetKnifeSets().First();
             foreach (var knife in set.knives)
-                Locator.Resolve<IAppContext>().ExecuteCommand(new GrantAwardCommand(AwardDef.NewKnifeAward(knife)));
-            UnityPlayer.RunFrames(2);
+                Give(AwardDef.NewKnifeAward(knife));
             Click(menu, "pvpButton");
-            return WaitFor<PvpMenuView>();
+            var pvpMenu = WaitFor<PvpMenuView>();
+            Assert.Null(Visible<PvpLockView>());
+            return pvpMenu;
         }
 
         [Fact]
@@ -71,7 +64,7 @@ namespace Game.Tests
             {
                 Click(menu, "pvpButton");
                 var lockView = WaitFor<PvpLockView>();
-                Assert.Equal(Localization.Localize("PVP_VIEW_HAVE_COLLECTION", "current", 0, "need", 1), lockView.m_text.text);
+                Assert.Equal(L("PVP_VIEW_HAVE_COLLECTION", "current", 0, "need", 1), lockView.m_text.text);
                 Assert.EndsWith("0/1", lockView.m_text.text);
                 Assert.Null(Visible<PvpMenuView>());
                 Click(lockView, lockView.m_button.name);
@@ -85,20 +78,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PvpMenuOpensOnceASetIsCollected()
-        {
-            ToPvpMenu();
-            Assert.Null(Visible<PvpLockView>());
-        }
-
-        [Fact]
         public void SearchCountsAndCancelsThenFindsAnOpponent()
         {
             var pvpMenu = ToPvpMenu();
             Click(pvpMenu, "serchButton");
             var timer = WaitFor<PvpSearchView>().m_timerView;
             Assert.Equal("0:00", timer.m_time.text);
-            Assert.StartsWith(Localization.Localize("PVP_SEARCH_TEXT"), timer.m_searchingText.text);
+            Assert.StartsWith(L("PVP_SEARCH_TEXT"), timer.m_searchingText.text);
 
             Click(Visible<PvpSearchView>(), "cancelButton");
             Assert.Same(pvpMenu, WaitFor<PvpMenuView>());

@@ -86,15 +86,13 @@ namespace CodeWriter.Async
         [ThreadStatic] static List<AtomNode> s_pending;
 
         internal bool m_isReaction;
-        bool m_linked;
+        // True while something keeps this atom's cache fresh (it is observed, or is a linked reaction).
+        private protected bool m_linked;
         bool m_scheduled;
         private protected bool m_dirty = true;
         List<AtomNode> m_sources = new List<AtomNode>();
         List<AtomNode> m_reading;
         readonly List<AtomNode> m_subscribers = new List<AtomNode>();
-
-        // True while something keeps this atom's cache fresh (it is observed, or is a linked reaction).
-        private protected bool isTracking { get { return m_linked; } }
 
         protected virtual void OnActive() { }
         protected virtual void OnInactive() { }
@@ -232,14 +230,14 @@ namespace CodeWriter.Async
             get
             {
                 ReportRead();
-                if (m_pull != null && (m_dirty || !isTracking))
-                    Store(Track(() => m_pull(new AtomPullRequest<T>(false, default(T), m_hasCache, m_cache))), false);
+                if (m_pull != null && (m_dirty || !m_linked))
+                    Store(Pull(false, default(T)), false);
                 return m_cache;
             }
             set
             {
                 if (m_pull != null)
-                    value = Track(() => m_pull(new AtomPullRequest<T>(true, value, m_hasCache, m_cache)));
+                    value = Pull(true, value);
                 Store(value, true);
             }
         }
@@ -257,14 +255,19 @@ namespace CodeWriter.Async
                 Refresh();
                 return;
             }
-            if (m_pull != null && (force || m_dirty || !isTracking))
+            if (m_pull != null && (force || m_dirty || !m_linked))
                 Refresh();
         }
 
         internal override void Refresh()
         {
             m_dirty = false;
-            Store(Track(() => m_pull(new AtomPullRequest<T>(false, default(T), m_hasCache, m_cache))), true);
+            Store(Pull(false, default(T)), true);
+        }
+
+        T Pull(bool hasValue, T value)
+        {
+            return Track(() => m_pull(new AtomPullRequest<T>(hasValue, value, m_hasCache, m_cache)));
         }
 
         void Store(T value, bool notify)
@@ -275,11 +278,6 @@ namespace CodeWriter.Async
             m_dirty = false;
             if (changed && notify)
                 Notify();
-        }
-
-        public override string ToString()
-        {
-            return Convert.ToString(value);
         }
     }
 }

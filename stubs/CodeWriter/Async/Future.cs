@@ -1,6 +1,7 @@
 // Stands in for the framework's futures (CodeWriter.Async.Future): one-shot results that complete synchronously with their source.
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace CodeWriter.Async
 {
@@ -230,12 +231,7 @@ namespace CodeWriter.Async
 
         public Future Catch(Action<Exception> handler)
         {
-            return Catch<Exception>(handler);
-        }
-
-        public Future Catch<TEx>(Action<TEx> handler) where TEx : Exception
-        {
-            return Catch<TEx>(handler, null);
+            return Catch<Exception>(handler, null);
         }
 
         public Future Catch<TEx>(Action<TEx> handler, Func<TEx, bool> filter) where TEx : Exception
@@ -253,7 +249,7 @@ namespace CodeWriter.Async
 
         public Future CatchCancel()
         {
-            return Catch<OperationCanceledException>(ex => { });
+            return Catch<OperationCanceledException>(ex => { }, null);
         }
 
         public Future ThrowIf<TEx>(Func<bool> condition) where TEx : Exception, new()
@@ -300,6 +296,25 @@ namespace CodeWriter.Async
             return f;
         }
 
+        // Completes with the task's result on the frame loop; each frame waits up to waitMs for the task.
+        internal static Future<T> FromTask(Task<T> task, int waitMs)
+        {
+            var f = new Future<T>();
+            Timer poll = null;
+            poll = Timer.RunPeriodic(0, () => {
+                try { task.Wait(waitMs); }
+                catch (AggregateException) { }
+                if (!task.IsCompleted)
+                    return;
+                poll.Dispose();
+                if (task.IsCompletedSuccessfully)
+                    f.Succeed(task.Result);
+                else
+                    f.Fail(task.Exception != null ? task.Exception.GetBaseException() : new OperationCanceledException());
+            });
+            return f;
+        }
+
         public new Future<T> Then(Action action)
         {
             var f = new Future<T>();
@@ -319,11 +334,6 @@ namespace CodeWriter.Async
             return base.Then(action);
         }
 
-        public new Future<U> Then<U>(Func<Future<U>> action)
-        {
-            return base.Then(action);
-        }
-
         public Future Then(Func<T, Future> action)
         {
             var f = new Future();
@@ -338,7 +348,7 @@ namespace CodeWriter.Async
             return f;
         }
 
-        public new Future<T> Catch<TEx>(Action<TEx> handler) where TEx : Exception
+        public Future<T> Catch<TEx>(Action<TEx> handler) where TEx : Exception
         {
             return Catch<TEx>(ex => { handler(ex); return default(T); });
         }

@@ -1,4 +1,4 @@
-// Stands in for the framework's audio (CodeWriter.Audio): events, a player per event, tagged groups that can be muted; keeps state only, nothing is heard.
+// Stands in for the framework's audio (CodeWriter.Audio): events, a player per event, groups that can be muted; keeps the mute state only, nothing is heard.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,35 +7,16 @@ namespace CodeWriter.Audio
 {
     public class AudioEvent : ScriptableObject
     {
-        [SerializeField] string[] m_tags;
-
-        public string[] tags { get { return m_tags ?? new string[0]; } }
     }
 
     public class AudioPlayer
     {
-        readonly AudioEvent m_event;
-
-        internal AudioPlayer(AudioEvent audioEvent)
-        {
-            m_event = audioEvent;
-        }
-
-        public bool isPlaying { get; private set; }
-
-        public bool isMuted
-        {
-            get { return m_event != null && Array.Exists(m_event.tags, Audio.isGroupMuted); }
-        }
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 
@@ -51,14 +32,14 @@ namespace CodeWriter.Audio
         {
             foreach (var e in events)
                 if (e != null)
-                    s_players[e.name] = new AudioPlayer(e);
+                    GetPlayer(e.name);
         }
 
         public static AudioPlayer GetPlayer(string id)
         {
             AudioPlayer player;
             if (!s_players.TryGetValue(id, out player))
-                s_players[id] = player = new AudioPlayer(null);
+                s_players[id] = player = new AudioPlayer();
             return player;
         }
 

@@ -9,16 +9,16 @@ namespace CodeWriter.Config
         int build { get; }
         string version { get; }
         string Get(string name);
-        RawNode GetRawNode(string name);
-        T GetScriptableObject<T>(string name) where T : ScriptableObject;
-    }
 
-    internal static class ConfigUtils
-    {
-        public static T ToScriptableObject<T>(string json) where T : ScriptableObject
+        RawNode GetRawNode(string name)
+        {
+            return RawNode.Parse(Get(name));
+        }
+
+        T GetScriptableObject<T>(string name) where T : ScriptableObject
         {
             var asset = ScriptableObject.CreateInstance<T>();
-            JsonUtility.FromJsonOverwrite(json, asset);
+            JsonUtility.FromJsonOverwrite(Get(name), asset);
             return asset;
         }
     }

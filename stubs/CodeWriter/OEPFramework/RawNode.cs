@@ -1,7 +1,6 @@
 // Stands in for OEPFramework's RawNode: a read-only view over parsed JSON config with typed getters that give defaults for missing keys.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using CodeWriter.Serialization.Json;
 
 namespace OEPFramework
@@ -45,22 +44,22 @@ namespace OEPFramework
             return value;
         }
 
-        public int GetInt(string key) { return System.Convert.ToInt32(Required(key), CultureInfo.InvariantCulture); }
-        public int GetInt(string key, int def) { var v = Field(key); return v == null ? def : System.Convert.ToInt32(v, CultureInfo.InvariantCulture); }
-        public float GetFloat(string key) { return System.Convert.ToSingle(Required(key), CultureInfo.InvariantCulture); }
-        public float GetFloat(string key, float def) { var v = Field(key); return v == null ? def : System.Convert.ToSingle(v, CultureInfo.InvariantCulture); }
-        public string GetString(string key) { return System.Convert.ToString(Required(key), CultureInfo.InvariantCulture); }
-        public string GetString(string key, string def) { var v = Field(key); return v == null ? def : System.Convert.ToString(v, CultureInfo.InvariantCulture); }
-        public bool GetBool(string key, bool def) { var v = Field(key); return v == null ? def : System.Convert.ToBoolean(v, CultureInfo.InvariantCulture); }
+        public int GetInt(string key) { return JsonTree.To(Required(key), 0); }
+        public int GetInt(string key, int def) { return JsonTree.To(Field(key), def); }
+        public float GetFloat(string key) { return JsonTree.To(Required(key), 0f); }
+        public float GetFloat(string key, float def) { return JsonTree.To(Field(key), def); }
+        public string GetString(string key) { return JsonTree.To<string>(Required(key), null); }
+        public string GetString(string key, string def) { return JsonTree.To(Field(key), def); }
+        public bool GetBool(string key, bool def) { return JsonTree.To(Field(key), def); }
 
         public string[] GetStringArray(string key)
         {
-            return GetArray(key, n => System.Convert.ToString(n.m_value, CultureInfo.InvariantCulture));
+            return GetArray(key, n => JsonTree.To<string>(n.m_value, null));
         }
 
         public int[] GetIntArray(string key)
         {
-            return GetArray(key, n => System.Convert.ToInt32(n.m_value, CultureInfo.InvariantCulture));
+            return GetArray(key, n => JsonTree.To(n.m_value, 0));
         }
 
         public T[] GetArray<T>(string key, Func<RawNode, T> create)

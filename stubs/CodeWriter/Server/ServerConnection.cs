@@ -63,43 +63,33 @@ namespace CodeWriter.Server
                 message.Headers.Add("X-User-Id", userId.ToString());
                 message.Headers.Add("X-Session", m_session);
             }
-            Task<string> task = Post(message);
-
-            var completer = new Completer<JSONObject>();
-            Timer poll = null;
-            poll = Timer.RunPeriodic(0, () => {
-                if (!task.IsCompleted)
-                    return;
-                poll.Dispose();
-                try
+            return Future<JSONObject>.FromTask(Post(message), 0).Then(response => {
+                if (response["session"] != null)
                 {
-                    var response = JSONObject.Parse(task.Result);
-                    if (response["error"] != null)
-                        throw new ServerConnectionException((string)response["error"]);
-                    if (response["session"] != null)
-                    {
-                        m_session = (string)response["session"];
-                        userId = int.Parse((string)response["userId"]);
-                    }
-                    completer.Complete(response);
-                }
-                catch (Exception ex)
-                {
-                    var error = ex is AggregateException ? ex.GetBaseException() : ex;
-                    completer.CompleteException(error as ServerConnectionException ?? new ServerConnectionException(error.Message));
+                    m_session = (string)response["session"];
+                    userId = int.Parse((string)response["userId"]);
                 }
             });
-            return completer.future;
         }
 
-        static async Task<string> Post(HttpRequestMessage message)
+        static async Task<JSONObject> Post(HttpRequestMessage message)
         {
-            using (var response = await s_http.SendAsync(message).ConfigureAwait(false))
+            try
             {
-                var text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                if (!response.IsSuccessStatusCode && !text.Contains("\"error\""))
-                    throw new ServerConnectionException("HTTP " + (int)response.StatusCode);
-                return text;
+                using (var response = await s_http.SendAsync(message).ConfigureAwait(false))
+                {
+                    var text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    if (!response.IsSuccessStatusCode && !text.Contains("\"error\""))
+                        throw new ServerConnectionException("HTTP " + (int)response.StatusCode);
+                    var json = JSONObject.Parse(text);
+                    if (json["error"] != null)
+                        throw new ServerConnectionException((string)json["error"]);
+                    return json;
+                }
+            }
+            catch (Exception ex) when (!(ex is ServerConnectionException))
+            {
+                throw new ServerConnectionException(ex.Message);
             }
         }
     }

@@ -9,7 +9,6 @@ namespace CodeWriter.Tweening
     {
         Linear,
         OutSine,
-        OutBack,
         OutBackSafe
     }
 
@@ -31,11 +30,6 @@ namespace CodeWriter.Tweening
             t -= 1;
             return t * t * ((s + 1) * t + s) + 1;
         }
-
-        public static float BackEaseOutSafe(float t)
-        {
-            return Mathf.Min(BackEaseOut(t), 1);
-        }
     }
 
     public static class EasingsUtils
@@ -50,8 +44,7 @@ namespace CodeWriter.Tweening
             switch (type)
             {
                 case EasingType.OutSine: return Easings.SineEaseOut;
-                case EasingType.OutBack: return Easings.BackEaseOut;
-                case EasingType.OutBackSafe: return Easings.BackEaseOutSafe;
+                case EasingType.OutBackSafe: return t => Mathf.Min(Easings.BackEaseOut(t), 1);
                 default: return Easings.Linear;
             }
         }

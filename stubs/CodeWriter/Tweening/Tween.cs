@@ -222,7 +222,7 @@ namespace CodeWriter.Tweening
     {
         public static TweenBase idle()
         {
-            return new TimedTween(0, null, null);
+            return delay(0);
         }
 
         public static TweenBase delay(float seconds)
@@ -263,16 +263,12 @@ namespace CodeWriter.Tweening
             return new TimedTween(duration, ease, () => t => transform.anchoredPosition = Vector2.LerpUnclamped(from, to, t));
         }
 
+        // The game rotates in Space.Self only.
         public static TweenBase rotateTo(Transform transform, Quaternion to, float duration, Space space)
         {
             return new TimedTween(duration, null, () => {
-                var from = space == Space.Self ? transform.localRotation : transform.rotation;
-                return t => {
-                    if (space == Space.Self)
-                        transform.localRotation = Quaternion.Lerp(from, to, t);
-                    else
-                        transform.rotation = Quaternion.Lerp(from, to, t);
-                };
+                var from = transform.localRotation;
+                return t => transform.localRotation = Quaternion.Lerp(from, to, t);
             });
         }
 

@@ -9,7 +9,7 @@ namespace CodeWriter.Unity
         public static void Initialize(string resourcesFolder)
         {
             foreach (var prefab in Resources.LoadAll<GameObject>(resourcesFolder))
-                GameObjectPool.Warm(prefab, 1);
+                GameObjectPool.Warm(prefab);
         }
     }
 }

@@ -27,6 +27,5 @@ namespace SimpleAndroidNotifications
         public readonly Dictionary<int, NotificationParams> scheduled = new Dictionary<int, NotificationParams>();
         public int Send(NotificationParams p) { scheduled[p.Id] = p; return p.Id; }
         public void Cancel(int id) => scheduled.Remove(id);
-        public void CancelAll() => scheduled.Clear();
     }
 }

@@ -9,20 +9,14 @@ namespace UnityEngine
         [NonSerialized] internal GameObject m_gameObject;
         public GameObject gameObject => m_gameObject;
         public Transform transform => m_gameObject?.transform;
-        public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
-        public bool CompareTag(string t) => m_gameObject.tag == t;
         internal override string GetName() => m_gameObject != null ? m_gameObject.name : base.GetName();
         internal override void SetName(string value) { if (m_gameObject != null) m_gameObject.name = value; else base.SetName(value); }
         internal virtual void OnAttached() { }
 
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
         public void SendMessageUpwards(string methodName)
         {
             for (var t = transform; t != null; t = t.m_parent)
@@ -52,15 +46,11 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => UnityPlayer.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) => UnityPlayer.StopCoroutine(routine);
-        public void StopCoroutine(IEnumerator routine) => UnityPlayer.StopCoroutine(this, routine);
-        public void StopAllCoroutines() => UnityPlayer.StopAllCoroutines(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => Create(type, null);
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)Create(typeof(T), null);
         internal static ScriptableObject Create(Type type, Action<ScriptableObject> load)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -10,7 +10,6 @@ namespace UnityEngine
         internal bool m_activeSelf = true;
         internal bool m_isAsset;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components) : this(name, false)
         {
@@ -28,9 +27,7 @@ namespace UnityEngine
 
         public Transform transform => (Transform)m_components[0];
         public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy
         {
@@ -54,8 +51,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = CreateComponent(type);
             Serializer.InitFields(c);
             if (!m_isAsset) UnityPlayer.ComponentAdded(c);
@@ -107,13 +103,6 @@ namespace UnityEngine
             foreach (var c in m_components) if (c is T t && !c.m_destroyed) list.Add(t);
             return list.ToArray();
         }
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            var all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
-        }
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -125,21 +114,6 @@ namespace UnityEngine
             if (!includeInactive && !go.m_activeSelf) return;
             foreach (var c in go.m_components) if (c is T t && !c.m_destroyed) list.Add(t);
             foreach (var ch in go.transform.m_children.ToArray()) Collect(ch.gameObject, includeInactive, list);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.m_parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (var go in UnityPlayer.s_objects) if (go.name == name && go.activeInHierarchy) return go;
-            return null;
         }
     }
 }

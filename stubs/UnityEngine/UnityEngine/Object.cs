@@ -14,8 +14,6 @@ namespace UnityEngine
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => m_name;
         internal virtual void SetName(string value) => m_name = value ?? "";
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => m_instanceId;
 
         public static implicit operator bool(Object o) => !(o is null) && !o.m_destroyed;
         public static bool operator ==(Object a, Object b)
@@ -28,25 +26,15 @@ namespace UnityEngine
         public override int GetHashCode() => m_instanceId;
         public override string ToString() => $"{name} ({GetType().FullName})";
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) { if (obj) UnityPlayer.ScheduleDestroy(obj, t); }
+        public static void Destroy(Object obj) { if (obj) UnityPlayer.ScheduleDestroy(obj); }
         public static void DestroyImmediate(Object obj) { if (obj) UnityPlayer.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static Object Instantiate(Object original) => Serializer.Instantiate(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Serializer.Instantiate(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Serializer.Instantiate(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original) where T : Object => (T)Serializer.Instantiate(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Serializer.Instantiate(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Serializer.Instantiate(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Serializer.Instantiate(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Serializer.Instantiate(original, parent, false, (position, rotation));
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Serializer.Instantiate(original, parent, worldPositionStays);
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (var o in UnityPlayer.FindAll(type)) return o;
+            foreach (var o in UnityPlayer.FindAll(typeof(T))) return (T)o;
             return null;
         }
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -56,7 +44,4 @@ namespace UnityEngine
             return list.ToArray();
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

@@ -14,21 +14,15 @@ namespace UnityEngine
         [NonSerialized] bool m_hooked;
         public bool simulated { get; set; } = true;
         public RigidbodyType2D bodyType { get; set; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public RigidbodyConstraints2D constraints { get; set; }
         public RigidbodyInterpolation2D interpolation { get; set; }
         public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
-        public float inertia { get; set; } = 1f;
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
-        public Vector2 position { get => transform.position; set => transform.position = value; }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0, 0, value); }
 
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-        public void AddForce(Vector2 force, ForceMode2D mode) { velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f); Hook(); }
-        public void AddTorque(float torque) => AddTorque(torque, ForceMode2D.Force);
-        public void AddTorque(float torque, ForceMode2D mode) { angularVelocity += torque / inertia * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f); Hook(); }
+        // unit mass and inertia
+        public void AddForce(Vector2 force, ForceMode2D mode) { velocity += force * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f); Hook(); }
+        public void AddTorque(float torque, ForceMode2D mode) { angularVelocity += torque * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f); Hook(); }
 
         internal override void OnAttached() => Hook();
         void Hook()
@@ -42,7 +36,7 @@ namespace UnityEngine
             if (m_destroyed) { UnityPlayer.s_fixedStepHooks.Remove(Step); return; }
             if (!simulated || bodyType == RigidbodyType2D.Static || m_gameObject.m_isAsset || !gameObject.activeInHierarchy) return;
             float dt = Time.fixedDeltaTime;
-            if (bodyType == RigidbodyType2D.Dynamic) velocity += Physics2D.gravity * gravityScale * dt;
+            if (bodyType == RigidbodyType2D.Dynamic) velocity += new Vector2(0, -9.81f) * gravityScale * dt;
             var v = velocity;
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
@@ -53,9 +47,7 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
-        internal virtual Vector2[] LocalPoints => new[] { offset };
+        internal virtual Vector2[] LocalPoints => new[] { Vector2.zero };
         public Bounds bounds
         {
             get
@@ -76,30 +68,24 @@ namespace UnityEngine
     public sealed class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-        internal override Vector2[] LocalPoints => new[] { offset - size / 2, offset + size / 2, offset + new Vector2(size.x, -size.y) / 2, offset + new Vector2(-size.x, size.y) / 2 };
+        internal override Vector2[] LocalPoints => new[] { size * -0.5f, size / 2, new Vector2(size.x, -size.y) / 2, new Vector2(-size.x, size.y) / 2 };
     }
 
     public sealed class PolygonCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-        internal override Vector2[] LocalPoints { get { var r = new Vector2[points.Length]; for (int i = 0; i < r.Length; i++) r[i] = points[i] + offset; return r; } }
+        internal override Vector2[] LocalPoints => points;
     }
 
     public struct RaycastHit2D
     {
-        public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public float distance { get; set; }
-        public Collider2D collider { get; set; }
-        public Transform transform => collider ? collider.transform : null;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider;
+        public Vector2 point { get; internal set; }
+        internal float distance;
+        internal Collider2D collider;
     }
 
     public static class Physics2D
     {
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, -5);
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, -5);
         // nearest entry into an active collider's bounds on the layers in the mask
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
@@ -111,7 +97,7 @@ namespace UnityEngine
                 var b = c.bounds;
                 float tmin = 0, tmax = distance;
                 if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref tmin, ref tmax) || !Slab(origin.y, d.y, b.min.y, b.max.y, ref tmin, ref tmax)) continue;
-                if (tmin < best.distance) best = new RaycastHit2D { point = origin + d * tmin, normal = -d, distance = tmin, collider = c };
+                if (tmin < best.distance) best = new RaycastHit2D { point = origin + d * tmin, distance = tmin, collider = c };
             }
             return best.collider ? best : default;
         }

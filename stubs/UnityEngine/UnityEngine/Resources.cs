@@ -38,11 +38,10 @@ namespace UnityEngine
             return Cached(path, type, () => { var o = (Object)Activator.CreateInstance(type, true); o.name = Path.GetFileName(path); return o; });
         }
 
-        static Object Text(string file, string path) => Cached(file, typeof(TextAsset), () => new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(path) });
+        static Object Text(string file, string path) => Cached(file, typeof(TextAsset), () => new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(path) });
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).OfType<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static Object[] LoadAll(string path, Type type)
+        static Object[] LoadAll(string path, Type type)
         {
             var dir = Path.Combine(root, path);
             if (!Directory.Exists(dir)) return new Object[0];
@@ -68,55 +67,23 @@ namespace UnityEngine
             return ScriptableObject.Create(type, so => { so.name = name; Serializer.Populate(so, json, null); });
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest(() => Load(path, type));
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+        public static ResourceRequest LoadAsync(string path) => new ResourceRequest(() => Load(path, typeof(Object)));
     }
 
     public static class JsonUtility
     {
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            var o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type, true);
-            if (!type.IsValueType) Serializer.InitFields(o);
+            if (string.IsNullOrEmpty(json)) return default;
+            var o = Activator.CreateInstance(typeof(T), true);
+            if (!typeof(T).IsValueType) Serializer.InitFields(o);
             FromJsonOverwrite(json, o);
-            return o;
+            return (T)o;
         }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             using var doc = JsonDocument.Parse(json);
             Serializer.Populate(objectToOverwrite, doc.RootElement.Clone(), null);
-        }
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            using var ms = new MemoryStream();
-            using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = prettyPrint })) Write(w, obj, 0);
-            return System.Text.Encoding.UTF8.GetString(ms.ToArray());
-        }
-        static void Write(Utf8JsonWriter w, object v, int depth)
-        {
-            switch (v)
-            {
-                case null: w.WriteNullValue(); return;
-                case string s: w.WriteStringValue(s); return;
-                case bool b: w.WriteBooleanValue(b); return;
-                case Enum e: w.WriteNumberValue(System.Convert.ToInt64(e)); return;
-                case float f: w.WriteNumberValue(f); return;
-                case double d: w.WriteNumberValue(d); return;
-                case Object o when depth > 0: w.WriteStartObject(); w.WriteNumber("instanceID", o.GetInstanceID()); w.WriteEndObject(); return;
-                case System.Collections.IList l: w.WriteStartArray(); foreach (var e in l) Write(w, e, depth + 1); w.WriteEndArray(); return;
-            }
-            if (v.GetType().IsPrimitive) { w.WriteNumberValue(System.Convert.ToDecimal(v)); return; }
-            w.WriteStartObject();
-            if (depth < 10)
-                foreach (var f in Serializer.Fields(v.GetType())) { w.WritePropertyName(f.Name); Write(w, f.GetValue(v), depth + 1); }
-            w.WriteEndObject();
         }
     }
 }

@@ -161,7 +161,6 @@ namespace UnityEngine
             var go = new GameObject(json.TryGetProperty("name", out var n) ? n.GetString() : name, true, true);
             if (parent != null) Attach(go.transform, parent);
             if (json.TryGetProperty("active", out var a)) go.m_activeSelf = a.ValueKind != JsonValueKind.False;
-            if (json.TryGetProperty("tag", out var tag)) go.tag = tag.GetString();
             if (json.TryGetProperty("layer", out var l)) go.layer = l.ValueKind == JsonValueKind.String ? LayerMask.NameToLayer(l.GetString()) : l.GetInt32();
             if (json.TryGetProperty("components", out var comps))
                 foreach (var c in comps.EnumerateArray())
@@ -239,17 +238,10 @@ namespace UnityEngine
             .OrderBy(x => { int d = 0; for (var b = x; b != t; b = b.BaseType) d++; return d; }).ThenBy(x => x.Name, StringComparer.Ordinal).FirstOrDefault();
 
         // Instantiate: clone the hierarchy, copy serialized fields with references inside the hierarchy remapped
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, (Vector3, Quaternion)? at)
+        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (!(original is GameObject) && !(original is Component))
-            {
-                var copy = (Object)New(original.GetType());
-                CopyFields(original, copy, map, 0);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             var src = original as GameObject ?? ((Component)original).gameObject;
             var pairs = new List<(Component, Component)>();
             var root = CloneTree(src, null, map, pairs);
@@ -258,8 +250,7 @@ namespace UnityEngine
             Vector3 pos = src.transform.position, scale = src.transform.lossyScale;
             Quaternion rot = src.transform.rotation;
             if (parent != null) Attach(root.transform, parent);
-            if (at.HasValue) { root.transform.position = at.Value.Item1; root.transform.rotation = at.Value.Item2; }
-            else if (worldPositionStays && parent != null)
+            if (worldPositionStays && parent != null)
             {
                 root.transform.rotation = rot; root.transform.position = pos;
                 var ps = parent.lossyScale;
@@ -272,7 +263,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            var go = new GameObject(src.name, true, src.transform is RectTransform) { tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name, true, src.transform is RectTransform) { layer = src.layer };
             go.m_activeSelf = src.m_activeSelf;
             map[src] = go;
             foreach (var c in src.m_components)

@@ -7,7 +7,6 @@ using System.Text.Json;
 namespace UnityEngine
 {
     public enum LogType { Error, Assert, Warning, Log, Exception }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 
     public static class Time
     {
@@ -19,18 +18,14 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; private set; }
         public static float deltaTime => s_inFixedStep ? fixedDeltaTime : s_deltaTime;
         public static float unscaledDeltaTime => s_unscaledDeltaTime;
-        public static float fixedTime => s_fixedTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float timeScale { get; set; } = 1f;
-        public static float timeSinceLevelLoad => time;
-        public static int frameCount { get; private set; }
+        internal const float fixedDeltaTime = 0.02f, maximumDeltaTime = 0.3333333f;
+        internal static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             frameCount++;
             s_unscaledDeltaTime = dt;
-            s_deltaTime = Math.Min(dt, maximumDeltaTime) * timeScale;
+            s_deltaTime = Math.Min(dt, maximumDeltaTime);
             time += s_deltaTime;
             unscaledTime += dt;
             realtimeSinceStartup += dt;
@@ -44,26 +39,14 @@ namespace UnityEngine
         internal static void Log(string message, string stack, LogType type) => logMessageReceived?.Invoke(message, stack, type);
 
         public static string productName => "Toon Knife";
-        public static string companyName => "DefaultCompany";
         public static string identifier => "com.DefaultCompany.ToonKnife";
         public static string version => "1.0";
-        public static string unityVersion => "2017.4.0f1";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isMobilePlatform => true;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isFocused => true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static string persistentDataPath
         {
             get
             {
                 var p = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-                if (string.IsNullOrEmpty(p)) p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", companyName, productName);
+                if (string.IsNullOrEmpty(p)) p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "DefaultCompany", productName);
                 Directory.CreateDirectory(p);
                 return p;
             }
@@ -75,18 +58,12 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 1080;
-        public static int height { get; internal set; } = 1920;
-        public static float dpi => 420f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
+        public static int width => 1080;
+        public static int height => 1920;
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void Write(LogType type, object message)
         {
             var text = message?.ToString() ?? "Null";
@@ -94,25 +71,14 @@ namespace UnityEngine
             Application.Log(text, "", type);
         }
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
@@ -140,14 +106,11 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Set(key, "i:" + value);
         public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s:" + value);
-        public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key, 'i') is string s ? int.Parse(s) : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Get(key, 'f') is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Get(key, 's') ?? defaultValue;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
         public static void DeleteAll() { values.Clear(); Save(); }
         public static void Save()
         {

@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_objects = new List<GameObject>();
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, float time)> s_destroyQueue = new List<(Object, float)>();
+        static readonly List<Object> s_destroyQueue = new List<Object>();
         static readonly List<AsyncOperation> s_operations = new List<AsyncOperation>();
         internal static readonly List<Action> s_fixedStepHooks = new List<Action>();
         static bool s_inFrame, s_quitRequested;
@@ -40,11 +40,10 @@ namespace UnityEngine
                     Time.s_inFixedStep = false;
                 }
                 foreach (var b in Snapshot()) if (b.m_enabledState && b.m_started) Messages.Send(b, "Update");
-                foreach (var op in s_operations.ToArray()) if (op.Poll()) { s_operations.Remove(op); try { op.Complete(); } catch (Exception e) { Debug.LogException(e); } }
+                foreach (var op in s_operations.ToArray()) if (op.Poll()) { s_operations.Remove(op); op.Complete(); }
                 foreach (var c in s_coroutines.ToArray()) Step(c);
                 foreach (var b in Snapshot()) if (b.m_enabledState && b.m_started) Messages.Send(b, "LateUpdate");
-                foreach (var d in s_destroyQueue.ToArray())
-                    if (d.time <= Time.time) { s_destroyQueue.Remove(d); DestroyNow(d.obj); }
+                foreach (var d in s_destroyQueue.ToArray()) { s_destroyQueue.Remove(d); DestroyNow(d); }
             }
             finally { s_inFrame = false; }
             if (s_quitRequested) DoQuit();
@@ -167,10 +166,10 @@ namespace UnityEngine
             foreach (var c in go.m_components.ToArray()) if (c is MonoBehaviour b && b.m_awoken && !b.m_destroyed) Messages.Send(b, message);
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
             if (obj is GameObject g && g.m_isAsset || obj is Component c && c.m_gameObject.m_isAsset || !(obj is GameObject || obj is Component)) DestroyNow(obj);
-            else s_destroyQueue.Add((obj, Time.time + delay));
+            else s_destroyQueue.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -234,10 +233,6 @@ namespace UnityEngine
             if (c == null) return;
             c.m_done = true;
             s_coroutines.Remove(c);
-        }
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in s_coroutines.ToArray()) if (c.m_owner == owner && c.m_routine == routine) StopCoroutine(c);
         }
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {

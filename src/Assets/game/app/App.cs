@@ -70,7 +70,6 @@ using Assets.game.views.preloader;
 using OEPFramework;
 using SimpleAndroidNotifications;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Random = System.Random;
 
 namespace Assets.game.app

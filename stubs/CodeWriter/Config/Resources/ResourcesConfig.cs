@@ -1,6 +1,5 @@
 // Stands in for the framework's built-in config (CodeWriter.Config.Resources): config files shipped as text assets under Resources/<appName>/.
 using System.IO;
-using OEPFramework;
 using UnityEngine;
 
 namespace CodeWriter.Config.Resources
@@ -16,9 +15,6 @@ namespace CodeWriter.Config.Resources
 
         public int build { get { return 0; } }
         public string version { get { return "local"; } }
-
-        public RawNode GetRawNode(string name) { return RawNode.Parse(Get(name)); }
-        public T GetScriptableObject<T>(string name) where T : ScriptableObject { return ConfigUtils.ToScriptableObject<T>(Get(name)); }
 
         public string Get(string name)
         {

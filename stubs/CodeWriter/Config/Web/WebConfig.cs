@@ -3,11 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 using CodeWriter.Async;
 using CodeWriter.Security.Crypt;
 using OEPFramework;
-using UnityEngine;
 
 namespace CodeWriter.Config.Web
 {
@@ -36,9 +34,6 @@ namespace CodeWriter.Config.Web
 
         public int build { get { return m_appBuild; } }
         public string version { get { return m_version ?? m_fallback.version; } }
-
-        public RawNode GetRawNode(string name) { return RawNode.Parse(Get(name)); }
-        public T GetScriptableObject<T>(string name) where T : ScriptableObject { return ConfigUtils.ToScriptableObject<T>(Get(name)); }
 
         public string Get(string name)
         {
@@ -76,21 +71,7 @@ namespace CodeWriter.Config.Web
         // for it, so that a loop run on simulated time does not outrun the real network.
         static Future<string> Download(string url)
         {
-            var completer = new Completer<string>();
-            Task<string> task = s_http.GetStringAsync(url);
-            Timer poll = null;
-            poll = Timer.RunPeriodic(0, () => {
-                try { task.Wait(100); }
-                catch (AggregateException) { }
-                if (!task.IsCompleted)
-                    return;
-                poll.Dispose();
-                if (task.IsCompletedSuccessfully)
-                    completer.Complete(task.Result);
-                else
-                    completer.CompleteException(task.Exception != null ? task.Exception.GetBaseException() : new OperationCanceledException(url));
-            });
-            return completer.future;
+            return Future<string>.FromTask(s_http.GetStringAsync(url), 100);
         }
     }
 }

@@ -74,7 +74,7 @@ namespace CodeWriter.Serialization.Json
 
         public static explicit operator string(JSONObject json)
         {
-            return json == null || json.m_value == null ? null : System.Convert.ToString(json.m_value, System.Globalization.CultureInfo.InvariantCulture);
+            return json == null ? null : JsonTree.To<string>(json.m_value, null);
         }
 
         public IEnumerator<KeyValuePair<string, JSONObject>> GetEnumerator()

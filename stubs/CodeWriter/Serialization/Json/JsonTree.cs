@@ -1,5 +1,6 @@
 // Plain JSON reading/writing shared by RawNode, JSONObject and the storages: objects as Dictionary<string, object>, arrays as List<object>.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.Json;
 
 namespace CodeWriter.Serialization.Json
@@ -39,6 +40,12 @@ namespace CodeWriter.Serialization.Json
         public static string Stringify(object value)
         {
             return JsonSerializer.Serialize(value);
+        }
+
+        // A parsed value as T (numbers, strings and booleans convert invariantly); defaultValue for a missing one.
+        public static T To<T>(object value, T defaultValue)
+        {
+            return value == null ? defaultValue : (T)System.Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
         }
     }
 }

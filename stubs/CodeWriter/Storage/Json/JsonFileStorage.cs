@@ -1,6 +1,5 @@
 // Stands in for the framework's file storage (CodeWriter.Storage.Json): one JSON document in an XOR-encrypted file, written on Save.
 using System;
-using System.Globalization;
 using System.IO;
 using System.Text;
 using CodeWriter.Security.Crypt;
@@ -42,11 +41,11 @@ namespace CodeWriter.Storage.Json
             m_data.AddField(key, JSONObject.Create(value));
         }
 
-        public int GetInt(string key, int defaultValue) { var v = Get(key); return v == null ? defaultValue : Convert.ToInt32(v, CultureInfo.InvariantCulture); }
+        public int GetInt(string key, int defaultValue) { return JsonTree.To(Get(key), defaultValue); }
         public void SetInt(string key, int value) { Set(key, (long)value); }
-        public float GetFloat(string key, float defaultValue) { var v = Get(key); return v == null ? defaultValue : Convert.ToSingle(v, CultureInfo.InvariantCulture); }
+        public float GetFloat(string key, float defaultValue) { return JsonTree.To(Get(key), defaultValue); }
         public void SetFloat(string key, float value) { Set(key, (double)value); }
-        public string GetString(string key, string defaultValue) { var v = Get(key); return v == null ? defaultValue : Convert.ToString(v, CultureInfo.InvariantCulture); }
+        public string GetString(string key, string defaultValue) { return JsonTree.To(Get(key), defaultValue); }
         public void SetString(string key, string value) { Set(key, value); }
         public bool HasKey(string key) { return m_data[key] != null; }
         public void DeleteAll() { m_data = JSONObject.CreateObject(); }

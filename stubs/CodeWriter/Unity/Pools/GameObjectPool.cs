@@ -61,11 +61,10 @@ namespace CodeWriter.Unity.Pools
             free.Push(instance);
         }
 
-        // Makes count spare instances of prefab ahead of use.
-        internal static void Warm(GameObject prefab, int count)
+        // Makes a spare instance of prefab ahead of use.
+        internal static void Warm(GameObject prefab)
         {
-            for (int i = 0; i < count; i++)
-                Recycle(Instantiate(prefab, root, false), false);
+            Recycle(Instantiate(prefab, root, false), false);
         }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -15,8 +14,6 @@ namespace UnityEngine.Events
         internal void Add(Delegate d) => m_listeners.Add(d);
         internal void Remove(Delegate d) => m_listeners.Remove(d);
         internal Delegate[] Listeners => m_listeners.ToArray();
-        public void RemoveAllListeners() => m_listeners.Clear();
-        public int GetPersistentEventCount() => 0;
     }
 
     [Serializable]
@@ -33,13 +30,5 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Listeners) a(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Listeners) a(arg0, arg1); }
     }
 }

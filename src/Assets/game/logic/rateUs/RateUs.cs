@@ -10,10 +10,6 @@ namespace Assets.game.logic.rateUs
 
         private readonly IStorage m_localStorage = Locator.Resolve<IStorage>(Defines.ServiceNames.LocalStorage);
 
-        public RateUs()
-        {
-        }
-
         private int completedQuests
         {
             get { return m_localStorage.GetInt("rateUs.quests", 0); }

@@ -29,9 +29,7 @@ namespace Assets.game.scenes.game
         IAtom<float> force01 { get; }
     }
 
-    /// <summary>What the speeds panel asks of the scene that runs the game.</summary>
     public interface IGameInteractorControl
     {
-        bool ChangeSpeed(KnifeMode knifeMode);
     }
 }

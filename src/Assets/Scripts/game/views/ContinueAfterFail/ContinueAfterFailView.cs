@@ -1,6 +1,5 @@
 using CodeWriter.Async;
 using TMPro;
-using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityEngine.UI;
 

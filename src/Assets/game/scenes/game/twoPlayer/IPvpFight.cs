@@ -22,13 +22,11 @@ namespace Assets.game.scenes.game.twoPlayer
         ILocalGameBehaviour[] remotePlayerBehaviours { get; }
 
         int timeLeft { get; }
-        int totalTime { get; }
         bool isPlaying { get; }
 
         event ScoreChanged scoreChanged;
         event TimeLeftChanged timeLeftChanged;
         event GameEnded gameEnded;
-        event GameStarted gameStarted;
 
         void Start();
         int GetScore(PvpFightPlayerSide playerSide);

@@ -10,8 +10,6 @@ namespace Assets.game.views.weekBonus {
         public WeekBonusCurrencyItemView m_currencyItemPrefab;
         public WeekBonusKnifeItemView m_knifeItemPrefab;
         public RectTransform m_itemsParent;
-        public int m_itemsPerLine = 4;
-        public Vector2 m_itemStep = new Vector2(220, 260);
 
         public Button m_grabButton;
         public TMP_Text m_timeLeftText;
@@ -40,12 +38,7 @@ namespace Assets.game.views.weekBonus {
         protected override void Render() {
             m_grabButton.interactable = model.canGrab.value;
             m_timeLeftText.text = model.timeLeft.value;
-
-            int index = 0;
-            m_itemViews.Render(model.items.value, (view, item) => {
-                view.rectTransform.anchoredPosition = new Vector2(index % m_itemsPerLine * m_itemStep.x, -(index / m_itemsPerLine) * m_itemStep.y);
-                index++;
-            });
+            m_itemViews.Render(model.items.value);
         }
     }
 
