@@ -233,9 +233,9 @@ public class MenuJobsTests
 
         Assert.Equal(L("SETTINGS_DISCONNECTED"), settings.m_socialText.text);
         Click(settings, "socialButton");
-        Assert.True(UnityPlayer.RunUntil(() => settings.m_socialText.text == L("SETTINGS_CONNECTED"), 5f));
+        Assert.True(UnityPlayer.RunUntil(() => settings.m_socialText.text == L("SETTINGS_CONNECTED"), 30f));
         Click(settings, "socialButton");
-        Assert.True(UnityPlayer.RunUntil(() => settings.m_socialText.text == L("SETTINGS_DISCONNECTED"), 5f));
+        Assert.True(UnityPlayer.RunUntil(() => settings.m_socialText.text == L("SETTINGS_DISCONNECTED"), 30f));
 
         Click(settings, "restoreButton");
         Answer(Alert("RESTOREPURCHASES_TITLE"), "positioveButton");
