@@ -1,7 +1,8 @@
 // The start: does the Unity player's part — builds the boot scene the game expects (a Canvas for UIViews.root, an
 // EventSystem, the GameLoop object) and runs the stand-in's frame loop until Application.Quit(). Lines typed on the
 // console stand in for the touchscreen: "click <button name>", "press x y", "move x y", "release",
-// "swipe dy seconds" (up from the screen's lower part, timed in frames), "back", "quit".
+// "swipe dy seconds" (up from the screen's lower part, timed in frames), "back", "quit"; "buttons" and "texts" list
+// the active buttons and texts on screen.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -82,6 +83,10 @@ public static class Program
             case "buttons":
                 foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.gameObject.activeInHierarchy))
                     Debug.Log("button: " + b.name);
+                break;
+            case "texts":
+                foreach (TMPro.TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => t.gameObject.activeInHierarchy))
+                    Debug.Log("text: " + t.name + " = " + t.text);
                 break;
         }
     }
