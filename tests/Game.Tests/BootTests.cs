@@ -115,14 +115,10 @@ public class BootTests
         }
     }
 
-    [Fact]
-    public void UpdateAlertShowsOnlyWhenTheServerBuildIsNewer()
+    // a copy of the game's build with one of its Resources files changed
+    private static string CopyOfTheBuild(string resource, Func<string, string> change)
     {
-        // the booted game (build 1, the server's build 1): no alert before the first scene
-        lock (log) Assert.Equal("[Router] TutorialSinglePlayerGameScene", log.First(l => l.StartsWith("[Router]")));
-
-        // a player of build 0: the server's build is newer; "no" goes on to the game, "ok" opens the store and quits
-        string bin = Directory.CreateTempSubdirectory("toonknife-build0").FullName;
+        string bin = Directory.CreateTempSubdirectory("toonknife-build").FullName;
         foreach (string file in Directory.GetFiles(System.AppContext.BaseDirectory, "*.dll").Union(Directory.GetFiles(System.AppContext.BaseDirectory, "Player.*")))
             File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
         foreach (string file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "Resources"), "*", SearchOption.AllDirectories))
@@ -131,7 +127,38 @@ public class BootTests
             Directory.CreateDirectory(Path.GetDirectoryName(target));
             File.Copy(file, target);
         }
-        File.WriteAllText(Path.Combine(bin, "Resources", "UnityCloudBuildManifest.json"), "{ \"buildNumber\": 0, \"cloudBuildTargetName\": \"ToonKnife\" }");
+        string changed = Path.Combine(bin, "Resources", resource);
+        File.WriteAllText(changed, change(File.ReadAllText(changed)));
+        return bin;
+    }
+
+    [Fact]
+    public void ReturningPlayerReachesTheMainMenuWithNoServerListening()
+    {
+        game.ToMainMenu();
+        // the build's server settings name a port of this machine that nothing listens on
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        string bin = CopyOfTheBuild(Path.Combine("system", "AppSettings.asset"), text => text.Replace(":5080/", ":" + port + "/"));
+        using (var player = new Player(BootedGame.dataPath).Start(bin))
+        {
+            int menu = player.Line("[Router] MainMenuScene");
+            Assert.True(menu >= 0, string.Join("\n", player.lines));
+            Assert.InRange(player.Line("AuthGooglePlay failed: timeout exceed"), 0, menu);
+            Assert.Equal(-1, player.lines.ToList().FindIndex(l => l.Contains("[Router] AlertBoxScene")));
+        }
+    }
+
+    [Fact]
+    public void UpdateAlertShowsOnlyWhenTheServerBuildIsNewer()
+    {
+        // the booted game (build 1, the server's build 1): no alert before the first scene
+        lock (log) Assert.Equal("[Router] TutorialSinglePlayerGameScene", log.First(l => l.StartsWith("[Router]")));
+
+        // a player of build 0: the server's build is newer; "no" goes on to the game, "ok" opens the store and quits
+        string bin = CopyOfTheBuild("UnityCloudBuildManifest.json", text => "{ \"buildNumber\": 0, \"cloudBuildTargetName\": \"ToonKnife\" }");
         using (var player = new Player().Start(bin))
         {
             Assert.Equal(player.Line("[Router]"), player.Line("[Router] AlertBoxScene"));

@@ -1,4 +1,5 @@
-// Stands in for the framework's game-server client (CodeWriter.Server): posts JSON to <apiUrl><method>, keeps the session a sign-in answers with.
+// Stands in for the framework's game-server client (CodeWriter.Server): posts JSON to <apiUrl><method>, keeps the session a sign-in answers with;
+// a request the server can't be reached for is never answered.
 using System;
 using System.Net.Http;
 using System.Text;
@@ -86,6 +87,11 @@ namespace CodeWriter.Server
                         throw new ServerConnectionException((string)json["error"]);
                     return json;
                 }
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+            {
+                // the server can't be reached: the request stays unanswered, as one lost on a phone's network
+                return await new TaskCompletionSource<JSONObject>().Task.ConfigureAwait(false);
             }
             catch (Exception ex) when (!(ex is ServerConnectionException))
             {
