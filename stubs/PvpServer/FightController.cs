@@ -1,6 +1,13 @@
 // Stand-in for the PvP server's fight (Assets.plugins.ClientScsAdapter): runs the fight clock, relays the throws,
-// plays the stand-in opponent and names the winner from the throws reported.
+// plays the stand-in opponent, scores each side's throws on its own lane with the game's simulation (as each lane
+// of PvpGameScene does) and names the side with the higher score.
 using System;
+using Assets.game;
+using Assets.game.logic.knivesRepo;
+using Assets.game.logic.playground.common;
+using Assets.game.logic.playground.common.adapters;
+using Assets.game.logic.playground.common.behaviours;
+using Assets.game.scenes.game;
 using CodeWriter.Async;
 using CodeWriter.Config;
 using CodeWriter.Unity;
@@ -16,7 +23,9 @@ namespace Assets.plugins.ClientScsAdapter
 
         private readonly ServerClock m_clock;
         private readonly System.Random m_random;
-        private readonly int[] m_throws = new int[2];
+        private readonly int[] m_scores = new int[2];
+        private GameAdapter[] m_lanes;
+        private Timer m_lanesTimer;
         private Timer m_enemyTimer;
         private bool m_playing;
         private float m_minForce;
@@ -49,12 +58,19 @@ namespace Assets.plugins.ClientScsAdapter
             Timer.Delayed(Server.RoundTrip, () =>
             {
                 // the stand-in opponent throws within the force range the game's settings allow
-                var settings = Locator.Resolve<IConfig>().GetRawNode("settings.json");
+                var config = Locator.Resolve<IConfig>();
+                var settings = config.GetRawNode(Defines.Config.Settings);
                 m_minForce = settings.GetFloat("knife_min_force");
                 m_maxForce = settings.GetFloat("knife_max_force");
 
                 m_clock.Restart();
                 m_playing = true;
+                m_lanes = new[] { Lane(Server.instance.self, KnifeIndex, config), Lane(Server.instance.enemy, EnemyIndex, config) };
+                m_lanesTimer = Timer.RunPeriodic(0f, () =>
+                {
+                    foreach (var lane in m_lanes)
+                        lane.Update(Time.deltaTime);
+                });
                 Debug.Log("PvP server: fight started");
                 if (FightStart != null)
                     FightStart();
@@ -62,6 +78,17 @@ namespace Assets.plugins.ClientScsAdapter
                 Timer.Delayed(FightSeconds + Server.RoundTrip, End);
                 ScheduleEnemyThrow(m_clock.Time + NextEnemyPause());
             });
+        }
+
+        // a side's lane as PvpGameScene builds one; each successful throw adds its score, as PvpFightBase adds it
+        private GameAdapter Lane(FightPlayer player, int knifeIndex, IConfig config)
+        {
+            var game = new Game(config.GetRawNode(Defines.Config.Knives), config.GetRawNode(Defines.Config.Settings));
+            var lane = new GameAdapter(game, player.EnemyKnifeName, player.LevelName, new ILocalGameBehaviour[] { new RestartOnFailBehaviour(1f) });
+            lane.knifeThrowSuccess += info => m_scores[knifeIndex] += info.score;
+            lane.SetKnifeMode(GameUtils.GetPreferredMode(Locator.Resolve<KnivesRepo>().GetKnife(player.EnemyKnifeName)));
+            lane.Restart();
+            return lane;
         }
 
         private TimeSpan NextEnemyPause()
@@ -82,7 +109,7 @@ namespace Assets.plugins.ClientScsAdapter
         // Each throw is relayed when it is made, so the next one needs no further wait: timeNextThrow = timeThrow.
         private void Relay(int knifeIndex, float force, TimeSpan time)
         {
-            m_throws[knifeIndex]++;
+            m_lanes[knifeIndex].Throw(force);
             if (KnifeThrow != null)
                 KnifeThrow(new KnifeThrowEventArgs { knifeIndex = knifeIndex, input = force, timeThrow = time, timeNextThrow = time });
         }
@@ -91,10 +118,12 @@ namespace Assets.plugins.ClientScsAdapter
         {
             m_playing = false;
             m_enemyTimer.Dispose();
+            m_lanesTimer.Dispose();
+            foreach (var lane in m_lanes)
+                lane.Dispose();
 
-            // the server only sees the throws, so the one who got more throws off wins
-            var winner = m_throws[0] == m_throws[1] ? -1 : m_throws[0] > m_throws[1] ? 0 : 1;
-            Debug.Log(string.Format("PvP server: fight ended, throws {0}:{1}, winner {2}", m_throws[0], m_throws[1], winner));
+            var winner = m_scores[0] == m_scores[1] ? -1 : m_scores[0] > m_scores[1] ? 0 : 1;
+            Debug.Log(string.Format("PvP server: fight ended, score {0}:{1}, winner {2}", m_scores[0], m_scores[1], winner));
             if (FightEnd != null)
                 FightEnd(winner);
         }

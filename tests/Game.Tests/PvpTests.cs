@@ -113,11 +113,12 @@ namespace Game.Tests
             var opponent = ((TwoPlayerGameSceneBase)router.activeScene).leftPlayground.interactor.game;
             Assert.True(UnityPlayer.RunUntil(() => opponent.knifeState == KnifeState.Flying, 5f), "the opponent's lane did not throw");
 
-            // the opponent throws every few seconds, the player threw once: the server names the opponent
+            // the server names the side with the higher score, as each lane shows it
             var alert = WaitFor<AlertBoxView>(65f);
             Assert.Equal("0:00", fight.m_time.text);
             Assert.Equal("Игра окончена", alert.m_title.text);
-            Assert.Equal("Поражение", alert.m_message.text);
+            int local = int.Parse(fight.m_rightScore.text), remote = int.Parse(fight.m_leftScore.text);
+            Assert.Equal(local > remote ? "Победа" : local < remote ? "Поражение" : "Ничья", alert.m_message.text);
             Click(alert, "positioveButton");
             WaitFor<MainMenuView>();
         }
