@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -22,68 +20,13 @@ using UnityEngine;
 using Xunit;
 using static BootedGame;
 
-// Issue 11, the boot jobs: first run and a returning player, the update check, sign-in and progress sync, the error
+// The boot jobs: first run and a returning player, the update check, sign-in and progress sync, the error
 // alert, the back key, pause and quit.
 [Collection("game")]
 public class BootTests
 {
     private readonly BootedGame game;
     public BootTests(BootedGame game) { this.game = game; }
-
-    // player/ started as a child process: a second boot of a device, on a copy of saved data (or none)
-    private sealed class Player : IDisposable
-    {
-        public readonly string dataPath = Directory.CreateTempSubdirectory("toonknife-player").FullName;
-        public readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
-        private Process m_process;
-
-        // freshAccount: the device's Google Play player and server sign-in are forgotten (a new account, no server data)
-        public Player(string copyFrom = null, bool freshAccount = true)
-        {
-            foreach (string file in copyFrom == null ? new string[0] : Directory.GetFiles(copyFrom))
-                File.Copy(file, Path.Combine(dataPath, Path.GetFileName(file)));
-            string prefs = Path.Combine(dataPath, "PlayerPrefs.json");
-            if (freshAccount && File.Exists(prefs))
-                File.WriteAllText(prefs, JsonSerializer.Serialize(JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(prefs))
-                    .Where(p => !p.Key.StartsWith("GooglePlay.") && !p.Key.StartsWith("Server.")).ToDictionary(p => p.Key, p => p.Value)));
-        }
-
-        public Player Start(string binPath = null)
-        {
-            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(binPath ?? System.AppContext.BaseDirectory, "Player.dll")}\"")
-                { RedirectStandardOutput = true, RedirectStandardInput = true, RedirectStandardError = true };
-            info.Environment["UNITY_PERSISTENT_DATA_PATH"] = dataPath;
-            m_process = Process.Start(info);
-            m_process.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Enqueue(e.Data); };
-            m_process.ErrorDataReceived += (s, e) => { if (e.Data != null) lines.Enqueue(e.Data); };
-            m_process.BeginOutputReadLine();
-            m_process.BeginErrorReadLine();
-            return this;
-        }
-
-        // the index of the first output line holding the text, waiting for it up to 60 s; -1 when it never came
-        public int Line(string text)
-        {
-            for (var watch = Stopwatch.StartNew(); watch.Elapsed.TotalSeconds < 60; System.Threading.Thread.Sleep(50))
-            {
-                int index = lines.ToList().FindIndex(l => l.Contains(text));
-                if (index >= 0 || m_process.HasExited && index < 0 && watch.Elapsed.TotalSeconds > 1) return index;
-            }
-            return -1;
-        }
-
-        public void Send(string command) { m_process.StandardInput.WriteLine(command); }
-
-        public bool Quit()
-        {
-            Send("quit");
-            return m_process.WaitForExit(15000);
-        }
-
-        public bool exited => m_process.WaitForExit(15000);
-
-        public void Dispose() { if (m_process != null && !m_process.HasExited) m_process.Kill(); }
-    }
 
     [Fact]
     public void FirstRunPlaysTheTutorialGameThenTheMainMenuWithTheCurrencyHeader()

@@ -1,11 +1,13 @@
 // Test host: boots the game the way player/ does (its boot scene, the stand-in frame loop) against the stand-in
 // game server, once per test run (the engine stand-in can't reboot), and drives it as a player would.
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
+using System.Text.Json;
 using Assets.game;
 using Assets.game.app;
 using Assets.game.commands;
@@ -152,6 +154,61 @@ public sealed class BootedGame : IDisposable
         }
         Assert.Fail("the main menu did not show; the active scene is " + router.activeScene);
         return null;
+    }
+
+    // player/ started as a child process: a second boot of a device, on a copy of saved data (or none)
+    public sealed class Player : IDisposable
+    {
+        public readonly string dataPath = Directory.CreateTempSubdirectory("toonknife-player").FullName;
+        public readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+        private Process m_process;
+
+        // freshAccount: the device's Google Play player and server sign-in are forgotten (a new account, no server data)
+        public Player(string copyFrom = null, bool freshAccount = true)
+        {
+            foreach (string file in copyFrom == null ? new string[0] : Directory.GetFiles(copyFrom))
+                File.Copy(file, Path.Combine(dataPath, Path.GetFileName(file)));
+            string prefs = Path.Combine(dataPath, "PlayerPrefs.json");
+            if (freshAccount && File.Exists(prefs))
+                File.WriteAllText(prefs, JsonSerializer.Serialize(JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(prefs))
+                    .Where(p => !p.Key.StartsWith("GooglePlay.") && !p.Key.StartsWith("Server.")).ToDictionary(p => p.Key, p => p.Value)));
+        }
+
+        public Player Start(string binPath = null)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{Path.Combine(binPath ?? System.AppContext.BaseDirectory, "Player.dll")}\"")
+                { RedirectStandardOutput = true, RedirectStandardInput = true, RedirectStandardError = true };
+            info.Environment["UNITY_PERSISTENT_DATA_PATH"] = dataPath;
+            m_process = Process.Start(info);
+            m_process.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Enqueue(e.Data); };
+            m_process.ErrorDataReceived += (s, e) => { if (e.Data != null) lines.Enqueue(e.Data); };
+            m_process.BeginOutputReadLine();
+            m_process.BeginErrorReadLine();
+            return this;
+        }
+
+        // the index of the first output line holding the text, waiting for it up to 60 s; -1 when it never came
+        public int Line(string text)
+        {
+            for (var watch = Stopwatch.StartNew(); watch.Elapsed.TotalSeconds < 60; System.Threading.Thread.Sleep(50))
+            {
+                int index = lines.ToList().FindIndex(l => l.Contains(text));
+                if (index >= 0 || m_process.HasExited && index < 0 && watch.Elapsed.TotalSeconds > 1) return index;
+            }
+            return -1;
+        }
+
+        public void Send(string command) { m_process.StandardInput.WriteLine(command); }
+
+        public bool Quit()
+        {
+            Send("quit");
+            return m_process.WaitForExit(15000);
+        }
+
+        public bool exited => m_process.WaitForExit(15000);
+
+        public void Dispose() { if (m_process != null && !m_process.HasExited) m_process.Kill(); }
     }
 
     public void Dispose()

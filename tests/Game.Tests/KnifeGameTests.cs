@@ -6,6 +6,7 @@ using Assets.game;
 using Assets.game.app;
 using Assets.game.commands;
 using Assets.game.logic.ads;
+using Assets.game.logic.ads.actions;
 using Assets.game.logic.playground.common;
 using Assets.game.logic.tutorial;
 using Assets.game.model.knife;
@@ -106,7 +107,7 @@ namespace Game.Tests
             UnityPlayer.RunFrames(2);
         }
 
-        // the scene's own view, once shown (views of dropped scenes may linger: see the report)
+        // the scene's own view, once shown (views of dropped scenes may linger in the hierarchy)
         private static T Own<T>(string field) where T : MonoBehaviour =>
             (T)typeof(SinglePlayerGameScene).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
 
@@ -270,7 +271,11 @@ namespace Game.Tests
         public void GameInterstitialComesAfterThreeLossesThenWaitsItsInterval()
         {
             IAdsService ads = Locator.Resolve<IAdsService>();
-            bool shownBefore = Locator.Resolve<IStorage>().HasKey("ads.gi");
+            // no game interstitial shown in the last 2 minutes, as on a fresh install
+            var engine = typeof(Ads).GetField("m_engine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Locator.Resolve<Ads>());
+            var actions = (Dictionary<string, IAction[]>)typeof(AdsEngine).GetField("m_actions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(engine);
+            typeof(IntervalMinutesAction).GetField("m_times", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(actions["game_interstitial"].OfType<IntervalMinutesAction>().Single(), new[] { DateTime.MinValue });
             Play();
             int shown = 0;
             for (int loss = 0; loss < 3; loss++)
@@ -281,8 +286,8 @@ namespace Game.Tests
                 shown += ads.isInterstitialAdAvailable ? 0 : 1;
                 Click(results, "replayButton");
             }
-            // three losses or more since the game was installed; one interstitial per 2 minutes
-            Assert.Equal(shownBefore ? 0 : 1, shown);
+            // three losses or more since the last one; one interstitial per 2 minutes
+            Assert.Equal(1, shown);
             Assert.True(Locator.Resolve<IStorage>().HasKey("ads.gi"));
         }
 
@@ -329,12 +334,15 @@ namespace Game.Tests
         public void QuestCompletedInPlayGrantsItsAwardsThenShowsTheNextQuest()
         {
             var quests = Locator.Resolve<Assets.game.logic.quests.Quests>();
-            Play();
+            TMPro.TMP_Text progress = Play().m_questPanelView.m_num;
             // the player is on quest 3, three perfect flips in a row (quests.json: it also awards level02)
             ((Atom<int>)typeof(Assets.game.logic.quests.Quests).GetField("m_currentIndex", BindingFlags.NonPublic | BindingFlags.Instance)
                 .GetValue(quests)).value = 2;
             quests.currentQuest.Reset();
+            UnityPlayer.RunFrames(2);
+            Assert.Equal(L("QUEST_PROGRESS", "current", 0, "total", 3), progress.text);
             Throw(Perfect);
+            Assert.Equal(L("QUEST_PROGRESS", "current", 1, "total", 3), progress.text); // the game's quest panel follows play
             Throw(Perfect);
             Assert.False(quests.currentQuest.unlocked);
             Throw(Perfect);

@@ -145,7 +145,9 @@ namespace Game.Tests
         {
             m_game.ToMainMenu();
             var ads = Locator.Resolve<Ads>();
-            var hasPurchases = Locator.Resolve<IAccount>().hasPurchases.value;
+            var account = Locator.Resolve<IAccount>();
+            var hasPurchases = account.hasPurchases.value;
+            account.hasPurchases.value = false; // a player who bought nothing
             var sessions = typeof(Stats).GetField("m_sessionsCount", BindingFlags.Instance | BindingFlags.NonPublic);
             var stats = Locator.Resolve<Stats>();
             var sessionsBefore = sessions.GetValue(stats);
@@ -156,15 +158,15 @@ namespace Game.Tests
                 Assert.False(ads.IsStartVideoInterstitialReady, "no start video before the third session");
 
                 sessions.SetValue(stats, 3);
-                bool ready = UnityPlayer.RunUntil(() => ads.IsStartVideoInterstitialReady, 3f);
-                Assert.Equal(!hasPurchases, ready);
+                Assert.True(UnityPlayer.RunUntil(() => ads.IsStartVideoInterstitialReady, 3f), "no start video from the third session on");
+                account.hasPurchases.value = true;
+                Assert.False(ads.IsStartVideoInterstitialReady, "a start video to a player who bought something");
+                account.hasPurchases.value = false;
 
                 router.OpenMainMenu(SceneRefferer.Unknown);
                 Assert.False(UnityPlayer.RunUntil(() => Visible<StartVideoView>() != null, 1f), "the start video is for the start only");
                 router.OpenMainMenu(SceneRefferer.Preloader);
-                Assert.Equal(ready, UnityPlayer.RunUntil(() => Visible<StartVideoView>() != null, 2f));
-                if (!ready)
-                    return;
+                Assert.True(UnityPlayer.RunUntil(() => Visible<StartVideoView>() != null, 2f), "no start video at start");
 
                 int logged = log.Count;
                 Click(Visible<StartVideoView>(), "playButton");
@@ -175,6 +177,7 @@ namespace Game.Tests
             finally
             {
                 sessions.SetValue(stats, sessionsBefore);
+                account.hasPurchases.value = hasPurchases;
                 m_game.ToMainMenu();
             }
         }

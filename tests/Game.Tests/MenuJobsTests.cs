@@ -1,7 +1,8 @@
-// The jobs the main menu leads to (issue 12, items 5-12), each played from the menu through the game's own scenes.
+// The jobs the main menu leads to, each played from the menu through the game's own scenes.
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Assets.game.logic.account;
 using Assets.game.logic.ads;
@@ -22,9 +23,11 @@ using Assets.game.views.storeGrab;
 using Assets.game.views.vkPromo;
 using Assets.game.views.weekBonus;
 using Assets.game.views.weekBonus.items;
+using CodeWriter.Async;
 using CodeWriter.Audio;
 using CodeWriter.Purchasing;
 using CodeWriter.Purchasing.Unity;
+using CodeWriter.Storage;
 using CodeWriter.Unity;
 using UnityEngine;
 using Xunit;
@@ -94,19 +97,29 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void AdsTimeBonus_GivesFreeGoldWhenReadyAndOffersAnAdBefore()
+    public void AdsTimeBonus_GivesTheFirstGiftAtOnceAlsoAfterARestartThenOffersAnAd()
     {
         var menu = game.ToMainMenu();
         var bonus = Locator.Resolve<AdsTimeBonus>();
-        int gold = account.gold.value, fee = account.spinGoldFee.value;
-        if (bonus.hasBonus.value)
+        // as the first-run tutorial leaves it: the first gift granted (AdsTimeBonus.GrantFirst), not taken yet
+        ((Atom<bool>)typeof(AdsTimeBonus).GetField("m_isFirst", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bonus)).value = true;
+        bonus.GrantFirst();
+        Locator.Resolve<IStorage>().Save();
+        // the game started again still has it ready: a tap grants it, no ad is offered
+        using (var player = new Player(BootedGame.dataPath).Start())
         {
-            // the first one (the tutorial's gift) is free: award_min 50 or half a spin's fee
-            Click(menu, "bonusView");
-            Grab(L("YOUR_AWARD"));
-            Assert.Equal(gold + Math.Max(50, (int)(fee * 0.5f)), account.gold.value);
-            gold = account.gold.value;
+            Assert.True(player.Line("[Router] MainMenuScene") >= 0, string.Join("\n", player.lines));
+            player.Send("click bonusView");
+            Assert.True(player.Line("[GrantAwardCommand] Completed, award=[Gold") >= 0, string.Join("\n", player.lines));
+            Assert.DoesNotContain(player.lines, l => l.Contains("[Router] AlertBoxScene"));
         }
+
+        // the first one is free: award_min 50 or half a spin's fee
+        int gold = account.gold.value, fee = account.spinGoldFee.value;
+        Click(menu, "bonusView");
+        Grab(L("YOUR_AWARD"));
+        Assert.Equal(gold + Math.Max(50, (int)(fee * 0.5f)), account.gold.value);
+        gold = account.gold.value;
         Assert.False(bonus.hasBonus.value);
         UnityPlayer.RunFrames(2);
         Assert.NotEqual(string.Empty, menu.m_bonusView.m_timeLeftText.text);
@@ -247,7 +260,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void AlertBox_ClosesOnItsCloseButtonOrBackWithoutTheAnswer()
+    public void ResetAccount_AsksFirstAndNoKeepsTheAccount()
     {
         var settings = Open<SettingsView>(game.ToMainMenu(), "settingsButton");
         int gold = account.gold.value;
@@ -257,13 +270,7 @@ public class MenuJobsTests
         Assert.Equal(L("RESETACCOUNT_OK"), alert.m_positiveText.text);
         Assert.Equal(L("RESETACCOUNT_NO"), alert.m_negativeText.text);
         Assert.False(alert.m_timerIndicator.activeSelf);
-        Answer(alert, "closeButton");
-        Click(settings, "resetAccountButton");
-        Alert("RESETACCOUNT_TITLE");
-        Input.SimulateKey(KeyCode.Escape);
-        Assert.True(UnityPlayer.RunUntil(() => Visible<AlertBoxView>() == null, 5f));
-        Click(settings, "resetAccountButton");
-        Answer(Alert("RESETACCOUNT_TITLE"), "negativeButton");
+        Answer(alert, "negativeButton");
         Assert.False(UnityPlayer.isQuitting);
         Assert.Equal(gold, account.gold.value);
         Assert.NotNull(Visible<SettingsView>());

@@ -1,6 +1,7 @@
-// Stands in for the framework's quest system (CodeWriter.Quests): quests counting named properties under filters, reset by tags, progress kept in storage.
+// Stands in for the framework's quest system (CodeWriter.Quests): quests counting named properties under filters, reset by tags, progress kept in storage as atoms.
 using System;
 using System.Collections.Generic;
+using CodeWriter.Async;
 using CodeWriter.Storage;
 using UnityEngine;
 
@@ -26,12 +27,14 @@ namespace CodeWriter.Quests
 
     public class Quest
     {
-        readonly IStorage m_storage;
+        readonly Atom<int> m_value;
+        readonly Atom<int> m_unlocked;
 
         internal Quest(QuestSettings settings, IStorage storage)
         {
             this.settings = settings;
-            m_storage = storage;
+            m_value = StoredInt(storage, "Quests." + settings.key + ".value");
+            m_unlocked = StoredInt(storage, "Quests." + settings.key + ".unlocked");
         }
 
         public QuestSettings settings { get; private set; }
@@ -40,14 +43,24 @@ namespace CodeWriter.Quests
 
         public int value
         {
-            get { return m_storage.GetInt("Quests." + settings.key + ".value", 0); }
-            private set { m_storage.SetInt("Quests." + settings.key + ".value", value); }
+            get { return m_value.value; }
+            private set { m_value.value = value; }
         }
 
         public bool unlocked
         {
-            get { return m_storage.GetInt("Quests." + settings.key + ".unlocked", 0) != 0; }
-            private set { m_storage.SetInt("Quests." + settings.key + ".unlocked", value ? 1 : 0); }
+            get { return m_unlocked.value != 0; }
+            private set { m_unlocked.value = value ? 1 : 0; }
+        }
+
+        // a number kept in storage, read as an atom: what is computed from it recomputes when it changes
+        static Atom<int> StoredInt(IStorage storage, string key)
+        {
+            return Atom.New<int>(next => {
+                if (next.hasValue)
+                    storage.SetInt(key, next.value);
+                return storage.GetInt(key, 0);
+            });
         }
 
         public void Reset()

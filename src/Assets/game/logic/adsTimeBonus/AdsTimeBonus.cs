@@ -34,7 +34,7 @@ namespace Assets.game.logic.adsTimeBonus
             m_isFirst = m_storage.BoolValue("dbf", true);
 
             m_lastTime = m_storage.DateTimeValue("dbl");
-            if (m_lastTime.value == default(DateTime))
+            if (!m_storage.HasKey("dbl"))
             {
                 m_lastTime.value = DateTime.Now;
             }
