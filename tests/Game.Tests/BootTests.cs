@@ -20,8 +20,8 @@ using UnityEngine;
 using Xunit;
 using static BootedGame;
 
-// The boot jobs: first run and a returning player, the update check, sign-in and progress sync, the error
-// alert, the back key, pause and quit.
+// The boot jobs: first run and a returning player (also with no server listening), the update check, sign-in and
+// progress sync, the error alert, the back key, pause and quit.
 [Collection("game")]
 public class BootTests
 {
