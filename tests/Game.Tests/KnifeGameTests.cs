@@ -21,6 +21,7 @@ using Assets.game.views.questCompleted;
 using Assets.game.views.questNext;
 using Assets.game.views.rateUs;
 using Assets.game.views.roulette;
+using Assets.game.views.settings;
 using Assets.game.views.storeGrab;
 using Assets.game.views.tutorialMask;
 using CodeWriter.Ads;
@@ -147,6 +148,13 @@ namespace Game.Tests
             Until(() => account.gold.value == gold + 3, "1 gold for the flip and 2 for a perfect one");
             Assert.Equal(Math.Max(best, 2), account.bestScore.value);
 
+            // the settings opened over the round hide it until they close
+            Click(view, "settingsButton");
+            WaitFor<SettingsView>();
+            Until(() => !IsVisible(view), "the game hides under the settings");
+            Input.SimulateKey(KeyCode.Escape);
+            Until(() => IsVisible(view) && Visible<SettingsView>() == null, "the game shows again");
+
             Throw(Miss);
             GameResultView results = Results();
             Until(() => !IsVisible(view), "the game hides");
@@ -260,6 +268,7 @@ namespace Game.Tests
 
             Click(results, "rouletteButton");
             WaitFor<RouletteView>();
+            Until(() => !IsVisible(results), "the results hide under the roulette");
             m_game.ToMainMenu();
             Play();
             Throw(Miss);

@@ -10,6 +10,7 @@ using Assets.game.logic.adsTimeBonus;
 using Assets.game.logic.quests;
 using Assets.game.logic.rateUs;
 using Assets.game.logic.weekBonus;
+using Assets.game.scenes.alertBox;
 using Assets.game.views.alertBox;
 using Assets.game.views.authors;
 using Assets.game.views.currencies;
@@ -273,6 +274,17 @@ public class MenuJobsTests
         Answer(alert, "negativeButton");
         Assert.False(UnityPlayer.isQuitting);
         Assert.Equal(gold, account.gold.value);
+        Assert.NotNull(Visible<SettingsView>());
+
+        // an alert opened with no answer to wait for closes on its close button and on back
+        router.PushScene(() => new AlertBoxScene("title", "message"), overlay: false);
+        alert = WaitFor<AlertBoxView>();
+        alert.m_closeButton.onClick.Invoke();
+        Assert.True(UnityPlayer.RunUntil(() => Visible<AlertBoxView>() == null, 3f), "the alert did not close");
+        router.PushScene(() => new AlertBoxScene("title", "message"), overlay: false);
+        WaitFor<AlertBoxView>();
+        Input.SimulateKey(KeyCode.Escape);
+        Assert.True(UnityPlayer.RunUntil(() => Visible<AlertBoxView>() == null, 3f), "back did not close the alert");
         Assert.NotNull(Visible<SettingsView>());
         game.ToMainMenu();
     }

@@ -18,6 +18,7 @@ using Assets.game.views.mainMenu;
 using Assets.game.views.pvpLock;
 using Assets.game.views.pvpMenu;
 using Assets.game.views.pvpSearch;
+using Assets.plugins.ClientScsAdapter;
 using CodeWriter.Config;
 using CodeWriter.Unity;
 using UnityEngine;
@@ -81,6 +82,8 @@ namespace Game.Tests
         public void SearchCountsAndCancelsThenFindsAnOpponent()
         {
             var pvpMenu = ToPvpMenu();
+            // cancelled while the server signs in, as on the session's first search: no search once signed in
+            typeof(Server).GetProperty("connected").SetValue(Server.instance, false);
             Click(pvpMenu, "serchButton");
             var timer = WaitFor<PvpSearchView>().m_timerView;
             Assert.Equal("0:00", timer.m_time.text);
@@ -88,8 +91,11 @@ namespace Game.Tests
 
             Click(Visible<PvpSearchView>(), "cancelButton");
             Assert.Same(pvpMenu, WaitFor<PvpMenuView>());
+            int logged = log.Count;
             Wait(4f);
             Assert.Null(Visible<PvpGameView>());
+            Assert.True(Server.instance.connected);
+            Assert.DoesNotContain(log.Skip(logged), line => line.StartsWith("PvP server: opponent found"));
 
             Click(pvpMenu, "serchButton");
             timer = WaitFor<PvpSearchView>().m_timerView;

@@ -153,7 +153,7 @@ namespace Assets.game.scenes
                 }
             }
 
-            if (create)
+            if (create && m_prefabs[prefabPath] != null)
             {
                 var prefab = m_prefabs[prefabPath];
                 var go = UnityEngine.Object.Instantiate(prefab, root, false);

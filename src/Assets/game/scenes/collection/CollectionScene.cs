@@ -336,15 +336,15 @@ namespace Assets.game.scenes.collection
 
         private ICollectionKnifeViewModel CreateAwardKnifeItemModel(KnifeDef knifeDef)
         {
-            var model = CreateKnifeItemModelInternal(knifeDef);
+            var model = CreateKnifeItemModelInternal(knifeDef, "awardKnivesModelsCache");
             model.onOpenClick = () => ShowKnife(new[] { knifeDef.key }, 0);
             return model;
         }
 
-        private CollectionKnifeViewModel CreateKnifeItemModelInternal(KnifeDef knifeDef)
+        private CollectionKnifeViewModel CreateKnifeItemModelInternal(KnifeDef knifeDef, string cacheName = "knivesModelsCache")
         {
             return Cached(
-                "knivesModelsCache",
+                cacheName,
                 knifeDef,
                 (def) => new CollectionKnifeViewModel
                 {
@@ -375,7 +375,7 @@ namespace Assets.game.scenes.collection
 
         private ICollectionItemViewModel CreateSetKnifeItemModel(KnifeDef def)
         {
-            var model = CreateKnifeItemModelInternal(def);
+            var model = CreateKnifeItemModelInternal(def, "setKnivesModelsCache");
             model.onOpenClick = () => ShowKnifeInSet(def);
             return model;
         }

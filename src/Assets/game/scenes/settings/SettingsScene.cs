@@ -109,7 +109,7 @@ namespace Assets.game.scenes.settings {
 				           m_socialState.value = SocialState.Connecting;
 				           return m_social.isAuthenticated ? new LogoutCommand().Execute() : new LoginCommand().Execute();
 			           })
-			           .Then(() => UpdateSocialState());
+			           .WhenComplete(() => UpdateSocialState());
 		}
 
 		void ISettingsViewModel.OnResetClick() {

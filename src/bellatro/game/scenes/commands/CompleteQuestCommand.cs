@@ -188,7 +188,7 @@ namespace Assets.game.scenes.commands
                                         case QuestSkipResult.Succes:
                                             if (m_quests.currentQuest != null)
                                             {
-                                                m_router.ShowQuestNext();
+                                                return m_router.ShowQuestNext();
                                             }
 
                                             return Future.Value();

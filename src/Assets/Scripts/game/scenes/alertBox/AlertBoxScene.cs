@@ -10,6 +10,7 @@ namespace Assets.game.scenes.alertBox
 
 		public AlertBoxScene(string title, string message, string positive = null, string negative = null, Action<AlertBoxButton> callback = null, float timer = 0f)
 		{
+			if (callback == null) callback = button => router.RouteBack(this);
 			m_callback = callback;
 
 			bool timerEnable = timer > 0.01f;

@@ -91,6 +91,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         {
             base.OnDrop();
             this.localInteractor.input.stateChanged -= OnInputStateChanged;
+            if(m_transition != null) m_transition.Dispose();
             m_tutorialView.HideAndDrop();
         }
 

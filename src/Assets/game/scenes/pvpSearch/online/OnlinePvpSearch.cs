@@ -9,6 +9,7 @@ namespace Assets.game.scenes.pvpSearch.online
     class OnlinePvpSearch : IPvpSearch
     {
         private Server m_server;
+        private Action m_loginCallback;
 
         public OnlinePvpSearch()
         {
@@ -22,15 +23,14 @@ namespace Assets.game.scenes.pvpSearch.online
             if (!m_server.connected)
             {
                 m_server.Connect();
-                Action callback = null;
-                callback = () =>
+                m_loginCallback = () =>
                 {
                     Debug.Log("User loginned");
-                    m_server.client.OnUserLogin -= callback;
+                    m_server.client.OnUserLogin -= m_loginCallback;
                     m_server.opponentFound += OnServerOpponentFound;
                     m_server.StartOpponentSearch(knife, level, knifeMode);
                 };
-                m_server.client.OnUserLogin += callback;
+                m_server.client.OnUserLogin += m_loginCallback;
             }
             else
             {
@@ -41,12 +41,14 @@ namespace Assets.game.scenes.pvpSearch.online
 
         public void CancelSearching()
         {
+            m_server.client.OnUserLogin -= m_loginCallback;
             m_server.opponentFound -= OnServerOpponentFound;
             m_server.CancelOpponentSearch();
         }
 
         private void OnServerOpponentFound()
         {
+            m_server.opponentFound -= OnServerOpponentFound;
             if (opponentFound != null)
                 opponentFound(this, new OpponentFoundEventArgs());
         }

@@ -155,11 +155,11 @@ namespace Assets.game.scenes.game.singlePlayer.single
 	        switch (m_sceneState)
 	        {
 		        case SceneState.Game:
-			        m_gameView.Show();
+			        m_gameView.Hide();
 			        break;
 
 		        case SceneState.Results:
-			        m_resultView.Show();
+			        m_resultView.Hide();
 			        break;
 	        }
         }
@@ -418,8 +418,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 
 					return Future.Value()
 						.Then(() => m_ads.ShowGameInterstitial())
-						.Then(() => m_analytics.WatchInterstitialAdGame())
-						.Then(() => m_resultView.Show());
+						.Then(() => m_analytics.WatchInterstitialAdGame());
 				})
                 .Then(()=>
                 {
