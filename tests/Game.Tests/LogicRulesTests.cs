@@ -159,6 +159,29 @@ public class LogicRulesTests
         }
     }
 
+    // storage atoms over an unset or null value: a nullable number set to null reads back null (also after a restart);
+    // an array atom read while its key is unset (null) saves the next value
+    [Fact]
+    public void StorageAtomsSaveOverNullValues()
+    {
+        var storage = Locator.Resolve<IStorage>();
+        var number = storage.NullableUIntValue("tests.nu", 5);
+        number.value = null;
+        Assert.Null(number.value);
+        Assert.Null(storage.NullableUIntValue("tests.nu", 5).value);
+
+        var names = storage.StringArrayValue("tests.sa");
+        Assert.Null(names.value);
+        names.value = new[] { "knife01", "knife02" };
+        Assert.Equal(new[] { "knife01", "knife02" }, storage.StringArrayValue("tests.sa").value);
+
+        var times = storage.DateTimeArraysValue("tests.da");
+        Assert.Null(times.value);
+        var now = DateTime.Now;
+        times.value = new[] { now };
+        Assert.Equal(new[] { now }, storage.DateTimeArraysValue("tests.da").value);
+    }
+
     // once the first (gift) bonus is taken, each next one waits the default interval, an hour
     [Fact]
     public void AdsTimeBonusWaitsAnHourAfterEachTake()

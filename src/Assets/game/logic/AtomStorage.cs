@@ -86,7 +86,7 @@ namespace Assets.game.logic
                 var value = storage.HasKey(key) ? ParseStringArray(storage.GetString(key, string.Empty)) : defaultValue;
                 if (next.hasValue) 
                 {
-                    if (next.hasCache && !Enumerable.SequenceEqual(next.cache, value)) 
+                    if (next.hasCache && (next.cache == null || value == null ? next.cache != value : !Enumerable.SequenceEqual(next.cache, value))) 
                     {
                         throw CorruptedException(key, Stringify(value), Stringify(next.cache));
                     }
@@ -100,7 +100,8 @@ namespace Assets.game.logic
         public static Atom<uint?> NullableUIntValue(this IStorage storage, string key, uint? defaultValue = null)
         {
             return Atom.New<uint?>(next => {
-                var value = storage.HasKey(key) ? (uint?)uint.Parse(storage.GetString(key, string.Empty)) : defaultValue;
+                var str = storage.HasKey(key) ? storage.GetString(key, string.Empty) : null;
+                var value = str == null ? defaultValue : str.Length == 0 ? null : (uint?)uint.Parse(str);
                 if (next.hasValue) 
                 {
                     if (next.hasCache && next.cache != value) 
@@ -137,7 +138,7 @@ namespace Assets.game.logic
                 var value = storage.HasKey(key) ? ParseDateTimeArray(storage.GetString(key, string.Empty)) : defaultValue;
                 if (next.hasValue) 
                 {
-                    if (next.hasCache && !Enumerable.SequenceEqual(next.cache, value)) 
+                    if (next.hasCache && (next.cache == null || value == null ? next.cache != value : !Enumerable.SequenceEqual(next.cache, value))) 
                     {
                         throw CorruptedException(key, Stringify(value), Stringify(next.cache));
                     }
