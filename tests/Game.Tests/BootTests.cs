@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using Assets.game;
 using Assets.game.logic.ads;
+using Assets.game.logic.server;
 using Assets.game.logic.tutorial;
 using Assets.game.scenes.main;
 using Assets.game.scenes.settings;
@@ -154,6 +155,48 @@ public class BootTests
                     string.Join("\n", player.lines));
                 Assert.True(player.Line("[Router] MainMenuScene") >= 0);
             }
+    }
+
+    // an upload the server never answered leaves the data unsynced: the next upload sends it, and the server's copy
+    // is not taken for another device's progress
+    [Fact]
+    public void UploadThatFailedIsSentAgainByTheNextOne()
+    {
+        game.ToMainMenu();
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var process = StartServer(port);
+        int userId = PlayerPrefs.GetInt("Server.userId", -1);
+        var server = new OfflineServer($"http://127.0.0.1:{port}/api/", Locator.Resolve<Assets.game.scenes.AppSettings>().serverCryptKey, 5);
+        // frames at the pace of a device's, so that the server answers before the game's timeout (5 s)
+        Func<Future, bool> run = future =>
+        {
+            bool done = false;
+            future.Then(() => { done = true; });
+            return UnityPlayer.RunUntil(() => { System.Threading.Thread.Sleep(10); return done; }, 10f);
+        };
+        Func<int> uploads = () => { lock (log) return log.Count(l => l.Contains("UploadUserData: hash=")); };
+        try
+        {
+            Assert.True(run(server.AuthGooglePlay("local-upload-tests")));
+            Assert.True(run(server.UploadUserData()));
+            process.Kill();
+            process.WaitForExit();
+            Locator.Resolve<CodeWriter.Storage.IStorage>().SetString("tests.upload", "unsent");
+            Assert.True(run(server.UploadUserData())); // unanswered: its timeout ends it
+            Assert.False(server.isUserDataChangedOnServer);
+            int sent = uploads();
+            server.UploadUserData();
+            Assert.Equal(sent + 1, uploads());
+        }
+        finally
+        {
+            server.Logout();
+            PlayerPrefs.SetInt("Server.userId", userId);
+            if (!process.HasExited) process.Kill();
+        }
     }
 
     [Theory]

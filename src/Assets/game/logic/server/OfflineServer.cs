@@ -205,14 +205,13 @@ namespace Assets.game.logic.server {
                 PutDataToRequest(request, data);
                 request.AddField("hash", hash);
 
-                localDataHash = hash;
-
                 return m_connection
                     .Send("setUserData", request)
                     .Then(response => {
                         string serverHash = (string)response["hash"];
 
                         m_log.DebugFormat("UploadUserData success: hash={0}", serverHash);
+                        localDataHash = hash;
                         serverDataHash = serverHash;
 
                         if (hash != serverHash) {
