@@ -10,6 +10,7 @@ using Assets.game.logic.weekBonus;
 using Assets.game.model.ads;
 using Assets.game.model.shared.award;
 using Assets.game.model.weekBonus;
+using Assets.Project.Script.AvatarsCache;
 using CodeWriter.Config;
 using CodeWriter.Storage;
 using CodeWriter.Unity;
@@ -180,6 +181,19 @@ public class LogicRulesTests
         var now = DateTime.Now;
         times.value = new[] { now };
         Assert.Equal(new[] { now }, storage.DateTimeArraysValue("tests.da").value);
+    }
+
+    // the avatars cache downloads a picture once and tells each listener once
+    [Fact]
+    public void AvatarsCacheLoadsAPictureOnceForEachListener()
+    {
+        string url = Locator.Resolve<Assets.game.scenes.AppSettings>().serverVersionUrl;
+        int first = 0, second = 0;
+        AvatarsCacheManager.Load(url, sprite => { Assert.NotNull(sprite); first++; }, out LoadTextureTask task);
+        AvatarsCacheManager.Load(url, sprite => second++, out _);
+        Assert.True(UnityPlayer.RunUntil(() => { System.Threading.Thread.Sleep(10); return task.IsTextureLoaded; }, 10f));
+        UnityPlayer.RunFrames(10);
+        Assert.Equal((1, 1), (first, second));
     }
 
     // once the first (gift) bonus is taken, each next one waits the default interval, an hour

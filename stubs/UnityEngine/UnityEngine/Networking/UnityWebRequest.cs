@@ -61,7 +61,7 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         readonly UnityWebRequest m_request;
         public WWW(string url)
@@ -72,5 +72,6 @@ namespace UnityEngine
         public bool isDone => m_request.isDone;
         public string error => isDone ? m_request.error : null;
         public Texture2D texture => isDone && error == null ? new Texture2D(8, 8) : null;
+        public void Dispose() { m_request.Dispose(); }
     }
 }

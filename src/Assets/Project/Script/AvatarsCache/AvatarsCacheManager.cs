@@ -28,13 +28,14 @@ namespace Assets.Project.Script.AvatarsCache
             if (Tasks.ContainsKey(url))
             {
                 LoadTextureTask task = Tasks[url];
-                if (task.IsTextureLoaded)
+                if (task.IsTextureLoaded && task.Sprite != null)
                 {
                     onLoadAvatars?.Invoke(task.Sprite);
                 }
                 else
                 {
                     task.AddListener(onLoadAvatars);
+                    task.TryLoad(url);
                 }
 
                 awaitTask = null;
@@ -78,7 +79,7 @@ namespace Assets.Project.Script.AvatarsCache
                 IsTextureLoaded = false;
             }
 
-            if (!IsTextureLoaded)
+            if (!IsTextureLoaded && _coroutine == null)
             {
                 _coroutine = _parant.StartCoroutine(LoadTexture(url));
             }
@@ -118,6 +119,7 @@ namespace Assets.Project.Script.AvatarsCache
             {
                 Sprite = null;
             }
+            www.Dispose();
 
             IsTextureLoaded = true;
 
