@@ -236,7 +236,7 @@ namespace Assets.game.logic.ads
 			{
 				if (!IsStartVideoInterstitialReady)
 				{
-					throw new AdsNotAvailableException("ShowStartVideo", IsRewardedAdLoading);
+					throw new AdsNotAvailableException("ShowStartVideo", false);
 				}
 				
 				m_log.Debug("ShowStartVideoInterstitial");
