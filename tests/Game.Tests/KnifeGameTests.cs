@@ -306,6 +306,15 @@ namespace Game.Tests
             Click(WaitFor<MainMenuView>(), "playButton");
             Until(() => router.activeScene is SinglePlayerGameScene, "play");
             Assert.Equal(typeof(SinglePlayerGameScene), scene.GetType());
+
+            // the mask left untaken: the round is lost in Normal and left, and no speed is picked for the player
+            Play(speedTutorial: true);
+            SinglePlayerGameScene untaken = scene;
+            WaitFor<TutorialMaskView>();
+            Throw(Miss);
+            Click(Results(), "backButton");
+            WaitFor<MainMenuView>();
+            Assert.Equal(KnifeMode.Normal, untaken.localInteractor.knifeMode.value);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace Assets.game.views.tutorialMask {
         private void Complete(bool completed) {
             _button.onClick.RemoveListener(CompleteSuccess);
             _button.interactable = false;
-            if (m_listenerButton != null) {
+            if (completed && m_listenerButton != null) {
                 m_listenerButton.onClick.Invoke();
             }
             m_listenerButton = null;
