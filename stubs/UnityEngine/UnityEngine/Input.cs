@@ -9,6 +9,7 @@ namespace UnityEngine
     public struct Touch
     {
         public TouchPhase phase { get; internal set; }
+        public int fingerId { get; internal set; } // one finger: 0
     }
 
     public static class Input

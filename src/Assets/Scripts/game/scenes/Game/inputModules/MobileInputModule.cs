@@ -14,6 +14,7 @@ namespace Assets.game.scenes.game.inputModules {
         private Vector2 m_touchStartPoint;
         private float m_touchStartTime;
         private float m_touchDragTime;
+        private bool m_touchStarted;
         private InputModuleState m_state = InputModuleState.None;
         private readonly Atom<float> m_force = Atom.Value(0f, AtomRefreshStrategy.Smart);
         //==========IInputModule================
@@ -35,16 +36,18 @@ namespace Assets.game.scenes.game.inputModules {
             if (!m_active) {
                 SetState(InputModuleState.None);
                 m_force.value = 0f;
+                m_touchStarted = false;
                 return;
             }
 
             if (Input.GetMouseButtonDown(0)) {
-                if (!EventSystem.current.IsPointerOverGameObject()) {
+                m_touchStarted = !IsPointerOverUI();
+                if (m_touchStarted) {
                     m_touchStartPoint = Input.mousePosition;
                     m_touchStartTime = Time.unscaledTime;
                 }
             } else if (Input.GetMouseButtonUp(0)) {
-                if (!EventSystem.current.IsPointerOverGameObject()) {
+                if (m_touchStarted && !IsPointerOverUI()) {
                     Vector2 v = (Vector2)Input.mousePosition - m_touchStartPoint;
                     m_touchDragTime = Time.unscaledTime - m_touchStartTime;
                     float dpiFactor = Screen.height / m_referenceHeight;
@@ -70,6 +73,11 @@ namespace Assets.game.scenes.game.inputModules {
 
         public void SetKnifeMode(KnifeMode knifeMode) {
             // Переход на другую скорость не обрабатывается
+        }
+
+        // a touch is tested by its finger's pointer, the mouse by the parameterless check
+        private static bool IsPointerOverUI() {
+            return Input.touchCount > 0 ? EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) : EventSystem.current.IsPointerOverGameObject();
         }
 
         private void SetState(InputModuleState state) {
