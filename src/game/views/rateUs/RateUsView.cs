@@ -28,7 +28,7 @@ namespace Assets.game.views.rateUs
             var selectedStars = (model.stars.value ?? 0) - 1;
             for (int i = 0; i < m_starSets.Length; i++)
             {
-                m_starSets[i].SetImage(selectedStars == i ? "on" : "off");
+                m_starSets[i].SetImage(i <= selectedStars ? "on" : "off");
             }
             m_rateUsButton.interactable = (selectedStars != -1);
         }

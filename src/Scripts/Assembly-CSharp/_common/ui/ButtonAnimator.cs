@@ -14,12 +14,14 @@ namespace Assets.common.ui
 
         private CodeWriter.Tweening.TweenBase m_tween = CodeWriter.Tweening.Tween.idle();
         private Vector3 m_initialScale;
+        private bool m_pressed;
 
 
         public void OnPointerDown(PointerEventData eventData)
         {
             m_tween.Complete();
-            m_initialScale = transform.localScale;
+            if (!m_pressed) m_initialScale = transform.localScale;
+            m_pressed = true;
             m_tween = Tween.scaleFromTo(transform, transform.localScale, Vector3.Scale(m_initialScale, m_pressedScale), m_pressDuration, m_pressEase);
             gameObject.StartTween(m_tween);
         }
@@ -27,6 +29,7 @@ namespace Assets.common.ui
         public void OnPointerUp(PointerEventData eventData)
         {
             m_tween.Cancel();
+            m_pressed = false;
             m_tween = Tween.scaleFromTo(transform, transform.localScale, m_initialScale, m_releaseDuration, m_releaseEase);
             gameObject.StartTween(m_tween, TweenStartMode.Resume);
         }

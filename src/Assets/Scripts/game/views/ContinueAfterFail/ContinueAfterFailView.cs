@@ -20,6 +20,7 @@ namespace Assets.game.views.ContinueAfterFail
 
 
         private bool adsSelected;
+        private int m_renderCount;
 
         protected override void Awake()
         {
@@ -39,6 +40,7 @@ namespace Assets.game.views.ContinueAfterFail
             }
 
             var timeAlive = 3.0f;
+            var render = ++m_renderCount;
 
             m_timerAnimator.enabled = true;
             m_timerAnimator.speed = 1 / timeAlive;
@@ -46,7 +48,7 @@ namespace Assets.game.views.ContinueAfterFail
 
             Future.Delayed(timeAlive).Then(() =>
             {
-                if (IsActive() && !adsSelected)
+                if (render == m_renderCount && IsActive() && !adsSelected)
                 {
                     OnClickClose();
                 }

@@ -20,7 +20,7 @@ namespace Assets.game.views.game
 
         private TrailGroup trail
         {
-            get { return m_trail ?? m_customTrail; }
+            get { return m_trail ? m_trail : m_customTrail; }
         }
 
         private float trailMinAngle

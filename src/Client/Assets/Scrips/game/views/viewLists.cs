@@ -146,8 +146,8 @@ namespace Assets.game.views {
         }
 
         public TView GetViewAt(int index) {
-            if (index < 0 || index > m_items.Count) {
-                throw new ArgumentNullException("index");
+            if (index < 0 || index >= m_items.Count) {
+                throw new ArgumentOutOfRangeException("index");
             }
             return m_items[index].view;
         }
