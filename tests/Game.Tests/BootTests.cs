@@ -76,15 +76,22 @@ public class BootTests
         return bin;
     }
 
+    // a loopback port that nothing listens on
+    private static int FreePort()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
     [Fact]
     public void ReturningPlayerReachesTheMainMenuWithNoServerListening()
     {
         game.ToMainMenu();
         // the build's server settings name a port of this machine that nothing listens on
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        int port = FreePort();
         string bin = CopyOfTheBuild(Path.Combine("system", "AppSettings.asset"), text => text.Replace(":5080/", ":" + port + "/"));
         using (var player = new Player(BootedGame.dataPath).Start(bin))
         {
@@ -163,10 +170,7 @@ public class BootTests
     public void UploadThatFailedIsSentAgainByTheNextOne()
     {
         game.ToMainMenu();
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        int port = FreePort();
         var process = StartServer(port);
         int userId = PlayerPrefs.GetInt("Server.userId", -1);
         var server = new OfflineServer($"http://127.0.0.1:{port}/api/", Locator.Resolve<Assets.game.scenes.AppSettings>().serverCryptKey, 5);
