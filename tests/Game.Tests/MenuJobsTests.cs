@@ -54,6 +54,21 @@ public class MenuJobsTests
         UnityPlayer.RunUntil(() => !alert.gameObject.activeInHierarchy, 3f);
     }
 
+    // the menu's quest skip, taking each ad it asks for
+    private static QuestNextView SkipQuestForAds(Component menu, Action<AlertBoxView, int> onAsk = null)
+    {
+        var quests = Locator.Resolve<Quests>();
+        Click(menu, "skipQuestButton");
+        for (int ads = quests.adsToSkip; ads > 0; ads--)
+        {
+            var alert = Alert("QUEST_SKIP_POPUP_TITLE"); // asked again after each ad while more are needed
+            onAsk?.Invoke(alert, ads);
+            UnityPlayer.RunUntil(() => adsLogic.IsSkipQuestRewardedReady, 10f); // the stand-in loads the next ad in a moment
+            Answer(alert, "positioveButton");
+        }
+        return WaitFor<QuestNextView>();
+    }
+
     // the award reveal that ends a grant: its title, then the player grabs it
     private static void Grab(string title)
     {
@@ -143,16 +158,11 @@ public class MenuJobsTests
         var quests = Locator.Resolve<Quests>();
         int num = quests.currentQuestNum, gold = account.gold.value;
         Assert.True(menu.m_skipQuestButton.gameObject.activeSelf);
-        Click(menu, "skipQuestButton");
-        for (int ads = quests.adsToSkip; ads > 0; ads--)
+        var next = SkipQuestForAds(menu, (alert, ads) =>
         {
-            var alert = Alert("QUEST_SKIP_POPUP_TITLE"); // asked again after each ad while more are needed
             Assert.Equal(L("PRICE_ADS", "num", ads), alert.m_positiveText.text);
             Assert.Equal(num, quests.currentQuestNum);
-            UnityPlayer.RunUntil(() => adsLogic.IsSkipQuestRewardedReady, 10f); // the stand-in loads the next ad in a moment
-            Answer(alert, "positioveButton");
-        }
-        var next = WaitFor<QuestNextView>();
+        });
         Assert.Equal(num + 1, quests.currentQuestNum);
         Assert.Equal(L("QUEST_PROGRESS", "current", quests.currentQuestValue, "total", quests.currentQuestTotal), next.m_questNumber.text);
         Assert.Equal(gold, account.gold.value);
@@ -160,19 +170,21 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void RateUs_ComesEveryThirdQuestCommandUntilRatedFiveStars()
+    public void RateUs_ComesEveryThirdCompletedQuestUntilRatedFiveStars()
     {
         var menu = game.ToMainMenu();
         var rateUs = Locator.Resolve<RateUs>();
-        // each quest command from the menu counts, even a skip the player declines
-        RateUsView view = null;
-        for (int i = 0; i < 3 && (view = Visible<RateUsView>()) == null; i++)
-        {
-            Click(menu, "skipQuestButton");
-            Answer(Alert("QUEST_SKIP_POPUP_TITLE"), "negativeButton");
-            UnityPlayer.RunFrames(30);
-        }
-        view = WaitFor<RateUsView>();
+        var quests = Locator.Resolve<Quests>();
+        var storage = Locator.Resolve<IStorage>(Assets.game.Defines.ServiceNames.LocalStorage);
+        storage.SetInt("rateUs.quests", 2); // two quests completed
+        quests.currentQuest.Reset();
+        // a skip the player declines completes no quest and does not count
+        Click(menu, "skipQuestButton");
+        Answer(Alert("QUEST_SKIP_POPUP_TITLE"), "negativeButton");
+        UnityPlayer.RunFrames(30);
+        Assert.Null(Visible<RateUsView>());
+        SkipQuestForAds(menu); // the third
+        var view = WaitFor<RateUsView>();
         Assert.False(view.m_rateUsButton.interactable);
         Input.SimulateKey(KeyCode.Escape); // no way round an answer
         UnityPlayer.RunFrames(10);
@@ -181,12 +193,9 @@ public class MenuJobsTests
         Click(view, "cancelButton");
         Assert.True(UnityPlayer.RunUntil(() => Visible<RateUsView>() == null, 5f));
 
-        for (int i = 0; i < 3 && Visible<RateUsView>() == null; i++)
-        {
-            Click(menu, "skipQuestButton");
-            Answer(Alert("QUEST_SKIP_POPUP_TITLE"), "negativeButton");
-            UnityPlayer.RunFrames(30);
-        }
+        storage.SetInt("rateUs.quests", 5);
+        quests.currentQuest.Reset();
+        SkipQuestForAds(menu); // the sixth
         view = WaitFor<RateUsView>();
         Click(view, "starButtons4");
         Assert.True(view.m_rateUsButton.interactable);

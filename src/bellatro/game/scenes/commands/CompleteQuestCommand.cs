@@ -41,14 +41,14 @@ namespace Assets.game.scenes.commands
                     {
                         if (m_quests.currentQuest == null)
                         {
-                            return Future.Value();
+                            throw new OperationCanceledException();
                         }
 
                         if (!m_quests.currentQuest.unlocked)
                         {
                             if (!m_tryBuyCompletion)
                             {
-                                return Future.Value();
+                                throw new OperationCanceledException();
                             }
 
                             return ShowBuyQuestion();
@@ -172,7 +172,7 @@ namespace Assets.game.scenes.commands
                     {
                         if (btn != AlertButton.Positive)
                         {
-                            return Future.Value();
+                            throw new OperationCanceledException();
                         }
 
                         return
