@@ -3,7 +3,7 @@ using CodeWriter.Async;
 
 namespace Assets.game.views.ContinueAfterFail
 {
-	public class ContinueAfterFailMovel : IContinueAfterFailMovel
+	public class ContinueAfterFailModel : IContinueAfterFailModel
 	{
 		public IAtom<int> score
 		{

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace Assets.game.views.ContinueAfterFail
 {
-    public class ContinueAfterFailView : LegacyUIAnimatedView<IContinueAfterFailMovel>
+    public class ContinueAfterFailView : LegacyUIAnimatedView<IContinueAfterFailModel>
     {
         [Header("Texts")]
         [SerializeField] private TMP_Text m_score;

@@ -199,8 +199,8 @@ namespace Assets.game.scenes.game.singlePlayer.single
         
         protected virtual ContinueAfterFailView CreateContinueAfterFailView()
         {
-	        var model = CreateContinueAfterFailMovel();
-	        return UIViews.Resolve<ContinueAfterFailView, IContinueAfterFailMovel>(Defines.UI.ContinueAfterFail, model);
+	        var model = CreateContinueAfterFailModel();
+	        return UIViews.Resolve<ContinueAfterFailView, IContinueAfterFailModel>(Defines.UI.ContinueAfterFail, model);
         }
 
         private ISpeedModel CreateSpeedModel(KnifeMode mode)
@@ -283,9 +283,9 @@ namespace Assets.game.scenes.game.singlePlayer.single
 	        return result;
         }
         
-        private IContinueAfterFailMovel CreateContinueAfterFailMovel()
+        private IContinueAfterFailModel CreateContinueAfterFailModel()
         {
-	        var result = new ContinueAfterFailMovel
+	        var result = new ContinueAfterFailModel
 	        {
                 bestScore = Atom.Func(() => Mathf.Max(localInteractor.score.value, m_account.bestScore.value)),
 		        score = Atom.Func(() => localInteractor.score.value),

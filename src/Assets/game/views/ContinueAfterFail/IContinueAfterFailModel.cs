@@ -3,7 +3,7 @@ using CodeWriter.Async;
 
 namespace Assets.game.views.ContinueAfterFail
 {
-	public interface IContinueAfterFailMovel
+	public interface IContinueAfterFailModel
 	{
 		IAtom<int> score { get; }
 		IAtom<int> bestScore { get; }
