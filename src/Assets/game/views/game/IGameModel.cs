@@ -42,7 +42,7 @@ namespace Assets.game.views.game
 
     public interface ISkillPanel
     {
-        IAtom<Sprite> inco { get; }
+        IAtom<Sprite> icon { get; }
         void OnClick();
     }
 

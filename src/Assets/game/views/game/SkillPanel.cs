@@ -30,7 +30,7 @@ namespace Assets.game.views.game
         {
             base.Render();
 
-            var skillIcon = model.inco.value;
+            var skillIcon = model.icon.value;
 
             var showSkill = skillIcon != null;
             if (showSkill != m_skillRoot.activeSelf)
@@ -56,11 +56,11 @@ namespace Assets.game.views.game
             IAtom<Sprite> icon,
             Action onClick)
         {
-            inco = icon;
+            this.icon = icon;
             this.onClick = onClick;
         }
 
-        public IAtom<Sprite> inco { get; private set; }
+        public IAtom<Sprite> icon { get; private set; }
 
         public Action onClick { get; private set; }
 
