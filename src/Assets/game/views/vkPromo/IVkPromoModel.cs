@@ -13,7 +13,7 @@ namespace Assets.game.views.vkPromo {
         void OnLoginClick();
         void OnGrabClick();
         void OnLogoutClick();
-        void OnKnifeGorupClick();
+        void OnKnifeGroupClick();
         void OnVkGroupClick();
     }
 

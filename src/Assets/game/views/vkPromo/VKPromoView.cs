@@ -39,7 +39,7 @@ namespace Assets.game.views.vkPromo {
             m_loginButton.onClick.AddListener(() => { model.OnLoginClick(); });
             m_grabButton.onClick.AddListener(() => { model.OnGrabClick(); });
             m_logoutButton.onClick.AddListener(() => { model.OnLogoutClick(); });
-            m_groupKnifeButton.onClick.AddListener(() => { model.OnKnifeGorupClick(); });
+            m_groupKnifeButton.onClick.AddListener(() => { model.OnKnifeGroupClick(); });
             m_groupVkButton.onClick.AddListener(() => { model.OnVkGroupClick(); });
         }
 
@@ -96,7 +96,7 @@ namespace Assets.game.views.vkPromo {
             onGroupVkClick.TryInvoke();
         }
 
-        public void OnKnifeGorupClick() {
+        public void OnKnifeGroupClick() {
             onGroupKnifeClick.TryInvoke();
         }
 
