@@ -1,7 +1,7 @@
 namespace Assets.game.views.collection
 {
-    public abstract class CollectionItemView<TCollectionItemView> : LegacyUIView<TCollectionItemView>, ICollectionItemView
-        where TCollectionItemView : ICollectionItemViewModel
+    public abstract class CollectionItemView<TCollectionItemViewModel> : LegacyUIView<TCollectionItemViewModel>, ICollectionItemView
+        where TCollectionItemViewModel : ICollectionItemViewModel
     {
         protected CollectionItemView()
         {
@@ -11,7 +11,7 @@ namespace Assets.game.views.collection
 
         public void SetModel(ICollectionItemViewModel model)
         {
-            base.SetModel((TCollectionItemView) model);
+            base.SetModel((TCollectionItemViewModel) model);
         }
     }
 }
