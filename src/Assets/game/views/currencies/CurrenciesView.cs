@@ -50,9 +50,7 @@ namespace Assets.game.views.currencies
 		{
 			m_badInternet.SetActive(model.badInternet.value);
 			
-			var value = model.backVisible.value;
-			
-			m_backButton.gameObject.SetActive(value);
+			m_backButton.gameObject.SetActive(model.backVisible.value);
 		}
 
 		public void Toast(string text)
