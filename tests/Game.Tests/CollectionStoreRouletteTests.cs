@@ -391,7 +391,7 @@ public class CollectionStoreRouletteTests
         game.ToMainMenu();
         account.tickets.value = 2;
         Outcome buy = Buy(new PriceDef { type = PriceType.Tickets, amount = 3 }, AwardDef.NewGoldAward(7));
-        Assert.IsType<NotEnoughtCurrencyException>(buy.error);
+        Assert.IsType<NotEnoughCurrencyException>(buy.error);
         Assert.Equal(2, account.tickets.value);
 
         int gold = account.gold.value;

@@ -163,9 +163,9 @@ namespace Game.Tests
                 Assert.False(ads.IsStartVideoInterstitialReady, "a start video to a player who bought something");
                 account.hasPurchases.value = false;
 
-                router.OpenMainMenu(SceneRefferer.Unknown);
+                router.OpenMainMenu(SceneReferrer.Unknown);
                 Assert.False(UnityPlayer.RunUntil(() => Visible<StartVideoView>() != null, 1f), "the start video is for the start only");
-                router.OpenMainMenu(SceneRefferer.Preloader);
+                router.OpenMainMenu(SceneReferrer.Preloader);
                 Assert.True(UnityPlayer.RunUntil(() => Visible<StartVideoView>() != null, 2f), "no start video at start");
 
                 int logged = log.Count;

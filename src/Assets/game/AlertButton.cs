@@ -7,7 +7,7 @@ namespace Assets.game
         Cancel
     }
 
-    public enum SceneRefferer
+    public enum SceneReferrer
     {
         Unknown,
         Preloader,

@@ -8,7 +8,7 @@ namespace Assets.game
     {
         Future OpenAuthors();
         Future OpenCollection(int tab = 1);
-        Future OpenMainMenu(SceneRefferer refferer = SceneRefferer.Unknown);
+        Future OpenMainMenu(SceneReferrer referrer = SceneReferrer.Unknown);
         Future OpenPlayground();
         Future OpenRoulette();
         Future OpenSettings();

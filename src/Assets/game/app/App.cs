@@ -369,7 +369,7 @@ namespace Assets.game.app
                     }
                     else
                     {
-                        return m_router.OpenMainMenu(SceneRefferer.Preloader);
+                        return m_router.OpenMainMenu(SceneReferrer.Preloader);
                     }
                 })
                 .Then(() => Future.Delayed(0.1f))

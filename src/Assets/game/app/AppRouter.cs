@@ -70,9 +70,9 @@ namespace Assets.game.app {
         return Future.Value();
       });
     }
-    public CodeWriter.Async.Future OpenMainMenu(SceneRefferer refferer = SceneRefferer.Unknown) {
+    public CodeWriter.Async.Future OpenMainMenu(SceneReferrer referrer = SceneReferrer.Unknown) {
       return OpenLoader(progress => {
-        SetScene(() => new MainMenuScene(refferer));
+        SetScene(() => new MainMenuScene(referrer));
         return Future.Value();
       });
     }

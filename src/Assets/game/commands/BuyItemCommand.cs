@@ -58,7 +58,7 @@ namespace Assets.game.commands {
               .Then(() => {
                 var ticketsAmount = command.priceDef.amount;
                 if (m_account.tickets.value < ticketsAmount)
-                  throw new NotEnoughtCurrencyException("ticket", ticketsAmount, m_account.tickets.value);
+                  throw new NotEnoughCurrencyException("ticket", ticketsAmount, m_account.tickets.value);
                 m_account.tickets.value -= ticketsAmount;
               });
 

@@ -87,7 +87,7 @@ namespace Assets.game.commands
                         var goldFee = m_account.spinGoldFee.value;
                         if (m_account.gold.value < goldFee)
                         {
-                            throw new NotEnoughtCurrencyException("gold", goldFee, m_account.gold.value);
+                            throw new NotEnoughCurrencyException("gold", goldFee, m_account.gold.value);
                         }
 
                         m_account.gold.value -= goldFee;
@@ -99,7 +99,7 @@ namespace Assets.game.commands
                         var ticketsFee = m_account.spinTicketsFee.value;
                         if (m_account.tickets.value < ticketsFee)
                         {
-                            throw new NotEnoughtCurrencyException("ticket", ticketsFee, m_account.tickets.value);
+                            throw new NotEnoughCurrencyException("ticket", ticketsFee, m_account.tickets.value);
                         }
 
                         m_account.tickets.value -= ticketsFee;

@@ -34,7 +34,7 @@ namespace Assets.game.scenes.main
         private readonly IAnalytics m_analytics = Locator.Resolve<IAnalytics>();
         private readonly QuestHelper m_questHelper = new QuestHelper();
 
-        public MainMenuScene(SceneRefferer refferer)
+        public MainMenuScene(SceneReferrer referrer)
         {
             // the week bonus starts counting from the first visit of the menu
             if (m_weekBonus.currentDay.value == 0)
@@ -43,8 +43,8 @@ namespace Assets.game.scenes.main
             CreateView(Defines.UI.MainMenu, CreateMainMenuModel());
 
             Execute(() => Future.Delayed(0));
-            Execute(() => refferer == SceneRefferer.Preloader && m_ads.IsStartVideoInterstitialReady, () => router.OpenStartVideo());
-            Execute(() => refferer != SceneRefferer.GameTutorial && m_weekBonus.canGetNextBonus.value, () => router.OpenWeekBonus());
+            Execute(() => referrer == SceneReferrer.Preloader && m_ads.IsStartVideoInterstitialReady, () => router.OpenStartVideo());
+            Execute(() => referrer != SceneReferrer.GameTutorial && m_weekBonus.canGetNextBonus.value, () => router.OpenWeekBonus());
         }
 
         protected override bool? backButtonVisible { get { return false; } }

@@ -31,7 +31,7 @@ namespace Assets.game.scenes.startVideo
         {
             if (secondsCounter == 0)
             {
-                m_router.OpenMainMenu(SceneRefferer.Unknown);
+                m_router.OpenMainMenu(SceneReferrer.Unknown);
                 return;
             }
 
@@ -57,10 +57,10 @@ namespace Assets.game.scenes.startVideo
             {
                 m_analytics.WatchInterstitialAdAtStart();
             })
-            .Then(() =>m_router.OpenMainMenu(SceneRefferer.Unknown))
+            .Then(() =>m_router.OpenMainMenu(SceneReferrer.Unknown))
             .Catch(exc =>
             {
-                Future.Delayed(2).Then(()=> m_router.OpenMainMenu(SceneRefferer.Unknown));
+                Future.Delayed(2).Then(()=> m_router.OpenMainMenu(SceneReferrer.Unknown));
 
                 throw exc;
             });

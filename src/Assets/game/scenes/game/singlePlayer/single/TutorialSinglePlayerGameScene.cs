@@ -145,7 +145,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
                     () => Future.Delayed(0.2f)
                 )
                 .Then(
-                    () => router.OpenMainMenu(SceneRefferer.GameTutorial)
+                    () => router.OpenMainMenu(SceneReferrer.GameTutorial)
                 );
         }
 

@@ -114,7 +114,7 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
                 winner == PvpFightPlayerSide.Local ? "Победа" : "Поражение";
             router.Alert("Игра окончена", winnerDesacription, false, "В меню").Then(() =>
             {
-                router.OpenMainMenu(SceneRefferer.Unknown);
+                router.OpenMainMenu(SceneReferrer.Unknown);
             });
         }
 
