@@ -425,9 +425,9 @@ public class CollectionStoreRouletteTests
 
         Assert.Equal(2f, gold.probability);
         gold.goods++;
-        gold.RecalculateProbabilties(goldItem);
+        gold.RecalculateProbabilities(goldItem);
         Assert.Equal(0.5f, goldItem.probability);
-        gold.RecalculateProbabilties(goldItem);
+        gold.RecalculateProbabilities(goldItem);
         Assert.Equal(0f, goldItem.probability);
         roulette.Refresh();
         Assert.Equal(1f, gold.probability);

@@ -29,7 +29,7 @@ namespace Game.Tests
 
             public override bool PreUpdate(ILocalGame game, float dt) { return allowUpdate; }
             public override bool PreThrow(ILocalGame game, float force) { return allowThrow; }
-            public override void PostKnifeModeChnaged(ILocalGame game, KnifeMode mode) { log.Add("mode " + mode); }
+            public override void PostKnifeModeChanged(ILocalGame game, KnifeMode mode) { log.Add("mode " + mode); }
             public override void PostKnifeRestart(ILocalGame game) { log.Add("restart " + game.knifeState); }
             public override void PostKnifeThrowing(ILocalGame game) { log.Add("throwing " + game.knifeState); }
             public override void PostKnifeFlip(ILocalGame game) { flips++; }

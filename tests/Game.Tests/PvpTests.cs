@@ -154,7 +154,7 @@ namespace Game.Tests
         private class Log : LocalGameBehaviourBase
         {
             public readonly List<string> lines = new List<string>();
-            public override void PostKnifeModeChnaged(ILocalGame game, KnifeMode mode) { lines.Add("mode " + mode); }
+            public override void PostKnifeModeChanged(ILocalGame game, KnifeMode mode) { lines.Add("mode " + mode); }
             public override void PostKnifeThrowSuccess(ILocalGame game, ThrowInfo info) { lines.Add("score " + game.score + " at " + game.knifeRotation); }
             public override void PostKnifeThrowFail(ILocalGame game, FailInfo info) { lines.Add("fail at " + game.knifeRotation); }
         }

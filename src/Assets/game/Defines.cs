@@ -42,11 +42,11 @@ namespace Assets.game
 		{
 			static string Reg(string name)
 			{
-				PATHES.Add("Audios/" + name);
+				PATHS.Add("Audios/" + name);
 				return name;
 			}
 
-			public static List<string> PATHES = new List<string>();
+			public static List<string> PATHS = new List<string>();
 
             public static string MENU_THEME = Reg("MenuTheme");
             public static string GAME_THEME = Reg("GameTheme");

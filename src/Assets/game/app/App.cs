@@ -135,7 +135,7 @@ namespace Assets.game.app
             m_preloaderView.Show();
 
             // audio 
-            AudioEvent[] audios = Defines.Audio.PATHES.Select(Resources.Load<AudioEvent>).ToArray();
+            AudioEvent[] audios = Defines.Audio.PATHS.Select(Resources.Load<AudioEvent>).ToArray();
             CodeWriter.Audio.Audio.Init(audios);
 
             Prepool.Initialize("Prepool");
@@ -309,10 +309,10 @@ namespace Assets.game.app
 
         private void SetRouletteOverridesForSecondKnife()
         {
-            AddRouletteOverrrideKnife("knife04", "rare");
+            AddRouletteOverrideKnife("knife04", "rare");
         }
 
-        private void AddRouletteOverrrideKnife(string knife, string rarity)
+        private void AddRouletteOverrideKnife(string knife, string rarity)
         {
             Func<bool> condition = () => !m_account.HasKnife(knife);
             if (condition())
@@ -407,7 +407,7 @@ namespace Assets.game.app
             {
                 return;
             }
-            if (ex is StoreException && HandleStoreExpection((StoreException)ex))
+            if (ex is StoreException && HandleStoreException((StoreException)ex))
             {
                 return;
             }
@@ -434,7 +434,7 @@ namespace Assets.game.app
             return true;
         }
 
-        private bool HandleStoreExpection(StoreException ex)
+        private bool HandleStoreException(StoreException ex)
         {
             if (ex.error == StoreError.PurchaseFailled ||
                 ex.error == StoreError.NotInitalized ||

@@ -48,7 +48,7 @@ namespace Assets.game.commands {
             return Future.Value()
               .Then(() => ads.ShowCollectionRewarded())
               .Then(() => adsStore.Add(command.itemKey, 1))
-              .ThrowIf<ProcessedExpection>(() => {
+              .ThrowIf<ProcessedException>(() => {
                 var left = adsStore.Left(command.itemKey, command.priceDef.amount);
                 return left != 0;
                 });
@@ -69,10 +69,10 @@ namespace Assets.game.commands {
       .Then(() => Future.ForEach(command.awardDefs, award => context.ExecuteCommand(new GrantAwardCommand(award))))
       .Then(() => Future.ForEach(command.awardDefs, award => router.OpenGrab(Localization.Localize("GREAT_PURCHASE"), award, overlay: true)))
       .Then(() => Future.Value(BuyItemCommandResult.Success))
-      .Catch<ProcessedExpection>(ex => BuyItemCommandResult.Processed);
+      .Catch<ProcessedException>(ex => BuyItemCommandResult.Processed);
     }
 
-    private class ProcessedExpection : Exception {
+    private class ProcessedException : Exception {
     }
   }
 }

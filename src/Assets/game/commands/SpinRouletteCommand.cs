@@ -31,9 +31,9 @@ namespace Assets.game.commands
         public SpinType spinType { get; private set; }
 
         /// <summary>
-        /// Callback on takogin spin fee applying.
+        /// Callback once the spin fee is taken.
         /// </summary>
-        public Func<Future> onFeeTaked { get; set; }
+        public Func<Future> onFeeTaken { get; set; }
     }
 
     [CommandHandler(typeof(SpinRouletteCommand))]
@@ -60,7 +60,7 @@ namespace Assets.game.commands
         {
             m_droppableKnives = Atom.Func(() =>
             {
-                // Kifes which can be grabbed from roulette and which aren't unlocked yet
+                // Knives which can be grabbed from roulette and which aren't unlocked yet
                 return m_knivesRepo.GetKnives().Where(k => k.droppableFromRoulette).Where(k => !m_account.HasKnife(k.key));
             });
 
@@ -110,7 +110,7 @@ namespace Assets.game.commands
                     default:
                         throw new System.ArgumentException("Unknown spinType: " + command.spinType);
                 }
-            }).Then(() => command.onFeeTaked?.Invoke() ?? Future.Value()).Then(() => // Wait some animations
+            }).Then(() => command.onFeeTaken?.Invoke() ?? Future.Value()).Then(() => // Wait some animations
             {
                 // Index fee increment
                 switch (command.spinType)
@@ -135,7 +135,7 @@ namespace Assets.game.commands
                 var selectedRouletteItem = m_itemSwitcher.Switch(availableRouletteItems);
 
                 selectedRouletteCategory.goods++;
-                selectedRouletteCategory.RecalculateProbabilties(selectedRouletteItem);
+                selectedRouletteCategory.RecalculateProbabilities(selectedRouletteItem);
 
                 switch (selectedRouletteItem.type)
                 {

@@ -130,7 +130,7 @@ namespace Assets.game.logic.ads
 			}
 		}
 
-		public void ViewGameRewared()
+		public void ViewGameRewarded()
 		{
 			m_engine.ViewActions(ACTIONS.REWARDED.GAME);
 		}

@@ -22,7 +22,7 @@ namespace Assets.game.logic.roulette
 
         public float probability { get { return Math.Max(0, count - goods); } }
 
-        public void RecalculateProbabilties(RouletteItem item)
+        public void RecalculateProbabilities(RouletteItem item)
         {
             item.probability = Math.Max(0f, item.probability - item.probabilityDecrease);
         }

@@ -310,7 +310,7 @@ namespace Assets.game.scenes.roulette {
 			m_theme.Play();
 
 			Future.Value()
-				.Then(() => context.ExecuteCommand(new SpinRouletteCommand(spinType) { onFeeTaked = () => Future.Sync(() => FreezeAmounts())}))
+				.Then(() => context.ExecuteCommand(new SpinRouletteCommand(spinType) { onFeeTaken = () => Future.Sync(() => FreezeAmounts())}))
 				.Then(() => m_rouletteSkinnerBox.Increment())
 				.Then(reward => Future.Value()
 				                      .Then(()	=> m_roller.SetReward(reward))

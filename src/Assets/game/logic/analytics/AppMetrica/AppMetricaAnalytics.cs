@@ -19,7 +19,7 @@ namespace Assets.game.logic.analytics.AppMetrica
         private const string EVENT_CHANGESPEED = "ChangeSpeed";
         private const string EVENT_OPEN = "Open";
         private const string EVENT_RATEUSSETRATE = "RateUsSetRate";
-        private const string EVENT_RATEUSCANCALLED = "RateUsCancelled";
+        private const string EVENT_RATEUSCANCELLED = "RateUsCancelled";
         private const string EVENT_KNIFEUNLOCKED = "KnifeUnlocked";
         private const string EVENT_QUESTCOMPLETE = "QuestComplete";
         private const string EVENT_QUESTSKIP = "QuestSkip";
@@ -69,7 +69,7 @@ namespace Assets.game.logic.analytics.AppMetrica
 
         public void RateUsCancelled()
         {
-            global::AppMetrica.Instance.ReportEvent(EVENT_RATEUSCANCALLED);
+            global::AppMetrica.Instance.ReportEvent(EVENT_RATEUSCANCELLED);
         }
 
         public void RateUsSetRate(int rate)

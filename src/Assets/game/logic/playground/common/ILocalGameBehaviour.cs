@@ -8,7 +8,7 @@ namespace Assets.game.logic.playground.common
         bool PreUpdate(ILocalGame game, float deltaTime);
         /// <summary>Before a throw is applied; false vetoes it.</summary>
         bool PreThrow(ILocalGame game, float force);
-        void PostKnifeModeChnaged(ILocalGame game, KnifeMode knifeMode);
+        void PostKnifeModeChanged(ILocalGame game, KnifeMode knifeMode);
         void PostKnifeRestart(ILocalGame game);
         void PostKnifeThrowing(ILocalGame game);
         void PostKnifeFlip(ILocalGame game);

@@ -9,7 +9,7 @@ namespace Assets.game.scenes.game.gameBehaviours {
     class AnalyticsGameBehaviour : LocalGameBehaviourBase {
         protected readonly IAnalytics m_analytics = Locator.Resolve<IAnalytics>();
 
-        public override void PostKnifeModeChnaged(ILocalGame game, KnifeMode knifeMode) {
+        public override void PostKnifeModeChanged(ILocalGame game, KnifeMode knifeMode) {
             m_analytics.ChangeSpeed(knifeMode);
         }
     }

@@ -19,7 +19,7 @@ namespace Assets.game.scenes.game.gameBehaviours {
             return true;
         }
 
-        public override void PostKnifeModeChnaged(ILocalGame game, KnifeMode knifeMode) {
+        public override void PostKnifeModeChanged(ILocalGame game, KnifeMode knifeMode) {
             m_input.SetKnifeMode(knifeMode);
         }
 

@@ -8,7 +8,7 @@ namespace Assets.game.scenes.game.gameBehaviours {
     class QuestsGameBehaviour : LocalGameBehaviourBase {
         protected readonly QuestSystem m_questSystem = Locator.Resolve<QuestSystem>();
 
-        public override void PostKnifeModeChnaged(ILocalGame game, KnifeMode knifeMode) {
+        public override void PostKnifeModeChanged(ILocalGame game, KnifeMode knifeMode) {
             m_questSystem.ResetQuests(QuestDefines.Tags.EndOfSingleSpeedFlipsRow);
         }
 

@@ -102,7 +102,7 @@ namespace Assets.game.logic.playground.common.adapters
             // also on an unchanged mode: the first call is how the behaviours learn the mode
             foreach (ILocalGameBehaviour behaviour in m_behaviours)
             {
-                behaviour.PostKnifeModeChnaged(this, knifeMode);
+                behaviour.PostKnifeModeChanged(this, knifeMode);
             }
         }
 

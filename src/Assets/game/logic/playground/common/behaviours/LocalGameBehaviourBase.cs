@@ -6,7 +6,7 @@ namespace Assets.game.logic.playground.common.behaviours
     {
         public virtual bool PreUpdate(ILocalGame game, float deltaTime) { return true; }
         public virtual bool PreThrow(ILocalGame game, float force) { return true; }
-        public virtual void PostKnifeModeChnaged(ILocalGame game, KnifeMode knifeMode) { }
+        public virtual void PostKnifeModeChanged(ILocalGame game, KnifeMode knifeMode) { }
         public virtual void PostKnifeRestart(ILocalGame game) { }
         public virtual void PostKnifeThrowing(ILocalGame game) { }
         public virtual void PostKnifeFlip(ILocalGame game) { }

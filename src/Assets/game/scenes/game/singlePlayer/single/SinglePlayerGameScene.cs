@@ -338,7 +338,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 	        m_gameView.Show();
 
 	        if (m_ads.IsGameRewardedReady)
-				m_ads.ViewGameRewared();
+				m_ads.ViewGameRewarded();
 		}
         
         protected virtual void OnknifeThrowing()

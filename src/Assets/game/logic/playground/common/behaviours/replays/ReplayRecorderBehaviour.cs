@@ -33,7 +33,7 @@ namespace Assets.game.logic.playground.common.behaviours.replays
             m_stream.Write(ReplayRecordType.Throw, m_time, m_force);
         }
 
-        public override void PostKnifeModeChnaged(ILocalGame game, KnifeMode knifeMode)
+        public override void PostKnifeModeChanged(ILocalGame game, KnifeMode knifeMode)
         {
             m_stream.Write(ReplayRecordType.Mode, m_time, (int)knifeMode);
         }
