@@ -73,9 +73,9 @@ namespace Assets.game.logic.skinnerBox {
 
         private string FindNextAwardKey() {
             string[] grabbed = m_grabbedItems.value;
-            SkinnerBoxItemDef q = m_def.items.FirstOrDefault(o => o.enabled && !grabbed.Contains(o.key));
+            SkinnerBoxItemDef item = m_def.items.FirstOrDefault(o => o.enabled && !grabbed.Contains(o.key));
 
-            return q == null ? null : q.key;
+            return item == null ? null : item.key;
         }
     }
 }

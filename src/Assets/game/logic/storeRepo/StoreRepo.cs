@@ -4,12 +4,10 @@ using Assets.game.model.store;
 
 namespace Assets.game.logic.storeRepo
 {
-    using StDef = Assets.game.model.store.StoreDef;
-
     public class StoreRepo {
-        private readonly StDef m_def;
+        private readonly StoreDef m_def;
 
-		public StoreRepo(StDef def) {
+		public StoreRepo(StoreDef def) {
 			m_def = def;
 
         }

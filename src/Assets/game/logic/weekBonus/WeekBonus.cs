@@ -33,8 +33,8 @@ namespace Assets.game.logic.weekBonus {
 
             canGetNextBonus = Atom.Func(() =>
             {
-                var timet = timeToNextBonus.value;
-                return (timet == null) ? false : (timet == TimeSpan.Zero);
+                var time = timeToNextBonus.value;
+                return (time == null) ? false : (time == TimeSpan.Zero);
             }, AtomRefreshStrategy.ExplicitPull);
         }
 
