@@ -18,15 +18,13 @@ namespace Assets.game.app {
       object handler;
       if (!m_handlers.TryGetValue(command.GetType(), out handler))
         throw new InvalidOperationException("No handler for " + command.GetType());
-      var casted = (IHandlerWrapper)handler;
-      return casted.Handle(command);
+      return ((IHandlerWrapper)handler).Handle(command);
     }
     public CodeWriter.Async.Future<TResult> ExecuteCommand<TResult>(ICommand<TResult> command) {
       object handler;
       if (!m_handlers.TryGetValue(command.GetType(), out handler))
         throw new InvalidOperationException("No handler for " + command.GetType());
-      var casted = (IHandlerWrapper<TResult>)handler;
-      return casted.Handle(command);
+      return ((IHandlerWrapper<TResult>)handler).Handle(command);
     }
   }
 }

@@ -8,7 +8,7 @@ namespace game.app {
 
     void Awake() {
       foreach (var t in _androidTypes) {
-        var go = new GameObject(t.Name, t);
+        new GameObject(t.Name, t);
       }
       Destroy(gameObject);
     }

@@ -240,7 +240,7 @@ namespace Assets.game.logic.ads
 				}
 				
 				m_log.Debug("ShowStartVideoInterstitial");
-				m_engine.UseActions("startVideo");
+				m_engine.UseActions(ACTIONS.INTERSTITIAL.START_VIDEO);
 
 				return m_adsService.ShowInterstitialAd();
 			});
@@ -256,7 +256,7 @@ namespace Assets.game.logic.ads
 				}
 
 				m_log.Debug("ShowSkipQuestRewarded");
-				m_engine.UseActions("skip_quest");
+				m_engine.UseActions(ACTIONS.REWARDED.SKIP_QUEST);
 
 				return m_adsService.ShowRewardedAd();
 			});

@@ -19,13 +19,13 @@ namespace Assets.game.model.ads {
         public AdsActionDef(RawNode config) {
             name = config.GetString("name", string.Empty);
             type = config.GetString("type", string.Empty);
-            comp = config.GetString("comp", (string)null);
-            variable = config.GetString("variable", (string)null);
+            comp = config.GetString("comp", null);
+            variable = config.GetString("variable", null);
             value = config.GetInt("value");
-            afterUse = config.GetString("after_use", (string)null);
-            afterView = config.GetString("after_view", (string)null);
+            afterUse = config.GetString("after_use", null);
+            afterView = config.GetString("after_view", null);
             countPerInterval = config.GetInt("count_per_interval", 1);
-            serializeAs = config.GetString("serialize_as", (string)null);
+            serializeAs = config.GetString("serialize_as", null);
             percent = config.GetFloat("percent");
         }
     }
