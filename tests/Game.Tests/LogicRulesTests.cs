@@ -176,11 +176,11 @@ public class LogicRulesTests
         names.value = new[] { "knife01", "knife02" };
         Assert.Equal(new[] { "knife01", "knife02" }, storage.StringArrayValue("tests.sa").value);
 
-        var times = storage.DateTimeArraysValue("tests.da");
+        var times = storage.DateTimeArrayValue("tests.da");
         Assert.Null(times.value);
         var now = DateTime.Now;
         times.value = new[] { now };
-        Assert.Equal(new[] { now }, storage.DateTimeArraysValue("tests.da").value);
+        Assert.Equal(new[] { now }, storage.DateTimeArrayValue("tests.da").value);
     }
 
     // the avatars cache downloads a picture once and tells each listener once

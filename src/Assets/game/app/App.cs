@@ -696,12 +696,12 @@ namespace Assets.game.app
 
         private static IAdsService GetAdsService(IConfig config, Tutorial tutorial)
         {
-            bool isTest = isAdsTesting();
+            bool isTest = IsAdsTesting();
             AdmobAdsDef def = new AdmobAdsDef(config.GetRawNode(Defines.Config.AdsAdmob));
             return new CodeWriter.Ads.Appodeal.AppodealAdsService(def.appodealKey, isTest);
         }
 
-        private static bool isAdsTesting()
+        private static bool IsAdsTesting()
         {
             return false;
         }

@@ -132,7 +132,7 @@ namespace Assets.game.logic
             }, AtomRefreshStrategy.ONCE);
         }
 
-        public static Atom<DateTime[]> DateTimeArraysValue(this IStorage storage, string key, DateTime[] defaultValue = null)
+        public static Atom<DateTime[]> DateTimeArrayValue(this IStorage storage, string key, DateTime[] defaultValue = null)
         {
             return Atom.New<DateTime[]>(next => {
                 var value = storage.HasKey(key) ? ParseDateTimeArray(storage.GetString(key, string.Empty)) : defaultValue;

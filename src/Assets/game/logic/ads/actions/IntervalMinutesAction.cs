@@ -35,7 +35,7 @@ namespace Assets.game.logic.ads.actions
 
 		public bool IsTrue(string caller)
 		{
-			var timeSpan = DateTime.Now - GetMinDefeatAdsWatchTime();
+			var timeSpan = DateTime.Now - GetMinWatchTime();
 
 			if (timeSpan.TotalMinutes >= m_def.value)
 			{
@@ -52,14 +52,14 @@ namespace Assets.game.logic.ads.actions
 
 		public void OnUse()
 		{
-			SetDefeatAdsLastWatchTime(DateTime.Now);
+			SetLastWatchTime(DateTime.Now);
 		}
 
 		public void OnView()
 		{
 		}
 
-		private DateTime GetMinDefeatAdsWatchTime()
+		private DateTime GetMinWatchTime()
 		{
 			var index = GetMinDateIndex(m_times);
 
@@ -73,7 +73,7 @@ namespace Assets.game.logic.ads.actions
 			}
 		}
 
-		private void SetDefeatAdsLastWatchTime(DateTime dt)
+		private void SetLastWatchTime(DateTime dt)
 		{
 			System.Array.Resize(ref m_times, m_def.countPerInterval);
 
