@@ -12,7 +12,7 @@ namespace Assets.game.scenes.commands
     internal class GrabAdsTimeBonusAwardCommand
     {
         private readonly IAnalytics m_analytics = Locator.Resolve<IAnalytics>();
-        private readonly AdsTimeBonus m_dailyBonus = Locator.Resolve<AdsTimeBonus>();
+        private readonly AdsTimeBonus m_adsTimeBonus = Locator.Resolve<AdsTimeBonus>();
         private readonly Ads m_ads = Locator.Resolve<Ads>();
         private readonly IAppRouter m_router = Locator.Resolve<IAppRouter>();
         private readonly IAppContext m_context = Locator.Resolve<IAppContext>();
@@ -28,7 +28,7 @@ namespace Assets.game.scenes.commands
                     .Value()
                     .Then(() =>
                     {
-                        if (m_dailyBonus.hasBonus.value)
+                        if (m_adsTimeBonus.hasBonus.value)
                         {
                             return Future.Value();
                         }
@@ -46,7 +46,7 @@ namespace Assets.game.scenes.commands
                     .Then(() =>
                     {
                         return
-                            m_dailyBonus
+                            m_adsTimeBonus
                                 .Take();
                     })
                     .Then(award =>

@@ -6,11 +6,11 @@ namespace Assets.game.scenes.game.singlePlayer
 {
     abstract class SinglePlayerGameBaseScene : BaseGameScene
     {
-        private ILocalGameInteractor m_localIntereactor;
+        private ILocalGameInteractor m_localInteractor;
         public ILocalGameInteractor localInteractor
         {
             get {
-                return m_localIntereactor;
+                return m_localInteractor;
             }
         }
 
@@ -28,8 +28,8 @@ namespace Assets.game.scenes.game.singlePlayer
 
         protected void InitializeGame(ILocalGameInteractor localGame)
         {
-            m_localIntereactor = localGame;
-            m_playground = CreatePlayground(m_localIntereactor, PlayerSide.Full);
+            m_localInteractor = localGame;
+            m_playground = CreatePlayground(m_localInteractor, PlayerSide.Full);
         }
 
         protected override void OnDrop()

@@ -44,7 +44,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
             m_adsRewardBase.value = m_ads.GetNextGameRewardedAdsReward() ;
         }
 
-        public Future ShowGameRewarddedAd(Action<int, bool> simulateCurrency)
+        public Future ShowGameRewardedAd(Action<int, bool> simulateCurrency)
         {
             var reward = AwardDef.NewGoldAward(adsReward.value);
 

@@ -89,7 +89,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 	        
 	        localInteractor.game.SetKnifeMode(GameUtils.GetPreferredMode(localInteractor.knifeDef));
 	        localInteractor.game.Restart();
-	        localInteractor.game.restarted += GameRestarted_Hendler;
+	        localInteractor.game.restarted += OnGameRestarted;
 	        bool changeSpeedAvailable = playground.interactor.knifeDef.modes.Length > 1;
 	        
 	        m_gameView.speedsPanel.SetSpeedsOpened(changeSpeedAvailable);
@@ -278,7 +278,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 		        onRouletteClick = () => router.OpenRoulette(),
 		        onMenuClick = () => router.OpenMainMenu(),
 		        onPlayClick = () => localInteractor.game.Restart(),
-		        onAdsClick = ()=>ShowGameRewarddedAd()
+		        onAdsClick = ()=>ShowGameRewardedAd()
 	        };
 	        return result;
         }
@@ -302,7 +302,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         private void RegisterGameCallbacks()
         {
 	        localInteractor.game.knifeReset += this.OnKnifeReset;
-	        localInteractor.game.knifeThrowing += this.OnknifeThrowing;
+	        localInteractor.game.knifeThrowing += this.OnKnifeThrowing;
 	        localInteractor.game.knifeThrowSuccess += this.OnKnifeThrowSuccess;
 	        localInteractor.game.knifeThrowFail += this.OnKnifeThrowFail;
         }
@@ -310,7 +310,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         private void UnregisterGameCallbacks()
         {
 	        localInteractor.game.knifeReset -= this.OnKnifeReset;
-	        localInteractor.game.knifeThrowing -= this.OnknifeThrowing;
+	        localInteractor.game.knifeThrowing -= this.OnKnifeThrowing;
 	        localInteractor.game.knifeThrowSuccess -= this.OnKnifeThrowSuccess;
 	        localInteractor.game.knifeThrowFail -= this.OnKnifeThrowFail;
         }
@@ -325,7 +325,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         }
 
         
-        private void GameRestarted_Hendler()
+        private void OnGameRestarted()
         {
 	        m_isContinueAfterFail = false;
         }
@@ -341,7 +341,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 				m_ads.ViewGameRewared();
 		}
         
-        protected virtual void OnknifeThrowing()
+        protected virtual void OnKnifeThrowing()
         {
 	        m_gameView.speedsPanel.SetSpeedsOpened(false);
         }
@@ -442,14 +442,14 @@ namespace Assets.game.scenes.game.singlePlayer.single
                 });
         }
         
-        private void ShowGameRewarddedAd()
+        private void ShowGameRewardedAd()
         {
 	        if (!m_ads.IsGameRewardedReady)
 		        return;
 
 			m_gameRewardedAdAvailable.value = false;
 			
-	        m_adsModule.ShowGameRewarddedAd((amount, skill) =>
+	        m_adsModule.ShowGameRewardedAd((amount, skill) =>
 	        {
 		        if (skill)
 		        {

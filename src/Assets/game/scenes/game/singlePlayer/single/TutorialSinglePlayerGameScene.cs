@@ -23,7 +23,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         private readonly GameTutorialModel m_tutorialModel;
         private readonly GameTutorialView  m_tutorialView;
         private readonly Tutorial m_tutorial = Locator.Resolve<Tutorial>();
-        private readonly AdsTimeBonus m_dailyBonus = Locator.Resolve<AdsTimeBonus>();
+        private readonly AdsTimeBonus m_adsTimeBonus = Locator.Resolve<AdsTimeBonus>();
 
         private int m_remainingNoLoseFlips = 4;
 
@@ -49,7 +49,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         private const string GOLD_FOR_FLIP   = "gold for flips";
         private const string BRILLIANT       = "brilliat";
         private const string TRY_YOURSELF    = "try yourself";
-        private const string CONGRADULATION  = "confgradulations";
+        private const string CONGRATULATION  = "confgradulations";
         private const string NOW_TRY_YOUR_BEST = "now try your best";
         private const string FINAL           = "final";
 
@@ -77,7 +77,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
                 { GOLD_FOR_FLIP,   new State { action = GoldForFlipState,   lifetime = 2.0f } },
                 { BRILLIANT,       new State { action = BrilliantState,     lifetime = 2.0f } },
                 { TRY_YOURSELF,    new State { action = TryYourselfState,   lifetime = 2.4f } },
-                { CONGRADULATION,  new State { action = CongradulationState, lifetime = 1.6f } },
+                { CONGRATULATION,  new State { action = CongratulationState, lifetime = 1.6f } },
                 { NOW_TRY_YOUR_BEST,  new State { action = NowTryYourBestState, lifetime = 1.6f } },
                 { FINAL,           new State { action = FinalState,         lifetime = 0.0f } },
             };
@@ -191,7 +191,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 
                 }else if(m_remainingNoLoseFlips == 0)
                 {
-                    Enter(CONGRADULATION, dontUseAnimations: false);
+                    Enter(CONGRATULATION, dontUseAnimations: false);
                     return;
                 }
             }
@@ -265,7 +265,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
             m_tutorialModel.SetCounter(counter);
         }
 
-        private void CongradulationState()
+        private void CongratulationState()
         {
             m_gameView.eventsPanel.OnCustomText(Localization.Localize("TUTORIAL_CONGRATULATIONS"));
 
@@ -286,7 +286,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
             m_tutorialCompleted = true;
 
             this.m_tutorial.Get(Defines.Tutorial.Game).Complete();
-            m_dailyBonus.GrantFirst();
+            m_adsTimeBonus.GrantFirst();
             m_analytics.TutorialUpdate("TryFlip", TutorialStepState.Completed);
         }
 

@@ -122,17 +122,17 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
 
         private void RegisterGameCallbacks()
         {
-            m_localInteractor.game.knifeThrowing += OnknifeThrowing;
+            m_localInteractor.game.knifeThrowing += OnKnifeThrowing;
             m_localInteractor.game.knifeThrowSuccess += OnKnifeThrowSuccess;
         }
 
         private void UnregisterGameCallbacks()
         {
-            m_localInteractor.game.knifeThrowing -= OnknifeThrowing;
+            m_localInteractor.game.knifeThrowing -= OnKnifeThrowing;
             m_localInteractor.game.knifeThrowSuccess -= OnKnifeThrowSuccess;
         }
 
-        protected virtual void OnknifeThrowing()
+        protected virtual void OnKnifeThrowing()
         {
             m_gameView.speedsPanel.SetSpeedsOpened(false);
         }
