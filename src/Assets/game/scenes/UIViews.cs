@@ -50,9 +50,9 @@ namespace Assets.game.scenes
             return () => loading;
         }
 
-        private static IEnumerator PreloadAsyncInternal(List<string> prefabPatches, Action callback)
+        private static IEnumerator PreloadAsyncInternal(List<string> prefabPathes, Action callback)
         {
-            foreach (var path in prefabPatches)
+            foreach (var path in prefabPathes)
             {
                 yield return PreloadAsyncInternal(path);
             }

@@ -75,8 +75,8 @@ namespace Assets.game.scenes.collection
                 CollectionBonusViewModel bonusModel = (CollectionBonusViewModel)view.model.sets.panels.value[0].items.value[2];
                 bonusModel.OnConstruct = (panel) =>
                 {
-                    CollectionBonusView m_collectionBonusView = (CollectionBonusView)panel;
-                    m_tutorialMaskView.SetTargetBtn(m_collectionBonusView.m_grabButton);
+                    CollectionBonusView bonusView = (CollectionBonusView)panel;
+                    m_tutorialMaskView.SetTargetBtn(bonusView.m_grabButton);
                     m_tutorialMaskView.ShowAndHideAfterComplete();
                 };
 

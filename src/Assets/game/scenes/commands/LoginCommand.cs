@@ -57,11 +57,11 @@ namespace Assets.game.scenes.commands
                         }
                         
                         var title = Localization.Localization.Localize("RESTOREPROGRESSDELAYED_TITLE");
-                        var text1 = Localization.Localization.Localize("RESTOREPROGRESSDELAYED_DESC");
+                        var desc = Localization.Localization.Localize("RESTOREPROGRESSDELAYED_DESC");
                         var ok = Localization.Localization.Localize("RESTOREPROGRESSDELAYED_OK");
                         return
                             m_router
-                                .Alert(title, text1, false, ok, null)
+                                .Alert(title, desc, false, ok, null)
                                 .Then(b =>
                                 {
                                     Application.Quit();

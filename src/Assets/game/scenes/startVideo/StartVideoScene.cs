@@ -14,9 +14,9 @@ namespace Assets.game.scenes.startVideo
         protected readonly IAnalytics m_analytics = Locator.Resolve<IAnalytics>();
         public StartVideoScene()
         {
-            CreateView(Defines.UI.StartVideo, CreateLoaderViewModel());
+            CreateView(Defines.UI.StartVideo, CreateStartVideoViewModel());
         }
-        private StartVideoViewModel CreateLoaderViewModel()
+        private StartVideoViewModel CreateStartVideoViewModel()
         {
             var viewModel = new StartVideoViewModel();
             viewModel.OnStartPlayVideo += () =>

@@ -52,9 +52,9 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
             // Нам все равно, пусть сервер сам нам сказыват, кто победил
         }
 
-        private void OnServerFightEnd(int obj)
+        private void OnServerFightEnd(int winnerKnifeIndex)
         {
-            var winner = obj == -1 ? (PvpFightPlayerSide?)null : (PvpFightPlayerSide?)(obj == m_fightController.KnifeIndex ? PvpFightPlayerSide.Local : PvpFightPlayerSide.Remote);
+            var winner = winnerKnifeIndex == -1 ? (PvpFightPlayerSide?)null : (PvpFightPlayerSide?)(winnerKnifeIndex == m_fightController.KnifeIndex ? PvpFightPlayerSide.Local : PvpFightPlayerSide.Remote);
             this.Win(winner);
         }
 
@@ -75,10 +75,10 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
 
             public RemotePlayerBehaviour()
             {
-                Server.instance.fightController.KnifeThrow += M_fight_KnifeThrow;
+                Server.instance.fightController.KnifeThrow += OnFightKnifeThrow;
             }
 
-            private void M_fight_KnifeThrow(ToonKnife.Common.KnifeThrowEventArgs e)
+            private void OnFightKnifeThrow(ToonKnife.Common.KnifeThrowEventArgs e)
             {
                 if (e.knifeIndex != Server.instance.fightController.KnifeIndex)
                 {

@@ -110,9 +110,9 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
 
         private void OnGameEnded(PvpFightPlayerSide? winner)
         {
-            var winnerDesacription = winner == null ? "Ничья" :
+            var winnerDescription = winner == null ? "Ничья" :
                 winner == PvpFightPlayerSide.Local ? "Победа" : "Поражение";
-            router.Alert("Игра окончена", winnerDesacription, false, "В меню").Then(() =>
+            router.Alert("Игра окончена", winnerDescription, false, "В меню").Then(() =>
             {
                 router.OpenMainMenu(SceneRefferer.Unknown);
             });
@@ -218,8 +218,8 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
                 {
                     var title = Localization.Localize("SKILL_POPUP_TITLE");
                     var ok = Localization.Localize("SKILL_POPUP_OK");
-                    var desciption = Localization.Localize(m_localInteractor.knifeDef.skillTooltip);
-                    router.Alert(title, desciption, true, ok);
+                    var description = Localization.Localize(m_localInteractor.knifeDef.skillTooltip);
+                    router.Alert(title, description, true, ok);
                 });
 
             var model = new PvpGameModel(leftScoreAtom, rightScoreAtom, leftNameAtom, leftRankNameAtom, timeAtom, speedsPanel, eventsPanel, pointerViewModel, skillPanel, () => { m_fight.Start(); });
