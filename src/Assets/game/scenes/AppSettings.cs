@@ -27,7 +27,7 @@ namespace Assets.game.scenes
 
 		public SpriteAtlas[] resourceAtlases { get { return m_resourceAtlases; } }
 		
-		public string serverApiUrl { get { var url = m_serverApiUrl; return url; } }
+		public string serverApiUrl { get { return m_serverApiUrl; } }
 		public string serverCryptKey { get { return m_serverCryptKey; } }
 
 		public string progressPath { get { return m_progressPath; } }
@@ -36,8 +36,8 @@ namespace Assets.game.scenes
 		public string applicationName { get { return m_applicationName; } }
 		public int applicationBuild { get { return m_applicationBuild; } }
 
-		public string serverVersionUrl { get { var url = m_serverVersionUrl; return url; } }
-		public string serverConfigUrl { get { var url = m_serverConfigUrl; return url; } }
+		public string serverVersionUrl { get { return m_serverVersionUrl; } }
+		public string serverConfigUrl { get { return m_serverConfigUrl; } }
 		public string dataCryptKey { get { return m_dataCryptKey; } }
 
 		public string updateLink { get { return GetStoreUrl(); } }

@@ -64,11 +64,11 @@ namespace Assets.game.scenes.collection
             if (tab == 2 && m_knifeSetsInteractor.IsCollected("set00").value && !m_knifeSetsInteractor.IsGrabbed("set00").value && m_tutorial.Get(Defines.Tutorial.SpinRoulette).completed && !m_tutorial.Get(Defines.Tutorial.GrabKnifeSet).completed)
             {
                 TutorialMaskViewModel tutorialMaskViewModel = new TutorialMaskViewModel();
-                tutorialMaskViewModel.onCompleted += new Action(() =>
+                tutorialMaskViewModel.onCompleted += () =>
                 {
                     m_tutorial.Get(Defines.Tutorial.GrabKnifeSet).Complete();
                     m_analytics.TutorialUpdate(Defines.Tutorial.GrabKnifeSet, TutorialStepState.Completed);
-                });
+                };
                 m_tutorialMaskView = UIViews.Resolve<TutorialMaskCollectionView, ITutorialMaskCollectionViewModel>(Defines.UI.Tutorial, TutorialMaskCollectionViewModel.Instance).GetView("collectionGrabSet");
                 m_tutorialMaskView.SetModel(tutorialMaskViewModel);
 
@@ -224,7 +224,7 @@ namespace Assets.game.scenes.collection
                                 })
                                 .Select
                                 (
-                                    s => (ICollectionPanelViewModel)(CreateSetPanelModel(s))
+                                    s => CreateSetPanelModel(s)
                                 )
                                 .ToArray()
                         )

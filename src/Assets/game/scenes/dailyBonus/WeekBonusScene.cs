@@ -17,8 +17,7 @@ namespace Assets.game.scenes.dailyBonus
 
         public WeekBonusScene()
         {
-            var viewModel = CreateWeekBonusViewModel();
-            CreateView(Defines.UI.WeekBonus, viewModel);
+            CreateView(Defines.UI.WeekBonus, CreateWeekBonusViewModel());
             
         }
 

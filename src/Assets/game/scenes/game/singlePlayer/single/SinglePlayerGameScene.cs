@@ -213,7 +213,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 
         private IGameModel CreateGameModel()
         {
-	        var result = new GameModel
+	        return new GameModel
 	        {
 		        speedsPanel = new SpeedsPanel(KnifeUtils.AllKnifeModes.Select(mode => CreateSpeedModel(mode)).ToArray(), Atom.Func(()=>localInteractor.knifeState.value == KnifeState.Idle)),
 		        score = Atom.Func(() => localInteractor.score.value.ToString()),
@@ -247,13 +247,11 @@ namespace Assets.game.scenes.game.singlePlayer.single
 			       router.OpenSettings();
 		        },
 	        };
-
-	        return result;
         }
 
         private IGameResultModel CreateGameResultModel()
         {
-	        var result = new GameResultModel
+	        return new GameResultModel
 	        {
 		        canSpinRoulette = Atom.Func(() => this.m_account.CanSpin() || m_rouletteRewardedAvailable.value),
 				isAdsAwailable = m_gameRewardedAdAvailable,
@@ -280,7 +278,6 @@ namespace Assets.game.scenes.game.singlePlayer.single
 		        onPlayClick = () => localInteractor.game.Restart(),
 		        onAdsClick = ()=>ShowGameRewardedAd()
 	        };
-	        return result;
         }
         
         private IContinueAfterFailMovel CreateContinueAfterFailMovel()

@@ -104,8 +104,7 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
         protected PvpGameView CreateGameView()
         {
             var model = CreateGameModel();
-            var view = UIViews.Resolve<PvpGameView, IPvpGameModel>(Defines.UI.PvpGame, model);
-            return view;
+            return UIViews.Resolve<PvpGameView, IPvpGameModel>(Defines.UI.PvpGame, model);
         }
 
         private void OnGameEnded(PvpFightPlayerSide? winner)
@@ -205,8 +204,7 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
             IGamePointerViewModel pointerViewModel;
             if (m_localInteractor.input is IPointerInputModule)
             {
-                var viewModel = new GamePointerViewModel(m_localInteractor.input as IPointerInputModule);
-                pointerViewModel = viewModel;
+                pointerViewModel = new GamePointerViewModel(m_localInteractor.input as IPointerInputModule);
             }
             else
             {
@@ -222,9 +220,7 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
                     router.Alert(title, description, true, ok);
                 });
 
-            var model = new PvpGameModel(leftScoreAtom, rightScoreAtom, leftNameAtom, leftRankNameAtom, timeAtom, speedsPanel, eventsPanel, pointerViewModel, skillPanel, () => { m_fight.Start(); });
-
-            return model;
+            return new PvpGameModel(leftScoreAtom, rightScoreAtom, leftNameAtom, leftRankNameAtom, timeAtom, speedsPanel, eventsPanel, pointerViewModel, skillPanel, () => { m_fight.Start(); });
         }
 
         protected virtual IGameInteractor CreateLeftGame(PvpFightPlayerInfo info, out BackgroundGameBehaviour backgroundBehaviour)
