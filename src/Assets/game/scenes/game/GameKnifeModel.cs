@@ -8,11 +8,11 @@ namespace Assets.game.scenes.game
 {
     public class GameKnifeModel : IKnifeModel
     {
-        private IGameInteractor m_game;
+        private IGameInteractor m_interactor;
 
         public GameKnifeModel(IGameInteractor interactor)
         {
-            m_game = interactor;
+            m_interactor = interactor;
             var localGame = interactor as ILocalGameInteractor;
 
             compression = Atom.Func(() => localGame != null ? localGame.force01.value : 0);
@@ -23,7 +23,7 @@ namespace Assets.game.scenes.game
 
         public KnifeDef DEBUG_knifeDef
         {
-            get { return m_game.knifeDef; }
+            get { return m_interactor.knifeDef; }
         }
 
         public IAtom<float> compression { get; set; }
