@@ -64,19 +64,19 @@ namespace Assets.game.scenes.collection
             if (tab == 2 && m_knifeSetsInteractor.IsCollected("set00").value && !m_knifeSetsInteractor.IsGrabbed("set00").value && m_tutorial.Get(Defines.Tutorial.SpinRoulette).completed && !m_tutorial.Get(Defines.Tutorial.GrabKnifeSet).completed)
             {
                 TutorialMaskViewModel tutorialMaskViewModel = new TutorialMaskViewModel();
-                tutorialMaskViewModel.onCompleted += new Action(() =>
+                tutorialMaskViewModel.onCompleted += () =>
                 {
                     m_tutorial.Get(Defines.Tutorial.GrabKnifeSet).Complete();
                     m_analytics.TutorialUpdate(Defines.Tutorial.GrabKnifeSet, TutorialStepState.Completed);
-                });
+                };
                 m_tutorialMaskView = UIViews.Resolve<TutorialMaskCollectionView, ITutorialMaskCollectionViewModel>(Defines.UI.Tutorial, TutorialMaskCollectionViewModel.Instance).GetView("collectionGrabSet");
                 m_tutorialMaskView.SetModel(tutorialMaskViewModel);
 
                 CollectionBonusViewModel bonusModel = (CollectionBonusViewModel)view.model.sets.panels.value[0].items.value[2];
                 bonusModel.OnConstruct = (panel) =>
                 {
-                    CollectionBonusView m_collectionBonusView = (CollectionBonusView)panel;
-                    m_tutorialMaskView.SetTargetBtn(m_collectionBonusView.m_grabButton);
+                    CollectionBonusView bonusView = (CollectionBonusView)panel;
+                    m_tutorialMaskView.SetTargetBtn(bonusView.m_grabButton);
                     m_tutorialMaskView.ShowAndHideAfterComplete();
                 };
 
@@ -224,7 +224,7 @@ namespace Assets.game.scenes.collection
                                 })
                                 .Select
                                 (
-                                    s => (ICollectionPanelViewModel)(CreateSetPanelModel(s))
+                                    s => CreateSetPanelModel(s)
                                 )
                                 .ToArray()
                         )

@@ -89,7 +89,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 	        
 	        localInteractor.game.SetKnifeMode(GameUtils.GetPreferredMode(localInteractor.knifeDef));
 	        localInteractor.game.Restart();
-	        localInteractor.game.restarted += GameRestarted_Hendler;
+	        localInteractor.game.restarted += OnGameRestarted;
 	        bool changeSpeedAvailable = playground.interactor.knifeDef.modes.Length > 1;
 	        
 	        m_gameView.speedsPanel.SetSpeedsOpened(changeSpeedAvailable);
@@ -213,7 +213,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 
         private IGameModel CreateGameModel()
         {
-	        var result = new GameModel
+	        return new GameModel
 	        {
 		        speedsPanel = new SpeedsPanel(KnifeUtils.AllKnifeModes.Select(mode => CreateSpeedModel(mode)).ToArray(), Atom.Func(()=>localInteractor.knifeState.value == KnifeState.Idle)),
 		        score = Atom.Func(() => localInteractor.score.value.ToString()),
@@ -247,13 +247,11 @@ namespace Assets.game.scenes.game.singlePlayer.single
 			       router.OpenSettings();
 		        },
 	        };
-
-	        return result;
         }
 
         private IGameResultModel CreateGameResultModel()
         {
-	        var result = new GameResultModel
+	        return new GameResultModel
 	        {
 		        canSpinRoulette = Atom.Func(() => this.m_account.CanSpin() || m_rouletteRewardedAvailable.value),
 				isAdsAwailable = m_gameRewardedAdAvailable,
@@ -278,9 +276,8 @@ namespace Assets.game.scenes.game.singlePlayer.single
 		        onRouletteClick = () => router.OpenRoulette(),
 		        onMenuClick = () => router.OpenMainMenu(),
 		        onPlayClick = () => localInteractor.game.Restart(),
-		        onAdsClick = ()=>ShowGameRewarddedAd()
+		        onAdsClick = ()=>ShowGameRewardedAd()
 	        };
-	        return result;
         }
         
         private IContinueAfterFailModel CreateContinueAfterFailModel()
@@ -302,7 +299,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         private void RegisterGameCallbacks()
         {
 	        localInteractor.game.knifeReset += this.OnKnifeReset;
-	        localInteractor.game.knifeThrowing += this.OnknifeThrowing;
+	        localInteractor.game.knifeThrowing += this.OnKnifeThrowing;
 	        localInteractor.game.knifeThrowSuccess += this.OnKnifeThrowSuccess;
 	        localInteractor.game.knifeThrowFail += this.OnKnifeThrowFail;
         }
@@ -310,7 +307,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         private void UnregisterGameCallbacks()
         {
 	        localInteractor.game.knifeReset -= this.OnKnifeReset;
-	        localInteractor.game.knifeThrowing -= this.OnknifeThrowing;
+	        localInteractor.game.knifeThrowing -= this.OnKnifeThrowing;
 	        localInteractor.game.knifeThrowSuccess -= this.OnKnifeThrowSuccess;
 	        localInteractor.game.knifeThrowFail -= this.OnKnifeThrowFail;
         }
@@ -325,7 +322,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         }
 
         
-        private void GameRestarted_Hendler()
+        private void OnGameRestarted()
         {
 	        m_isContinueAfterFail = false;
         }
@@ -341,7 +338,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 				m_ads.ViewGameRewarded();
 		}
         
-        protected virtual void OnknifeThrowing()
+        protected virtual void OnKnifeThrowing()
         {
 	        m_gameView.speedsPanel.SetSpeedsOpened(false);
         }
@@ -442,14 +439,14 @@ namespace Assets.game.scenes.game.singlePlayer.single
                 });
         }
         
-        private void ShowGameRewarddedAd()
+        private void ShowGameRewardedAd()
         {
 	        if (!m_ads.IsGameRewardedReady)
 		        return;
 
 			m_gameRewardedAdAvailable.value = false;
 			
-	        m_adsModule.ShowGameRewarddedAd((amount, skill) =>
+	        m_adsModule.ShowGameRewardedAd((amount, skill) =>
 	        {
 		        if (skill)
 		        {

@@ -104,15 +104,14 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
         protected PvpGameView CreateGameView()
         {
             var model = CreateGameModel();
-            var view = UIViews.Resolve<PvpGameView, IPvpGameModel>(Defines.UI.PvpGame, model);
-            return view;
+            return UIViews.Resolve<PvpGameView, IPvpGameModel>(Defines.UI.PvpGame, model);
         }
 
         private void OnGameEnded(PvpFightPlayerSide? winner)
         {
-            var winnerDesacription = winner == null ? "Ничья" :
+            var winnerDescription = winner == null ? "Ничья" :
                 winner == PvpFightPlayerSide.Local ? "Победа" : "Поражение";
-            router.Alert("Игра окончена", winnerDesacription, false, "В меню").Then(() =>
+            router.Alert("Игра окончена", winnerDescription, false, "В меню").Then(() =>
             {
                 router.OpenMainMenu(SceneReferrer.Unknown);
             });
@@ -122,17 +121,17 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
 
         private void RegisterGameCallbacks()
         {
-            m_localInteractor.game.knifeThrowing += OnknifeThrowing;
+            m_localInteractor.game.knifeThrowing += OnKnifeThrowing;
             m_localInteractor.game.knifeThrowSuccess += OnKnifeThrowSuccess;
         }
 
         private void UnregisterGameCallbacks()
         {
-            m_localInteractor.game.knifeThrowing -= OnknifeThrowing;
+            m_localInteractor.game.knifeThrowing -= OnKnifeThrowing;
             m_localInteractor.game.knifeThrowSuccess -= OnKnifeThrowSuccess;
         }
 
-        protected virtual void OnknifeThrowing()
+        protected virtual void OnKnifeThrowing()
         {
             m_gameView.speedsPanel.SetSpeedsOpened(false);
         }
@@ -205,8 +204,7 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
             IGamePointerViewModel pointerViewModel;
             if (m_localInteractor.input is IPointerInputModule)
             {
-                var viewModel = new GamePointerViewModel(m_localInteractor.input as IPointerInputModule);
-                pointerViewModel = viewModel;
+                pointerViewModel = new GamePointerViewModel(m_localInteractor.input as IPointerInputModule);
             }
             else
             {
@@ -218,13 +216,11 @@ namespace Assets.game.scenes.game.twoPlayer.pvp
                 {
                     var title = Localization.Localize("SKILL_POPUP_TITLE");
                     var ok = Localization.Localize("SKILL_POPUP_OK");
-                    var desciption = Localization.Localize(m_localInteractor.knifeDef.skillTooltip);
-                    router.Alert(title, desciption, true, ok);
+                    var description = Localization.Localize(m_localInteractor.knifeDef.skillTooltip);
+                    router.Alert(title, description, true, ok);
                 });
 
-            var model = new PvpGameModel(leftScoreAtom, rightScoreAtom, leftNameAtom, leftRankNameAtom, timeAtom, speedsPanel, eventsPanel, pointerViewModel, skillPanel, () => { m_fight.Start(); });
-
-            return model;
+            return new PvpGameModel(leftScoreAtom, rightScoreAtom, leftNameAtom, leftRankNameAtom, timeAtom, speedsPanel, eventsPanel, pointerViewModel, skillPanel, () => { m_fight.Start(); });
         }
 
         protected virtual IGameInteractor CreateLeftGame(PvpFightPlayerInfo info, out BackgroundGameBehaviour backgroundBehaviour)
