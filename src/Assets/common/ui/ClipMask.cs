@@ -46,9 +46,9 @@ namespace Assets.common.ui
 
             _targetMask = _target.GetComponent<RectTransform>();
 
-            GetEnetry(EventTriggerType.PointerDown).callback.AddListener(OnPointerDown);
-            GetEnetry(EventTriggerType.PointerUp).callback.AddListener(OnPointerUp);
-            GetEnetry(EventTriggerType.PointerClick).callback.AddListener(OnPointerClick);
+            GetEntry(EventTriggerType.PointerDown).callback.AddListener(OnPointerDown);
+            GetEntry(EventTriggerType.PointerUp).callback.AddListener(OnPointerUp);
+            GetEntry(EventTriggerType.PointerClick).callback.AddListener(OnPointerClick);
         }
 
 
@@ -58,7 +58,7 @@ namespace Assets.common.ui
             UpdateMask();
         }
 
-        EventTrigger.Entry GetEnetry(EventTriggerType type)
+        EventTrigger.Entry GetEntry(EventTriggerType type)
         {
             foreach( var entry in _target.triggers )
             {

@@ -41,10 +41,10 @@ namespace Assets.game.scenes.game
             knifeView.customTrailMaxAngle = backgroundView.trailMaxAngle;
 
             IKnifeBodyViewModel knifeBodyModel = interactor.CreateKnifeBodyModel();
-            Vector2 diviation = backgroundView.worldDiviation;
+            Vector2 deviation = backgroundView.worldDeviation;
             
             KnifeBodyView knifeBodyView = knifeView.gameObject.AddComponent<KnifeBodyView>();
-            knifeBodyView.Init(knifeBodyModel, diviation, interactor.knifeDef.size);
+            knifeBodyView.Init(knifeBodyModel, deviation, interactor.knifeDef.size);
             
             return new Playground(interactor, backgroundView, knifeView, knifeBodyView);
         }

@@ -9,7 +9,7 @@ namespace Assets.game.views.background
     {
         public ScreenSizeFilter[] m_screenSizeFilters;
         public Collider2D m_groundCollider;
-        public Vector2 worldDiviation
+        public Vector2 worldDeviation
         {
             get { return new Vector2(0, m_groundCollider.bounds.max.y); }
         }
@@ -130,7 +130,7 @@ namespace Assets.game.views.background
             }
             knifeRect.GetWorldCorners(m_corners);
             Vector3 knifeCenter = (m_corners[0] + m_corners[2]) / 2;
-            distance = Mathf.Max(0f, knifeCenter.y - worldDiviation.y);
+            distance = Mathf.Max(0f, knifeCenter.y - worldDeviation.y);
             size = Mathf.Max(0f, Mathf.Log10(distance * m_shadowDistance + m_shadowOffset));
             m_shadow.rectTransform.sizeDelta = m_shadowInitialSize * size;
             Color newColor = m_shadowInitialColor;

@@ -16,7 +16,7 @@ namespace Assets.game.views.game
         [SerializeField] private GameObject debugMarkerPrefab;
 
         private IKnifeBodyViewModel m_model;
-        private Vector3 m_worldDiviation;
+        private Vector3 m_worldDeviation;
         private PolygonCollider2D m_poly;
         private float m_halfSize;
         private Vector3 m_initialParentPosition;
@@ -35,13 +35,13 @@ namespace Assets.game.views.game
             m_poly = GetComponent<PolygonCollider2D>();
         }
 
-        public void Init(IKnifeBodyViewModel knife, Vector2 worldDiviation, float size)
+        public void Init(IKnifeBodyViewModel knife, Vector2 worldDeviation, float size)
         {
-            m_worldDiviation = worldDiviation;
+            m_worldDeviation = worldDeviation;
             m_model = knife;
             gameObject.SetActive(false);
 
-            transform.localPosition = Vector3.zero + new Vector3(m_worldDiviation.x, 0, 0);
+            transform.localPosition = Vector3.zero + new Vector3(m_worldDeviation.x, 0, 0);
             transform.localRotation = Quaternion.identity;
 
             // deactive / activate to reset velocity
@@ -69,7 +69,7 @@ namespace Assets.game.views.game
             // deactive / activate to reset velocity
             gameObject.SetActive(false);
 
-            transform.localPosition = Vector3.zero + new Vector3(m_worldDiviation.x, 0, 0);
+            transform.localPosition = Vector3.zero + new Vector3(m_worldDeviation.x, 0, 0);
             transform.localRotation = Quaternion.identity;
 
             // deactive / activate to reset velocity
@@ -140,15 +140,15 @@ namespace Assets.game.views.game
                 var rotDiv = m_model.grounded
                                 ? transform.parent.position - m_initialParentPosition
                                 : Vector3.zero;
-                transform.position = m_model.positionY * Vector3.up + m_worldDiviation +
+                transform.position = m_model.positionY * Vector3.up + m_worldDeviation +
                                      transform.up * -m_halfSize +
                                      transform.parent.position.x * Vector3.right + rotDiv;
             }
         }
 
-        private Vector2 TransformTrakectoryPoint(Vector3 trajectoryPos)
+        private Vector2 TransformTrajectoryPoint(Vector3 trajectoryPos)
         {
-            return trajectoryPos + m_worldDiviation + transform.parent.position.x * Vector3.right;
+            return trajectoryPos + m_worldDeviation + transform.parent.position.x * Vector3.right;
         }
 
         public float GetSizeY()
@@ -190,7 +190,7 @@ namespace Assets.game.views.game
                 }
             }
 
-            return new Vector3(lowestPoint.x, m_worldDiviation.y, lowestPoint.z);
+            return new Vector3(lowestPoint.x, m_worldDeviation.y, lowestPoint.z);
         }
 
         // из локальных (для текущего родителя) в мировые координаты

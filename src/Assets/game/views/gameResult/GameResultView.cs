@@ -76,12 +76,12 @@ namespace Assets.game.views.gameResult
             m_bestScore.text = model.bestScore.value;
             m_adsAward.text = model.adsAward.value;
 
-            var isAdsAwailable = model.isAdsAwailable.value;
-            m_adsButton.gameObject.SetActive(isAdsAwailable);
+            var isAdsAvailable = model.isAdsAvailable.value;
+            m_adsButton.gameObject.SetActive(isAdsAvailable);
             ((RectTransform) m_adsButton.transform).anchoredPosition
-                = isAdsAwailable ? m_playButtonPosition : m_adsButtonPosition;
+                = isAdsAvailable ? m_playButtonPosition : m_adsButtonPosition;
             ((RectTransform) m_replayButton.transform).anchoredPosition
-                = isAdsAwailable ? m_adsButtonPosition : m_playButtonPosition;
+                = isAdsAvailable ? m_adsButtonPosition : m_playButtonPosition;
 
             var canSpinRoulette = model.canSpinRoulette.value;
             if (m_spinAnimRoot.activeSelf != canSpinRoulette)
@@ -150,7 +150,7 @@ namespace Assets.game.views.gameResult
         public IAtom<string> adsAward { get; set; }
         public IAtom<string> bestScore { get; set; }
         public IAtom<bool> canSpinRoulette { get; set; }
-        public IAtom<bool> isAdsAwailable { get; set; }
+        public IAtom<bool> isAdsAvailable { get; set; }
         public IAtom<string> score { get; set; }
         public IAtom<Sprite> skillAdsIcon { get; set; }
         public IAtom<string> questTitle { get; set; }

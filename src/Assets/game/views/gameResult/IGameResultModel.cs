@@ -9,7 +9,7 @@ namespace Assets.game.views.gameResult
         IAtom<string> bestScore { get; }
         IAtom<string> score { get; }
         IAtom<bool> canSpinRoulette { get; }
-        IAtom<bool> isAdsAwailable { get; }
+        IAtom<bool> isAdsAvailable { get; }
         IAtom<Sprite> skillAdsIcon { get; }
         IAtom<string> questTitle { get; }
         IAtom<string> questText { get; }

@@ -14,7 +14,7 @@ namespace Assets.game.views.gameTutorial
         protected override void Render()
         {
             m_text.text = model.text.value;
-            m_counter.text = model.conter.value;
+            m_counter.text = model.counter.value;
         }
 
         public void DisableFinger()

@@ -5,6 +5,6 @@ namespace Assets.game.views.gameTutorial
     public interface IGameTutorialModel
     {
         IAtom<string> text { get; }
-        IAtom<string> conter { get; }
+        IAtom<string> counter { get; }
     }
 }

@@ -21,18 +21,18 @@ public class FightResultView : LegacyUIAnimatedView<object>
         });
     }
 
-    public void InitUser(bool win, int ratingErned, int goldErned)
+    public void InitUser(bool win, int ratingEarned, int goldEarned)
     {
-        ShowUserResult(_palyerResultView, win, ratingErned, goldErned);
+        ShowUserResult(_palyerResultView, win, ratingEarned, goldEarned);
     }
 
-    public void InitEnemy(bool win, int ratingErned, int goldErned)
+    public void InitEnemy(bool win, int ratingEarned, int goldEarned)
     {
-        ShowUserResult(_enemyResultView, win, ratingErned, goldErned);
+        ShowUserResult(_enemyResultView, win, ratingEarned, goldEarned);
     }
 
-    void ShowUserResult(FightUserResultView view, bool win, int ratingErned, int goldErned)
+    void ShowUserResult(FightUserResultView view, bool win, int ratingEarned, int goldEarned)
     {
-        view.Show(win, ratingErned, goldErned);
+        view.Show(win, ratingEarned, goldEarned);
     }
 }

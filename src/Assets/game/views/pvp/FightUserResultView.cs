@@ -12,12 +12,12 @@ public class FightUserResultView : LegacyUIAnimatedView<object>
     [SerializeField][NotNull] TextMeshProUGUI _goldEarnedText;
 
 
-    public void Show(bool win, int ratingErned, int goldErned)
+    public void Show(bool win, int ratingEarned, int goldEarned)
     {
         _winPanel.SetActive(win);
         _losePanel.SetActive(!win);
-        _raitingEarnedText.text = ratingErned.ToString();
-        _goldEarnedText.text = goldErned.ToString();
+        _raitingEarnedText.text = ratingEarned.ToString();
+        _goldEarnedText.text = goldEarned.ToString();
         
         Show();
     }

@@ -22,10 +22,10 @@ namespace Assets.game.views.pvpSearch
       var index = 1;
       m_searchingTimer = Timer.RunPeriodic(m_searchingInterval, () =>
       {
-        SetSearchimgText(index);
+        SetSearchingText(index);
         index = (index + 1) % m_searchingTemplates.Length;
       });
-      SetSearchimgText(0);
+      SetSearchingText(0);
     }
 
     protected override void Deactivate()
@@ -40,7 +40,7 @@ namespace Assets.game.views.pvpSearch
       m_time.text = model.time.value;
     }
 
-    void SetSearchimgText(int index)
+    void SetSearchingText(int index)
     {
       var template = m_searchingTemplates[index];
       m_searchingText.text = string.Format(template, m_searching);

@@ -254,7 +254,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
 	        return new GameResultModel
 	        {
 		        canSpinRoulette = Atom.Func(() => this.m_account.CanSpin() || m_rouletteRewardedAvailable.value),
-				isAdsAwailable = m_gameRewardedAdAvailable,
+				isAdsAvailable = m_gameRewardedAdAvailable,
 		        skillAdsIcon = Atom.Func(() => localInteractor.knifeDef.skillAdsIcon != null ? m_resources.LoadSprite(localInteractor.knifeDef.skillAdsIcon) : null),
                 bestScore = Atom.Func(()=>Convert.ToString(Mathf.Max(localInteractor.score.value, m_account.bestScore.value))),
 		        adsAward = Atom.Func(()=>Localization.Localize("ADS_AWARD_AMOUNT", "num", m_adsModule.adsReward.value)),

@@ -351,7 +351,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
             }
         }
 
-        public IAtom<string> conter
+        public IAtom<string> counter
         {
             get {
                 return m_counter;
