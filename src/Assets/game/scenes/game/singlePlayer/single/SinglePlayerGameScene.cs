@@ -282,7 +282,7 @@ namespace Assets.game.scenes.game.singlePlayer.single
         
         private IContinueAfterFailModel CreateContinueAfterFailModel()
         {
-	        var result = new ContinueAfterFailModel
+	        return new ContinueAfterFailModel
 	        {
                 bestScore = Atom.Func(() => Mathf.Max(localInteractor.score.value, m_account.bestScore.value)),
 		        score = Atom.Func(() => localInteractor.score.value),
@@ -293,7 +293,6 @@ namespace Assets.game.scenes.game.singlePlayer.single
                     ShowGameResults();
                 },
 	        };
-	        return result;
         }
 
         private void RegisterGameCallbacks()
