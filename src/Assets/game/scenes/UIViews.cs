@@ -37,11 +37,11 @@ namespace Assets.game.scenes
 
         public static Transform root { get; set; }
 
-        public static Func<bool> PreloadAsync(List<string> prefabPathes)
+        public static Func<bool> PreloadAsync(List<string> prefabPaths)
         {
             bool loading = true;
 
-            Engine.StartCoroutine(PreloadAsyncInternal(prefabPathes, () =>
+            Engine.StartCoroutine(PreloadAsyncInternal(prefabPaths, () =>
                 {
                     loading = false;
                 }));
@@ -50,9 +50,9 @@ namespace Assets.game.scenes
             return () => loading;
         }
 
-        private static IEnumerator PreloadAsyncInternal(List<string> prefabPathes, Action callback)
+        private static IEnumerator PreloadAsyncInternal(List<string> prefabPaths, Action callback)
         {
-            foreach (var path in prefabPathes)
+            foreach (var path in prefabPaths)
             {
                 yield return PreloadAsyncInternal(path);
             }
